@@ -1,0 +1,283 @@
+using Spell.ApiConsumer;
+using System.Collections;
+using UnityEngine;
+using VoxelBusters.NativePlugins;
+
+/// <summary>
+/// Friend leaderboard that recycles ScrollListDisplayCount rows over FbFriendScores instead of
+/// creating one row per entry.
+/// </summary>
+public class HighScorePanel : SolvaraMonoSingleton<HighScorePanel>
+{
+    public float SpacingBetwElements = 200f;
+    public int ScrollListDisplayCount = 5;
+    public tk2dTextMesh WeekEndingInTextMesh;
+    public tk2dUIScrollableArea ScrollableArea;
+    public FacebookScrollItem FacebookScrollItemInstance;
+    public FriendScrollItem ScrollItemInstance;
+    public tk2dUIItem GameCenterHighScoreBtn;
+    public tk2dSprite GameCenterBtnSprite;
+    private Transform _contentTransform;
+    private FriendScrollItem[] _scrollListItemInstances;
+    /// <summary>
+    /// Static, so the pull throttle is shared by every instance and survives a reload of this
+    /// panel.
+    /// </summary>
+    private static int _lastPullTimestamp;
+    private float _scrollItemInstanceYOffset;
+
+    protected override void Awake()
+    {
+        _contentTransform = ScrollItemInstance.transform.parent;
+        _scrollItemInstanceYOffset = ScrollItemInstance.transform.localPosition.y;
+        _scrollListItemInstances = new FriendScrollItem[ScrollListDisplayCount];
+        // The template row in the scene becomes slot 0; the clones are parented beside it and
+        // start hidden until RefreshContent places them.
+        _scrollListItemInstances[0] = ScrollItemInstance;
+        for (int i = 1; i < ScrollListDisplayCount; i++)
+        {
+            _scrollListItemInstances[i] = Object.Instantiate<FriendScrollItem>(ScrollItemInstance);
+            _scrollListItemInstances[i].transform.parent = _contentTransform;
+            _scrollListItemInstances[i].gameObject.SetActive(false);
+        }
+        GameCenterBtnSprite.SetSprite("googlePlayLogo");
+    }
+
+    private IEnumerator Start()
+    {
+        // Scroll setup waits until FacebookService reports it has finished its initial requests,
+        // because the content length depends on the size of the score list.
+        while (!SolvaraMonoSingleton<FacebookService>.Instance.IsDoneRequestingData)
+        {
+            yield return null;
+        }
+        ScrollableArea.OnScroll += new System.Action<tk2dUIScrollableArea>(HandleScrollableAreaOnScroll);
+        GameCenterHighScoreBtn.OnClick += new System.Action(GameCenterBtnOnClick);
+        // Content length is (count + 0.1) row spacings plus the template offset. For example, with
+        // 8 scores, spacing 200 and offset -150 it is 8.1*200 + 150 = 1770.
+        ScrollableArea.ContentLength = (((float)SolvaraMonoSingleton<FacebookService>.Instance.FbFriendScores.Count) + 0.1f) * SpacingBetwElements + Mathf.Abs(_scrollItemInstanceYOffset);
+        RefreshContent(0, true);
+    }
+
+    private void OnEnable()
+    {
+        RefreshWeekEndingTime();
+        // Scores are pulled again only when more than 10 seconds have passed since the last
+        // successful pull.
+        if (SolvaraMonoSingleton<FacebookService>.Instance.IsLoggedIn && (((SolvaraMonoSingleton<GeneralService>.Instance.TryGetServerTime - _lastPullTimestamp) > 10)))
+        {
+            PullAndUpdateData();
+        }
+        int serverTimestamp = SolvaraMonoSingleton<GeneralService>.Instance.ServerTimestamp;
+        if (serverTimestamp > (SolvaraMonoSingleton<UserDataManager>.Instance.Data.InviteFriendsTimestamp2 + 0x15180))
+        {
+            FacebookScrollItemInstance.gameObject.SetActive(true);
+        }
+        else
+        {
+            FacebookScrollItemInstance.gameObject.SetActive(false);
+        }
+        ScrollableArea.SetScrollPercentWithoutEvent(0f);
+        RefreshContent(0, true);
+    }
+
+    /// <summary>
+    /// When the app resumes, the panel redoes its enable logic so the countdown and invite row are
+    /// current, but only if the panel is active.
+    /// </summary>
+    private void OnApplicationPause(bool pause)
+    {
+        if (!pause)
+        {
+            if (base.gameObject.activeSelf)
+            {
+                OnEnable();
+            }
+        }
+    }
+
+    private void GameCenterBtnOnClick()
+    {
+        if (NPBinding.GameServices.LocalUser.IsAuthenticated)
+        {
+            NPBinding.GameServices.ShowLeaderboardUIWithGlobalID(GameGlobals.LeaderboardId, VoxelBusters.NativePlugins.eLeaderboardTimeScope.ALL_TIME, delegate (string _error) {
+                if (_error != null)
+                {
+                    Debug.Log("Game service show leaderboard error: " + _error);
+                }
+            });
+        }
+        else
+        {
+            NPBinding.GameServices.LocalUser.Authenticate(delegate (bool _success, string _error) {
+                if (_success)
+                {
+                    Debug.Log("Game service auth success");
+                    SolvaraMonoSingleton<UserDataManager>.Instance.Data.IsSignedInGooglePlay = true;
+                }
+                else
+                {
+                    SolvaraMonoSingletonFloatingPanel<DialogFloatingPanel>.Instance.AnimateIn();
+                    SolvaraMonoSingletonFloatingPanel<DialogFloatingPanel>.Instance.UpdatePanel("Game Services", "Unable to log in!", "Ok", null);
+                }
+            });
+        }
+    }
+
+    public void UpdateUI()
+    {
+        OnEnable();
+    }
+
+    public void PullAndUpdateData()
+    {
+        if (Application.internetReachability != NetworkReachability.NotReachable)
+        {
+            // If the player logged in earlier but the session is gone, a login is started without
+            // a callback. The IsLoggedIn check below may still be false in that case, so this pull
+            // does nothing.
+            if (SolvaraMonoSingleton<UserDataManager>.Instance.Data.IsSignedInFacebook && !SolvaraMonoSingleton<FacebookService>.Instance.IsLoggedIn)
+            {
+                SolvaraMonoSingleton<FacebookService>.Instance.Login(null);
+            }
+            if (SolvaraMonoSingleton<FacebookService>.Instance.IsLoggedIn)
+            {
+                FacebookService instance = SolvaraMonoSingleton<FacebookService>.Instance;
+                FacebookService.OnRequestCompleteDelegate onRequestCompleteDelegate;
+                onRequestCompleteDelegate = delegate (bool success) {
+                    if (success)
+                    {
+                        FacebookService service = SolvaraMonoSingleton<FacebookService>.Instance;
+                        FacebookService.OnRequestCompleteDelegate callback = delegate (bool scoreSuccess) {
+                            ScrollableArea.ContentLength = (((float)SolvaraMonoSingleton<FacebookService>.Instance.FbFriendScores.Count) + 0.1f) * SpacingBetwElements + Mathf.Abs(_scrollItemInstanceYOffset);
+                            ScrollableArea.Value = 0f;
+                            RefreshContent(0, true);
+                            _lastPullTimestamp = SolvaraMonoSingleton<GeneralService>.Instance.TryGetServerTime;
+                        };
+                        service.RequestScores(callback);
+                    }
+                    else
+                    {
+                        Debug.Log("Fail to request friends");
+                    }
+                };
+                instance.RequestFacebookAppFriends(onRequestCompleteDelegate);
+            }
+        }
+    }
+
+    public void UpdateData()
+    {
+        ScrollableArea.ContentLength = (((float)SolvaraMonoSingleton<FacebookService>.Instance.FbFriendScores.Count) + 0.1f) * SpacingBetwElements + Mathf.Abs(_scrollItemInstanceYOffset);
+        ScrollableArea.Value = 0f;
+        RefreshContent(0, true);
+        _lastPullTimestamp = SolvaraMonoSingleton<GeneralService>.Instance.TryGetServerTime;
+    }
+
+    private void HandleScrollableAreaOnScroll(tk2dUIScrollableArea obj)
+    {
+        if (base.gameObject.activeInHierarchy)
+        {
+            // The first visible entry is worked out from the scroll position, minus one so a row
+            // above the view is already placed. Negative results are ignored by RefreshContent.
+            int listStartIdx = Mathf.RoundToInt((_contentTransform.localPosition.y + _scrollItemInstanceYOffset) / SpacingBetwElements) - 1;
+            RefreshContent(listStartIdx, false);
+        }
+    }
+
+    private void RefreshContent(int listStartIdx, bool bruteforce = false)
+    {
+        if (((base.gameObject == null) || base.gameObject.activeSelf) && (listStartIdx >= 0))
+        {
+            // When the Facebook row is shown it takes the first slot, so friend rows are shifted
+            // down by the template offset.
+            float num = FacebookScrollItemInstance.gameObject.activeSelf ? _scrollItemInstanceYOffset : 0f;
+            int num2 = 0;
+            while (num2 < _scrollListItemInstances.Length)
+            {
+                int index = listStartIdx + num2;
+                // Entry i always uses slot i % count. Any window of count consecutive entries
+                // therefore maps one-to-one onto the pooled rows.
+                int num4 = index % ScrollListDisplayCount;
+                if (index >= SolvaraMonoSingleton<FacebookService>.Instance.FbFriendScores.Count)
+                {
+                    _scrollListItemInstances[num4].gameObject.SetActive(false);
+                }
+                else
+                {
+                    float y = ((index * -SpacingBetwElements) + num);
+                    // A row is rebuilt only when forced, when it is hidden, or when it is more
+                    // than 1 unit from its target position. This keeps photo requests from firing
+                    // on every scroll event.
+                    if ((bruteforce || (Mathf.Abs((_scrollListItemInstances[num4].transform.localPosition.y - y)) > 1f)) || !_scrollListItemInstances[num4].gameObject.activeSelf)
+                    {
+                        Vector3 localPosition = ScrollItemInstance.transform.localPosition;
+                        localPosition.y = y;
+                        _scrollListItemInstances[num4].transform.localPosition = localPosition;
+                        _scrollListItemInstances[num4].gameObject.SetActive(true);
+                        if (SolvaraMonoSingleton<AIPlayersData>.Instance.IsAIPlayer(SolvaraMonoSingleton<FacebookService>.Instance.FbFriendScores[index].fbid))
+                        {
+                            _scrollListItemInstances[num4].SetName(Utility.NameStringFormatter(SolvaraMonoSingleton<AIPlayersData>.Instance.GetName(SolvaraMonoSingleton<AIPlayersData>.Instance.FacebookIdToIdx(SolvaraMonoSingleton<FacebookService>.Instance.FbFriendScores[index].fbid)), 13, false));
+                            _scrollListItemInstances[num4].SetPhoto(SolvaraMonoSingleton<AIPlayersData>.Instance.GetAIPhoto(SolvaraMonoSingleton<AIPlayersData>.Instance.FacebookIdToIdx(SolvaraMonoSingleton<FacebookService>.Instance.FbFriendScores[index].fbid)));
+                            _scrollListItemInstances[num4].SetRank(index + 1);
+                        }
+                        else if (SolvaraMonoSingleton<FacebookService>.Instance.FbFriendScores[index].fbid.Equals("-1") || SolvaraMonoSingleton<FacebookService>.Instance.FbFriendScores[index].fbid.Equals(SolvaraMonoSingleton<UserDataManager>.Instance.Data.FacebookId))
+                        {
+                            _scrollListItemInstances[num4].SetName(SolvaraMonoSingleton<FacebookService>.Instance.FbFriendScores[index].fbid.Equals("-1") ? "ME" : SolvaraMonoSingleton<UserDataManager>.Instance.Data.FacebookName);
+                            _scrollListItemInstances[num4].SetPhoto(SolvaraMonoSingleton<UserDataManager>.Instance.Data.FacebookId);
+                            _scrollListItemInstances[num4].SetRank(index + 1);
+                        }
+                        else if (SolvaraMonoSingleton<FacebookService>.Instance.FbAppFriends.ContainsKey(SolvaraMonoSingleton<FacebookService>.Instance.FbFriendScores[index].fbid))
+                        {
+                            _scrollListItemInstances[num4].SetPhoto(SolvaraMonoSingleton<FacebookService>.Instance.FbFriendScores[index].fbid);
+                            _scrollListItemInstances[num4].SetRank(index + 1);
+                            _scrollListItemInstances[num4].SetName(Utility.NameStringFormatter(SolvaraMonoSingleton<FacebookService>.Instance.FbAppFriends[SolvaraMonoSingleton<FacebookService>.Instance.FbFriendScores[index].fbid], 0x16, false));
+                        }
+                        else
+                        {
+                            // Entries that are not AI, not the player and not a known app friend
+                            // are removed from the shared score list. The counter is stepped back
+                            // so the entry that shifts into this index is rendered in the same
+                            // slot.
+                            SolvaraMonoSingleton<FacebookService>.Instance.FbFriendScores.RemoveAt(index);
+                            num2--;
+                        }
+                        // After a removal the index may now be past the end of the list, so the
+                        // score is set only when it is still in range.
+                        if (index < SolvaraMonoSingleton<FacebookService>.Instance.FbFriendScores.Count)
+                        {
+                            _scrollListItemInstances[num4].SetDetailString(SolvaraMonoSingleton<FacebookService>.Instance.FbFriendScores[index].score.ToString("n0"));
+                        }
+                    }
+                }
+                num2++;
+            }
+        }
+    }
+
+    private void RefreshWeekEndingTime()
+    {
+        // 0x93a80 is 604,800 seconds (one week) and 0xe10 is 3,600. num is the number of seconds
+        // into the current week as counted by UnixTimeToWeek. The days, hours and minutes here
+        // come from that elapsed time.
+        int num = SolvaraMonoSingleton<GeneralService>.Instance.TryGetServerTime - (Utility.UnixTimeToWeek(SolvaraMonoSingleton<GeneralService>.Instance.TryGetServerTime) * 0x93a80);
+        int dayOfWeek = num / 0x15180;
+        int hourOfDay = (num / 0xe10) - (dayOfWeek * 0x18);
+        int minuteOfHour = ((num / 60) - (hourOfDay * 60)) - (dayOfWeek * 0x5a0);
+        if (dayOfWeek > 0)
+        {
+            WeekEndingInTextMesh.text = "Week ending in " + dayOfWeek + ((dayOfWeek > 1) ? " days & " : " day & ") + hourOfDay + ((hourOfDay > 1) ? " hours" : " hour");
+        }
+        else if (hourOfDay > 0)
+        {
+            WeekEndingInTextMesh.text = "Week ending in " + hourOfDay + ((hourOfDay > 1) ? " hours & " : " hour & ") + minuteOfHour + ((minuteOfHour > 1) ? " mins" : " min");
+        }
+        else
+        {
+            // In the last branch minuteOfHour may be 0, which shows "0 min".
+            WeekEndingInTextMesh.text = "Week ending in " + minuteOfHour + ((minuteOfHour > 1) ? " mins" : " min");
+        }
+        WeekEndingInTextMesh.Commit();
+    }
+
+}

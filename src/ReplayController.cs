@@ -1,0 +1,138 @@
+using UnityEngine;
+using System.Collections;
+using System.Collections.Generic;
+using System.Reflection;
+
+public class ReplayController : SolvaraMonoSingleton<ReplayController>
+{
+	#region variables
+	static Replay _replayToLoad;
+	private ReplayRecorder _recorder;
+	private ReplayPlayer _player;
+	#endregion
+
+	#region properties
+	public static bool IsThereReplayToLoad { get { return _replayToLoad != null; } }
+	public bool _IsThereReplayToLoad { get { return _replayToLoad != null; } }
+	public static Replay ReplayToLoad {
+		get { return _replayToLoad; }
+		set { _replayToLoad = value; } 
+	}
+	#endregion
+}
+
+[Obfuscation (Exclude = true)]
+public class ReplayMoveBase {
+	public float time;
+
+	public ReplayMoveBase() {
+		time = Time.timeSinceLevelLoad;
+	}
+}
+
+[Obfuscation (Exclude = true)]
+public class BacktrackTileReplayMove : ReplayMoveBase {
+	public int iterations;
+
+	public BacktrackTileReplayMove() {}
+	public BacktrackTileReplayMove(int iteration) {
+		iterations = iteration;
+	}
+}
+
+[Obfuscation (Exclude = true)]
+public class ConnectLineReplayMove : ReplayMoveBase {
+	public ConnectLineReplayMove() {}
+}
+
+/// <summary>
+/// Plays a replay back by sending each move to the tileboard input at its recorded time.
+/// </summary>
+public class ReplayPlayer
+{
+	public ReplayMoveBase[] replayMoveArr;
+
+	public ReplayPlayer(string rawJson) {
+		ParseReplayJson(rawJson);
+
+		// Playback starts at once, so replayMoveArr must already be filled here.
+		Job.Make(_AttemptToPlayReplay());
+	}
+
+	void ParseReplayJson(string json) {
+	}
+
+	private IEnumerator _AttemptToPlayReplay() {
+		for(int fa = 0; fa < replayMoveArr.Length; ++fa) {
+			// Waits until the move's recorded time; a time already passed gives a non-positive
+			// wait, which resumes on the next frame.
+			yield return new WaitForSeconds(replayMoveArr[fa].time - Time.timeSinceLevelLoad);
+
+			AddTileReplayMove move = replayMoveArr[fa] as AddTileReplayMove;
+			if(move != null) {
+				SolvaraMonoSingleton<TileboardInputController>.Instance.AddPoint(new PointInt(move.x, move.y));
+				continue;
+			}
+
+			BacktrackTileReplayMove move2 = replayMoveArr[fa] as BacktrackTileReplayMove;
+			if(move2 != null) {
+				SolvaraMonoSingleton<TileboardInputController>.Instance.RemoveLastFewPoints(move2.iterations);
+				continue;
+			}
+
+			ConnectLineReplayMove move3 = replayMoveArr[fa] as ConnectLineReplayMove;
+			if(move3 != null) {
+				SolvaraMonoSingleton<TileboardInputController>.Instance.ConnectTiles();
+				continue;
+			}
+		}
+	}
+}
+
+/// <summary>
+/// Records input events as timed moves while subscribed.
+/// </summary>
+public class ReplayRecorder
+{
+	public List<ReplayMoveBase> replayMoveList = new List<ReplayMoveBase>(256);
+
+	public ReplayRecorder() {
+
+	}
+
+	#region private methods
+	public void StartRecording() {
+		SolvaraMonoSingleton<TileboardInputController>.Instance.OnUserDrawOnTile += OnUserDrawTile;
+		SolvaraMonoSingleton<TileboardInputController>.Instance.OnUserBacktrackTile += OnUserBackTrack;
+		SolvaraMonoSingleton<TileboardInputController>.Instance.OnUserReleaseLine += OnUserRelease;
+
+		// This lambda is never removed by EndRecording, so calling StartRecording again adds
+		// another save handler.
+		SolvaraMonoSingleton<TimeController>.Instance.OnTimeOver += () => {
+			_SaveReplayToStorage();
+		};
+	}
+
+	/// <summary>
+	/// Removes only the three input handlers added in StartRecording.
+	/// </summary>
+	public void EndRecording() {
+		SolvaraMonoSingleton<TileboardInputController>.Instance.OnUserDrawOnTile -= OnUserDrawTile;
+		SolvaraMonoSingleton<TileboardInputController>.Instance.OnUserBacktrackTile -= OnUserBackTrack;
+		SolvaraMonoSingleton<TileboardInputController>.Instance.OnUserReleaseLine -= OnUserRelease;
+	}
+
+	void OnUserDrawTile (PointInt coord) {
+		replayMoveList.Add(new AddTileReplayMove(coord));
+	}
+	void OnUserBackTrack(int numBacktrackIterations) {
+		replayMoveList.Add(new BacktrackTileReplayMove(numBacktrackIterations));
+	}
+	void OnUserRelease() {
+		replayMoveList.Add(new ConnectLineReplayMove());
+	}
+
+	void _SaveReplayToStorage() {
+	}
+	#endregion private methods
+}
