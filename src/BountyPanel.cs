@@ -115,9 +115,9 @@ public class BountyPanel : MonoBehaviour
 			_scrollListItemInstances[i].IconSprite.scale = currBounty.IconSpriteSize;
 
 			_scrollListItemInstances[i].RewardSprite.SetSprite(currBounty.RewardSpriteName);
-			_scrollListItemInstances[i].RewardTextmesh.text = currBounty.RewardAmount.ToString();
+			_scrollListItemInstances[i].RewardTextmesh.text = currBounty.Reward.ToString();
 
-			if(currBounty.IsComplete && currBounty.CompleteAndRewardWasClaimed)
+			if(currBounty.IsComplete && currBounty.IsClaimed)
 			{
 				_scrollListItemInstances[i].ButtonTextmesh.text = "Claimed";
 				_scrollListItemInstances[i].ButtonColourSprite.color = new Color(0.25f, 0.25f, 0.25f);
@@ -134,8 +134,8 @@ public class BountyPanel : MonoBehaviour
 			}
 
 			// The text is capped at the requirement, but the bar value is not and may exceed 1.
-			_scrollListItemInstances[i].ProgressTextmesh.text = Mathf.Min(currBounty.AmountCollected, currBounty.Requirement) + "/" + currBounty.Requirement;
-			_scrollListItemInstances[i].ProgressBar.Value = (float)currBounty.AmountCollected / (float)currBounty.Requirement;
+			_scrollListItemInstances[i].ProgressTextmesh.text = Mathf.Min(currBounty.Progress, currBounty.Goal) + "/" + currBounty.Goal;
+			_scrollListItemInstances[i].ProgressBar.Value = (float)currBounty.Progress / (float)currBounty.Goal;
 
 		}
 	
@@ -178,7 +178,7 @@ public class BountyPanel : MonoBehaviour
 	{
 		Bounty currBounty = SolvaraMonoSingleton<UserDataManager>.Instance.Data.Bounties[index];
 
-		if(currBounty.IsComplete && currBounty.CompleteAndRewardWasClaimed)
+		if(currBounty.IsComplete && currBounty.IsClaimed)
 		{
 			// bounty has been claimed
 			SolvaraMonoSingletonFloatingPanel<DialogFloatingPanel>.Instance.AnimateIn();
@@ -212,7 +212,7 @@ public class BountyPanel : MonoBehaviour
 		else
 		{
 			// skip
-			if(currBounty.LastSkippedTimestamp + 86400 > SolvaraMonoSingleton<GeneralService>.Instance.TryGetServerTime)
+			if(currBounty.TimeSkipped + 86400 > SolvaraMonoSingleton<GeneralService>.Instance.TryGetServerTime)
 			{
 				SolvaraMonoSingletonFloatingPanel<DialogFloatingPanel>.Instance.AnimateIn();
 				SolvaraMonoSingletonFloatingPanel<DialogFloatingPanel>.Instance.UpdatePanel("Bounty", "You can only skip each bounty once a day.", "Ok");

@@ -1,4 +1,3 @@
-using Spell.ApiConsumer;
 using UnityEngine;
 
 /// <summary>

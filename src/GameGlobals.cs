@@ -4,6 +4,11 @@ public static class GameGlobals
 {
 	public static readonly float ScoreThreshold = 7000f;
 	public static readonly int ScoreInterval = 600;
+	// Seconds per free life.
+	public static readonly int TimeBeforeNewLifeIsGenerated = 600;
+	public static readonly int NumDailyBounties = 4;
+	// Units/s^2 of the tile fly-out: a 350-unit rise takes half a second.
+	public static readonly float GRAVITY = 2800f;
 	private static GameGlobalsSO _globals;
 	public static int Build
 	{

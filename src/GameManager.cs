@@ -87,7 +87,7 @@ public class GameManager : SolvaraMonoSingleton<GameManager>
 			{
 				if (ReplayController.IsThereReplayToLoad)
 				{
-					_randomSeed = ReplayController.ReplayToLoad.AAAAAAAAAAAAAAAAAAch;
+					_randomSeed = ReplayController.ReplayToLoad.seed;
 				}
 				else
 				{

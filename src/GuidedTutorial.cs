@@ -215,7 +215,7 @@ public class GuidedTutorial : MonoBehaviour
             PanelLiningJob.Kill();
 
         for (int i = 0; i < PowerUpsController.Instance.PowerUpsActivationPanel.PowerUpBtns.Length; i++)
-            PowerUpsController.Instance.PowerUpsActivationPanel.PowerUpBtns[i].PowerUpBtn.OnClickUIItem -= KillGuidedTutorial;
+            PowerUpsController.Instance.PowerUpsActivationPanel.PowerUpBtns[i].uiItem.OnClickUIItem -= KillGuidedTutorial;
     }
 
     /// <summary>
@@ -230,7 +230,7 @@ public class GuidedTutorial : MonoBehaviour
         TileboardInputController.Instance.Pause(false);
 
         for (int i = 0; i < PowerUpsController.Instance.PowerUpsActivationPanel.PowerUpBtns.Length; i++)
-            PowerUpsController.Instance.PowerUpsActivationPanel.PowerUpBtns[i].PowerUpBtn.OnClickUIItem -= KillSelf;
+            PowerUpsController.Instance.PowerUpsActivationPanel.PowerUpBtns[i].uiItem.OnClickUIItem -= KillSelf;
     }
 
     IEnumerator ShowControllsStep()
@@ -241,7 +241,7 @@ public class GuidedTutorial : MonoBehaviour
         // pending step instead of pausing play.
         for (int i = 0; i < PowerUpsController.Instance.PowerUpsActivationPanel.PowerUpBtns.Length; i++)
         {
-            PowerUpsController.Instance.PowerUpsActivationPanel.PowerUpBtns[i].PowerUpBtn.OnClickUIItem += KillGuidedTutorial;
+            PowerUpsController.Instance.PowerUpsActivationPanel.PowerUpBtns[i].uiItem.OnClickUIItem += KillGuidedTutorial;
         }
 
         yield return new WaitForSeconds(1);
@@ -250,8 +250,8 @@ public class GuidedTutorial : MonoBehaviour
         // first handler is removed so both never fire.
         for (int i = 0; i < PowerUpsController.Instance.PowerUpsActivationPanel.PowerUpBtns.Length; i++)
         {
-            PowerUpsController.Instance.PowerUpsActivationPanel.PowerUpBtns[i].PowerUpBtn.OnClickUIItem -= KillGuidedTutorial;
-            PowerUpsController.Instance.PowerUpsActivationPanel.PowerUpBtns[i].PowerUpBtn.OnClickUIItem += KillSelf;
+            PowerUpsController.Instance.PowerUpsActivationPanel.PowerUpBtns[i].uiItem.OnClickUIItem -= KillGuidedTutorial;
+            PowerUpsController.Instance.PowerUpsActivationPanel.PowerUpBtns[i].uiItem.OnClickUIItem += KillSelf;
         }
 
         gameObject.transform.position = new Vector3(0f, 0, -10);

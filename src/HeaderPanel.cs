@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections;
-using DG.Tweening;
 
 /// <summary>
 /// Header bar: shows level, exp progress, lives and coins and animates them when the saved values

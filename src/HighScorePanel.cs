@@ -1,4 +1,3 @@
-using Spell.ApiConsumer;
 using System.Collections;
 using UnityEngine;
 using VoxelBusters.NativePlugins;

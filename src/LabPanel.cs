@@ -145,6 +145,6 @@ public class LabPanel : SolvaraMonoSingleton<LabPanel>
     {
         if (_curTab == Tabs.Upgrades)
             return 5;
-        return IAPData.PremiumItemCount;
+        return IAPData.MAX_INDEX;
     }
 }

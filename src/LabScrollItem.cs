@@ -105,19 +105,19 @@ public class LabScrollItem : SolvaraMonoBehaviour
         _attachedPowerUp = PowerUpsEnum.Null;
         _attachedPremiumItem = premiumItemData;
         //reset any adjustments from before
-        Icon.SetSprite(premiumItemData.IconSpriteName);
-        if (premiumItemData.IconBgColor == Color.white)
+        Icon.SetSprite(premiumItemData.imageName);
+        if (premiumItemData.color == Color.white)
         {
             IconBg.color = _defaultIconBgColor;
         }
         else
         {
-            IconBg.color = premiumItemData.IconBgColor;
+            IconBg.color = premiumItemData.color;
         }
 
-        if (premiumItemData.IconAmt > 0)
+        if (premiumItemData.quantity > 0)
         {
-            IconAmt.text = premiumItemData.IconAmt.ToString("n0");
+            IconAmt.text = premiumItemData.quantity.ToString("n0");
         }
         else
         {
@@ -129,18 +129,18 @@ public class LabScrollItem : SolvaraMonoBehaviour
         Description.text = premiumItemData.Description;
         Description.Commit();
 
-        if (premiumItemData.IsProduct)
+        if (premiumItemData.isAvailable)
         {
             string price = "GET";
             if (SolvaraMonoSingleton<IAPService>.Instance.IsInitialized())
             {
-                price = SolvaraMonoSingleton<IAPService>.Instance.GetProductPriceString(premiumItemData.ProductId);
+                price = SolvaraMonoSingleton<IAPService>.Instance.GetProductPriceString(premiumItemData.productId);
             }
             SetPriceCost(price, false);
         }
         else
         {
-            SetPriceCost(premiumItemData.CostText != null ? premiumItemData.CostText : string.Empty, false);
+            SetPriceCost(premiumItemData.backgroundColor != null ? premiumItemData.backgroundColor : string.Empty, false);
         }
 
         BuyBtnFill.color = Color.green;
@@ -173,7 +173,7 @@ public class LabScrollItem : SolvaraMonoBehaviour
     {
         if (_attachedPremiumItem != null)
         {
-            if (_attachedPremiumItem.Type == PremiumItemTypeEnum.Exp)
+            if (_attachedPremiumItem.type == PremiumItemTypeEnum.Exp)
             {
                 SolvaraMonoSingleton<UserDataManager>.Instance.Data.Exp += 1000000;
                 SolvaraMonoSingleton<UserDataManager>.Instance.Data.NewLabUpgrades[LabUpgradesEnum.InspirationLvlUpgrade] = 10;
@@ -183,13 +183,13 @@ public class LabScrollItem : SolvaraMonoBehaviour
                 SolvaraMonoSingleton<UserDataManager>.Instance.Data.NewLabUpgrades[LabUpgradesEnum.VisionLvlUpgrade] = 10;
                 SolvaraMonoSingleton<UserDataManager>.Instance.Data.SetStoredPowerUpCount(PowerUpsEnum.Vision, 5);
             }
-            else if (_attachedPremiumItem.Type == PremiumItemTypeEnum.Restore)
+            else if (_attachedPremiumItem.type == PremiumItemTypeEnum.Restore)
             {
                 SolvaraMonoSingleton<IAPService>.Instance.RestorePurchases();
             }
-            else if (_attachedPremiumItem.IsProduct)
+            else if (_attachedPremiumItem.isAvailable)
             {
-                SolvaraMonoSingleton<IAPService>.Instance.BuyProduct(_attachedPremiumItem.ProductId);
+                SolvaraMonoSingleton<IAPService>.Instance.BuyProduct(_attachedPremiumItem.productId);
             }
         }
         else if (_attachedPowerUp != PowerUpsEnum.Null)

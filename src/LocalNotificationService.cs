@@ -41,7 +41,7 @@ public class LocalNotificationService : SolvaraMonoSingleton<LocalNotificationSe
             return;
         }
         int livesGap = 5 - SolvaraMonoSingleton<UserDataManager>.Instance.Data.Lives;
-        int secondsToFutureDate = livesGap * GameGlobals.LIFE_GAIN_INTEVAL;
+        int secondsToFutureDate = livesGap * GameGlobals.TimeBeforeNewLifeIsGenerated;
         DateTime nxtDateTime = DateTime.Now.AddSeconds(secondsToFutureDate);
         
         // Specify repeat interval        

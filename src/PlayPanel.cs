@@ -132,7 +132,7 @@ public class PlayPanel : MonoBehaviour {
 				// Seconds left until the next free life: the interval minus the time since the
 				// last life was gained. For example, 125 gives "2:05", because "0#" pads the
 				// seconds to two digits.
-				int num = GameGlobals.AAAAAAAAAAAAAAAcp - (SolvaraMonoSingleton<GeneralService>.Instance.TryGetServerTime - SolvaraMonoSingleton<UserDataManager>.Instance.Data.LastTimeLifeWasGained);
+				int num = GameGlobals.TimeBeforeNewLifeIsGenerated - (SolvaraMonoSingleton<GeneralService>.Instance.TryGetServerTime - SolvaraMonoSingleton<UserDataManager>.Instance.Data.LastTimeLifeWasGained);
 				if (nextLifeText.gameObject.activeInHierarchy) {
 					int num7 = num / 60;
 					int num8 = num - num7 * 60;

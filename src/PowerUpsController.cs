@@ -101,7 +101,7 @@ public class PowerUpsController : SolvaraMonoSingleton<PowerUpsController>
 		// Register to listen for OnClick Handlers
 		for (int i = 0; i < PowerUpsActivationPanel.PowerUpBtns.Length; ++i)
 		{
-			PowerUpsActivationPanel.PowerUpBtns [i].BtnUIItem.OnClickUIItem += HandleOnClickUIItem;
+			PowerUpsActivationPanel.PowerUpBtns [i].uiItem.OnClickUIItem += HandleOnClickUIItem;
 		}
 	}
 
@@ -111,7 +111,7 @@ public class PowerUpsController : SolvaraMonoSingleton<PowerUpsController>
 		int powerUpBtnIndex = -1;
 		for (int i = 0; i < PowerUpsActivationPanel.PowerUpBtns.Length; ++i)
 		{
-			if (PowerUpsActivationPanel.PowerUpBtns [i].BtnUIItem == obj)
+			if (PowerUpsActivationPanel.PowerUpBtns [i].uiItem == obj)
 			{
 				powerUpBtnIndex = i;
 				break;
@@ -140,8 +140,8 @@ public class PowerUpsController : SolvaraMonoSingleton<PowerUpsController>
 	// make powerUps uninteractable until it has ended
 	IEnumerator DeactivateTillPowerUpIsCompleted(int index)
 	{
-		tk2dSprite powerUpSprite = PowerUpsActivationPanel.PowerUpBtns [index].BtnSprite;
-		tk2dUIItem powerUpUIItem = PowerUpsActivationPanel.PowerUpBtns [index].BtnUIItem;
+		tk2dSprite powerUpSprite = PowerUpsActivationPanel.PowerUpBtns [index].powerUpIconSprite;
+		tk2dUIItem powerUpUIItem = PowerUpsActivationPanel.PowerUpBtns [index].uiItem;
 		// make it turn gray when deactivated
 		powerUpSprite.color = Color.gray;
 		// remove onClickUIItem

@@ -8,6 +8,7 @@ public class Replay
 {
     public int gameMode;
     public int score;
+    public int seed;
 
     public List<ReplayMoveBase> replayMoveList;
 }

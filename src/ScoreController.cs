@@ -242,7 +242,7 @@ public class ScoreController : SolvaraMonoSingleton<ScoreController>
 		// The spawn point is cached the first time; a computed position of exactly zero would be
 		// recomputed every call.
 		if(spawnPos == Vector3.zero) {
-			spawnPos = ScorePanel.ScoreText.transform.position + new Vector3(120, -50, -1);
+			spawnPos = ScorePanel.labelCurrent.transform.position + new Vector3(120, -50, -1);
 		}
 
 		GameObject scoreAdditionGO = ObjectPoolManager.InstantiateGO(ScoreAdditionTextMeshPrefab, 

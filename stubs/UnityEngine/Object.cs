@@ -1,0 +1,88 @@
+// Stand-in for the engine's Object (UnityEngine): fake null after Destroy, Instantiate, finds.
+using System;
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+    public class Object
+    {
+        static int nextId = 1;
+        internal readonly int instanceId = nextId++;
+        internal string objName = "";
+        internal bool destroyed;
+
+        public Object() { }
+
+        public string name
+        {
+            get
+            {
+                Component c = this as Component;
+                if (c != null && c.go != null) return c.go.objName;
+                return objName;
+            }
+            set
+            {
+                Component c = this as Component;
+                if (c != null && c.go != null) c.go.objName = value;
+                else objName = value;
+            }
+        }
+
+        public int GetInstanceID() { return instanceId; }
+
+        public override string ToString() { return name + " (" + GetType().FullName + ")"; }
+        public override bool Equals(object other)
+        {
+            if (other != null && !(other is Object)) return false;
+            return this == (Object)other;
+        }
+        public override int GetHashCode() { return instanceId; }
+
+        static bool IsNull(Object o) { return ((object)o) == null || o.destroyed; }
+
+        public static bool operator ==(Object x, Object y)
+        {
+            bool xn = IsNull(x), yn = IsNull(y);
+            if (xn || yn) return xn && yn;
+            return ReferenceEquals(x, y);
+        }
+        public static bool operator !=(Object x, Object y) { return !(x == y); }
+        public static implicit operator bool(Object o) { return !IsNull(o); }
+
+        // ---- destruction
+        public static void Destroy(Object obj) { Destroy(obj, 0f); }
+        public static void Destroy(Object obj, float t) { Engine.QueueDestroy(obj, t); }
+        public static void DestroyImmediate(Object obj) { Engine.DestroyNow(obj); }
+        public static void DestroyImmediate(Object obj, bool allowDestroyingAssets) { Engine.DestroyNow(obj); }
+        public static void DontDestroyOnLoad(Object target) { Engine.DontDestroyOnLoad(target); }
+
+        // ---- instantiation
+        public static T Instantiate<T>(T original) where T : Object { return (T)Cloner.Clone(original, null, false, Vector3.zero, Quaternion.identity); }
+        public static T Instantiate<T>(T original, Transform parent) where T : Object { return (T)Cloner.Clone(original, parent, false, Vector3.zero, Quaternion.identity); }
+        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object { return (T)Cloner.Clone(original, null, true, position, rotation); }
+        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object { return (T)Cloner.Clone(original, parent, true, position, rotation); }
+        public static Object Instantiate(Object original) { return Cloner.Clone(original, null, false, Vector3.zero, Quaternion.identity); }
+        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) { return Cloner.Clone(original, null, true, position, rotation); }
+
+        // ---- finding (active, non-asset objects only)
+        public static T FindObjectOfType<T>() where T : Object { return (T)FindObjectOfType(typeof(T), false); }
+        public static T FindObjectOfType<T>(bool includeInactive) where T : Object { return (T)FindObjectOfType(typeof(T), includeInactive); }
+        public static Object FindObjectOfType(Type type) { return FindObjectOfType(type, false); }
+        public static Object FindObjectOfType(Type type, bool includeInactive)
+        {
+            foreach (Object o in Engine.FindLive(type, includeInactive)) return o;
+            return null;
+        }
+        public static T[] FindObjectsOfType<T>() where T : Object { return (T[])FindObjectsOfType(typeof(T), false); }
+        public static T[] FindObjectsOfType<T>(bool includeInactive) where T : Object { return (T[])FindObjectsOfType(typeof(T), includeInactive); }
+        public static Object[] FindObjectsOfType(Type type) { return FindObjectsOfType(type, false); }
+        public static Object[] FindObjectsOfType(Type type, bool includeInactive)
+        {
+            List<Object> found = Engine.FindLive(type, includeInactive);
+            Array arr = Array.CreateInstance(type, found.Count);
+            for (int i = 0; i < found.Count; i++) arr.SetValue(found[i], i);
+            return (Object[])arr;
+        }
+    }
+}

@@ -1,0 +1,43 @@
+// Stand-in for the game's tk2d UI audio manager (Play with pitch and Stop are the game's additions): no sound
+// device; it records what was played so a caller can read it back.
+using UnityEngine;
+
+public class tk2dUIAudioManager : MonoBehaviour
+{
+    static tk2dUIAudioManager instance;
+
+    // The scene's audio manager; one is made when there is none.
+    public static tk2dUIAudioManager Instance
+    {
+        get
+        {
+            if (instance == null)
+                instance = FindObjectOfType<tk2dUIAudioManager>();
+            if (instance == null)
+                instance = new GameObject("tk2dUIAudioManager").AddComponent<tk2dUIAudioManager>();
+            return instance;
+        }
+    }
+
+    // Host-facing: the last clip played, its pitch, and whether it still sounds (until Stop).
+    public AudioClip LastClip { get; private set; }
+    public float LastPitch { get; private set; }
+    public bool IsPlaying { get; private set; }
+
+    public void Play(AudioClip clip)
+    {
+        Play(clip, 1f);
+    }
+
+    public void Play(AudioClip clip, float pitch)
+    {
+        LastClip = clip;
+        LastPitch = pitch;
+        IsPlaying = clip != null;
+    }
+
+    public void Stop()
+    {
+        IsPlaying = false;
+    }
+}
