@@ -1,6 +1,7 @@
 // Stand-in for the engine's Application (UnityEngine): data and save folders, platform facts, Quit.
 using System;
 using System.IO;
+using System.Runtime.CompilerServices;
 
 namespace UnityEngine
 {
@@ -10,18 +11,25 @@ namespace UnityEngine
 
     public static class Application
     {
-        // The folder that holds Game.sln, found from the current directory, then from the program's folder.
+        // The folder that holds Game.sln, found from the current directory, then from the program's folder,
+        // then (for builds whose output lies outside the repo) from where this file was compiled.
         static string Root()
         {
-            string found = FindUp(Directory.GetCurrentDirectory()) ?? FindUp(AppContext.BaseDirectory);
+            string found = FindUp(Directory.GetCurrentDirectory()) ?? FindUp(AppContext.BaseDirectory) ?? FindUp(SourceDir());
             if (found != null) return found;
             string data = Environment.GetEnvironmentVariable("GAME_DATA_DIR");
             if (!string.IsNullOrEmpty(data)) return Path.GetDirectoryName(Path.GetFullPath(data).TrimEnd('/', '\\'));
             return Directory.GetCurrentDirectory();
         }
 
+        static string SourceDir([CallerFilePath] string file = "")
+        {
+            return string.IsNullOrEmpty(file) ? null : Path.GetDirectoryName(file);
+        }
+
         static string FindUp(string dir)
         {
+            if (string.IsNullOrEmpty(dir) || !Directory.Exists(dir)) return null;
             for (DirectoryInfo d = new DirectoryInfo(dir); d != null; d = d.Parent)
                 if (File.Exists(Path.Combine(d.FullName, "Game.sln"))) return d.FullName;
             return null;

@@ -138,7 +138,7 @@ namespace UnityEngine
         {
             foreach (Coroutine c in all)
             {
-                if (c.owner != owner) continue;
+                if (!ReferenceEquals(c.owner, owner)) continue;
                 if ((co != null && c == co) || (routine != null && c.routine == routine)
                     || (methodName != null && c.methodName == methodName))
                     c.done = true;

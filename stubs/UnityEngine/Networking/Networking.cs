@@ -78,6 +78,7 @@ namespace UnityEngine.Networking
         public byte[] ToArray() { w.Flush(); return stream.ToArray(); }
     }
 
+    [RequireComponent(typeof(NetworkIdentity))]
     public class NetworkBehaviour : MonoBehaviour
     {
         public delegate void CmdDelegate(NetworkBehaviour obj, NetworkReader reader);

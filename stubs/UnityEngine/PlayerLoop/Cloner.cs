@@ -51,10 +51,11 @@ namespace UnityEngine
             foreach (Component c in src.components)
             {
                 if (c is Transform || c.destroyed) continue;
+                GameObject prev = Engine.constructing;
                 Engine.constructing = g;
                 Component copy;
                 try { copy = (Component)Activator.CreateInstance(c.GetType(), true); }
-                finally { Engine.constructing = null; }
+                finally { Engine.constructing = prev; }
                 copy.go = g;
                 g.components.Add(copy);
                 if (copy is MonoBehaviour) Engine.behaviours.Add((MonoBehaviour)copy);

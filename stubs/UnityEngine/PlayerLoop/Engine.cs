@@ -282,6 +282,8 @@ namespace UnityEngine
             }
         }
 
+        internal static void Forget(GameObject g) { MarkDestroyed(g); }
+
         static void MarkDestroyed(GameObject g)
         {
             foreach (Transform child in g.tf.children.ToArray()) MarkDestroyed(child.go);

@@ -19,6 +19,7 @@ namespace UnityEngine
                     if (!g.destroyed) Engine.DestroyNow(g);
                 Engine.Compact();
             }
+            foreach (GameObject g in Engine.objects) Engine.Forget(g);   // made during the last pass: gone without callbacks
             foreach (Object o in Engine.resources.Values) o.destroyed = true;
             Engine.objects.Clear();
             Engine.behaviours.Clear();

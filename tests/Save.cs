@@ -1,0 +1,26 @@
+// Test helper: each test runs the engine on a save folder of its own (an empty folder is a new player).
+using System;
+using System.IO;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+public sealed class Save : IDisposable
+{
+    public readonly string Dir = Directory.CreateTempSubdirectory("save-").FullName;
+
+    public Save()
+    {
+        Environment.SetEnvironmentVariable("GAME_SAVE_DIR", Dir);
+    }
+
+    public string File(string name)
+    {
+        return Path.Combine(Dir, name);
+    }
+
+    public void Dispose()
+    {
+        Directory.Delete(Dir, true);
+    }
+}
