@@ -58,7 +58,7 @@ public static class GameScene
     static void CreatePowerUps()
     {
         PowerUpsController controller = Ui.Begin<PowerUpsController>("PowerUpsController", null);
-        var panel = Ui.Begin<UIPowerUpsActivationBtnsPanel>("PowerUpsActivationPanel", controller.transform, 0f, -850f);
+        var panel = Ui.Begin<UIPowerUpsActivationBtnsPanel>("PowerUpsActivationPanel", controller.transform, 0f, -860f);
         panel.TapToActivateTextMesh = Text(panel.transform, "TapToActivate", "Tap to activate!", 0f, 80f);
         panel.TapToActivateTextMesh.gameObject.SetActive(false);
 

@@ -131,6 +131,9 @@ public static class Host
             if (go != null && go.transform.parent == null)
                 Object.Destroy(go);
         EngineHost.Step();
+        // The process would end here: what the game left open (its SQLite connections) is released.
+        GC.Collect();
+        GC.WaitForPendingFinalizers();
     }
 
     /// <summary>Runs one component in an empty scene until its Start coroutine has ended; 1 when it threw.</summary>

@@ -5,6 +5,7 @@ using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
+/// <summary>The folder is left in the temp folder: the game's threads and the dictionary may still hold files in it.</summary>
 public sealed class Save : IDisposable
 {
     public readonly string Dir = Directory.CreateTempSubdirectory("save-").FullName;
@@ -21,6 +22,6 @@ public sealed class Save : IDisposable
 
     public void Dispose()
     {
-        Directory.Delete(Dir, true);
+        Environment.SetEnvironmentVariable("GAME_SAVE_DIR", null);
     }
 }

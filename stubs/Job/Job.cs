@@ -8,7 +8,7 @@ public class Job
     private bool _paused;
     private bool _completed;
 
-    // The flag is a decompiler's spelling of an optional argument: every caller expects the job
+    // The flag is a decompiler writing out an optional argument: every caller expects the job
     // to run at once, so it starts whatever the flag says.
     public Job(IEnumerator coroutine, bool shouldStart = true)
     {

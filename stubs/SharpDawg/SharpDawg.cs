@@ -12,7 +12,7 @@ namespace DotNetPerls
         private const string FilteredName = "filtered";
 
         // Node 0 is the root. Each node has a letter, its first child, its next sibling (-1 for
-        // none) and whether the letters from the root to it spell a word.
+        // none) and whether the letters from the root to it form a word.
         private readonly List<char> _letter;
         private readonly List<int> _firstChild;
         private readonly List<int> _nextSibling;
@@ -63,7 +63,7 @@ namespace DotNetPerls
         }
 
         // Follows letter c from prevNode (0 = root). curNode is the node reached, or -1 when no
-        // word goes on with c. Returns whether the letters up to that node spell a word.
+        // word goes on with c. Returns whether the letters up to that node form a word.
         public bool CheckIfWordAndGetCurCharNode(char c, int prevNode, out int curNode)
         {
             curNode = -1;
