@@ -124,7 +124,12 @@ public static class Board
     {
         GameObject go = Go("ToastController", null, false);
         var toasts = go.AddComponent<ToastController>();
-        toasts.ToastPrefab = Prefab("Toast", typeof(tk2dSprite));
+        GameObject toast = Prefab("Toast", typeof(tk2dSprite));
+        var caption = toast.AddComponent<SpriteCaption>();
+        caption.Sprite = toast.GetComponent<tk2dSprite>();
+        caption.Prefix = "toast";
+        caption.Caption = Text(toast.transform, "Toast", "");
+        toasts.ToastPrefab = toast;
         toasts.SpelliciousAudio = GameResources.Clip("spellicious");
         toasts.SpelltasticAudio = GameResources.Clip("spelltastic");
         toasts.SpellerificAudio = GameResources.Clip("spellerific");
@@ -174,6 +179,17 @@ public static class Ui
         if (spriteName != null)
             sprite.SetSprite(spriteName);
         return sprite;
+    }
+
+    /// <summary>A progress bar with a caption giving its fill (see ProgressCaption).</summary>
+    public static tk2dUIProgressBar Progress(Transform parent, string name, string captionName, float x, float y)
+    {
+        tk2dUIProgressBar bar = Child<tk2dUIProgressBar>(parent, name);
+        bar.transform.localPosition = new Vector3(x, y, 0f);
+        var caption = bar.gameObject.AddComponent<ProgressCaption>();
+        caption.Bar = bar;
+        caption.Caption = Text(bar.transform, captionName, "");
+        return bar;
     }
 
     /// <summary>A toggle button that a tap flips (see ToggleOnTap).</summary>
@@ -257,6 +273,38 @@ public class TapName : MonoBehaviour
             if (PowerUpsData.GetIconSpriteName(p) == spriteName)
                 return p.ToString();
         return null;
+    }
+}
+
+/// <summary>
+/// Host-side only: a text beside a sprite that the game shows as a picture (the toasts), saying
+/// which picture it is (its sprite name without <see cref="Prefix"/>), so that `show` prints it.
+/// </summary>
+public class SpriteCaption : MonoBehaviour
+{
+    public tk2dBaseSprite Sprite;
+    public tk2dTextMesh Caption;
+    public string Prefix = "";
+
+    void LateUpdate()
+    {
+        string name = Sprite.CurrentSprite.name;
+        Caption.text = name.StartsWith(Prefix) ? name.Substring(Prefix.Length) : name;
+    }
+}
+
+/// <summary>
+/// Host-side only: a text under a progress bar showing its fill as a percentage, so that `show`
+/// prints it.
+/// </summary>
+public class ProgressCaption : MonoBehaviour
+{
+    public tk2dUIProgressBar Bar;
+    public tk2dTextMesh Caption;
+
+    void LateUpdate()
+    {
+        Caption.text = Mathf.RoundToInt(Bar.Value * 100f) + "%";
     }
 }
 

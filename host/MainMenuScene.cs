@@ -56,8 +56,7 @@ public static class MainMenuScene
         HeaderPanel header = Ui.Begin<HeaderPanel>("HeaderPanel", null, 0f, 860f);
         Transform t = header.transform;
         header.PlayerLevelTextMesh = Text(t, "Level", "", -440f, 0f);
-        header.PlayerlevelProgressBar = Child<tk2dUIProgressBar>(t, "ExpBar");
-        header.PlayerlevelProgressBar.transform.localPosition = new Vector3(-320f, 0f, 0f);
+        header.PlayerlevelProgressBar = Ui.Progress(t, "ExpBar", "Exp", -320f, 0f);
         header.PlayerLivesTextMesh = Text(t, "Lives", "", -140f, 0f);
         header.AddLivesBtn = Ui.Button(t, "AddLivesBtn", -50f, 0f);
         header.PlayerCoinsTextMesh = Text(t, "Coins", "", 150f, 0f);
@@ -129,7 +128,7 @@ public static class MainMenuScene
         Ui.Collider(dict.Bookmark, new Vector3(60f, 1300f, 1f));
 
         Transform content;
-        dict.ScrollableArea = Ui.Scroll(t, "DictionaryScrollableArea", 0f, 600f, 800f, out content);
+        dict.ScrollableArea = Ui.Scroll(t, "DictionaryScrollableArea", 0f, 600f, (dict.ScrollListDisplayCount - 1) * dict.SpacingBetwElements, out content);
         DictionaryScrollItem row = Ui.Begin<DictionaryScrollItem>("DictionaryScrollItem", content);
         row.Word = Text(row.transform, "Word", "", -100f, 0f);
         row.NewTag = Text(row.transform, "NewTag", "new", 200f, 0f).gameObject;
@@ -148,7 +147,7 @@ public static class MainMenuScene
         bounty.ClosePanelBtn = Ui.Button(t, "ClosePanelBtn", 400f, 720f);
 
         Transform content;
-        bounty.ScrollableArea = Ui.Scroll(t, "BountyScrollableArea", 0f, 580f, 1200f, out content);
+        bounty.ScrollableArea = Ui.Scroll(t, "BountyScrollableArea", 0f, 580f, 1000f, out content);
         BountyPlatformLoginScrollItem login = Ui.Begin<BountyPlatformLoginScrollItem>("BountyPlatformLoginScrollItem", content);
         login.PlatformLogo = Ui.Sprite(login.transform, "PlatformLogo", null, -380f, 0f);
         login.ClaimBtn = Ui.Button(login.transform, "BountyLoginClaimBtn", 250f, 0f);
@@ -182,7 +181,7 @@ public static class MainMenuScene
         scores.GameCenterBtnSprite = Ui.Sprite(scores.GameCenterHighScoreBtn.transform, "GameCenterBtnSprite", null);
 
         Transform content;
-        scores.ScrollableArea = Ui.Scroll(t, "HighScoreScrollableArea", 0f, 580f, 1200f, out content);
+        scores.ScrollableArea = Ui.Scroll(t, "HighScoreScrollableArea", 0f, 580f, (scores.ScrollListDisplayCount - 1) * scores.SpacingBetwElements, out content);
         FacebookScrollItem invite = Ui.Begin<FacebookScrollItem>("FacebookScrollItem", content);
         Transform i = invite.transform;
         invite.TitleTextMesh = Text(i, "FacebookTitle", "", -150f, 30f);
@@ -209,7 +208,7 @@ public static class MainMenuScene
         Ui.Sprite(lab.GoodStuffTabBtn.transform, "GoodStuffTab", null);
 
         Transform content;
-        lab.ScrollableArea = Ui.Scroll(t, "LabScrollableArea", 0f, 520f, lab.ScrollListDisplayCount * lab.SpacingBetwElements, out content);
+        lab.ScrollableArea = Ui.Scroll(t, "LabScrollableArea", 0f, 520f, (lab.ScrollListDisplayCount - 1) * lab.SpacingBetwElements, out content);
         LabScrollItem row = Ui.Begin<LabScrollItem>("LabScrollItem", content);
         Transform r = row.transform;
         row.IconBg = Ui.Sprite(r, "IconBg", null, -420f, 20f);
@@ -224,8 +223,8 @@ public static class MainMenuScene
         row.CurrencySprite = Ui.Sprite(row.BuyBtn.transform, "Currency", "currency");
         row.MoreInfoBtn = Ui.Button(r, "MoreInfoBtn", -420f, -100f);
         row.LabUpgradeParticleEffectPrefab = Prefab("LabUpgradeEffect", typeof(ParticleSystem));
-        Ui.NameAfter(row.BuyBtn, row.Title, "Buy");
-        Ui.NameAfter(row.MoreInfoBtn, row.Title, "Info");
+        Ui.NameAfter(row.BuyBtn, row.Title, "Buy ");
+        Ui.NameAfter(row.MoreInfoBtn, row.Title, "Info ");
         lab.ScrollItemInstance = Ui.Done(row);
         return Ui.Done(lab, false).gameObject;
     }
@@ -254,7 +253,7 @@ public static class MainMenuScene
         over.containerBg.dimensions = new Vector2(900f, over.numberOfLinesInOnePage * 80f);
         over.lineDistance = 80f;
         Transform content;
-        over.itemScrollbarController = Ui.Scroll(over.scrollList, "WordsFoundScrollableArea", 0f, 380f, over.numberOfLinesInOnePage * over.lineDistance, out content);
+        over.itemScrollbarController = Ui.Scroll(over.scrollList, "WordsFoundScrollableArea", 0f, 380f, (over.numberOfLinesInOnePage - 1) * over.lineDistance, out content);
         over.itemOverlay = Ui.Button(t, "itemOverlay", 0f, 420f);
 
         WordsFoundScrollItem row = Ui.Begin<WordsFoundScrollItem>("WordsFoundScrollItem", content);
@@ -357,7 +356,7 @@ public static class MainMenuScene
 
         tk2dUIQuickScrollableArea quick = Ui.Begin<tk2dUIQuickScrollableArea>("QuickScroller", t);
         Transform content;
-        quick.ScrollableArea = Ui.Scroll(quick.transform, "WeeklyScrollableArea", 0f, 220f, 600f, out content);
+        quick.ScrollableArea = Ui.Scroll(quick.transform, "WeeklyScrollableArea", 0f, 220f, 480f, out content);
         quick.SpacingBetwElements = 120f;
         quick.ScrollListDisplayCount = 5;
         quick.ScrollItemTemplate = FriendRow(content, "WeeklyFriendScrollItem", 0f);

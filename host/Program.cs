@@ -139,6 +139,7 @@ public static class Host
     /// <summary>Runs one component in an empty scene until its Start coroutine has ended; 1 when it threw.</summary>
     public static int Run(string typeName, TextWriter output)
     {
+        if (Demos.Has(typeName)) return Demos.Run(typeName, output); // a scene built with what its fields need
         Type type = FindComponentType(typeName);
         if (type == null)
         {

@@ -222,7 +222,7 @@ public class TileBoardController : SolvaraMonoSingleton<TileBoardController>
 
             if(ClearTileEffectPrefabs.Length > multiplier && ClearTileEffectPrefabs[multiplier] != null)
             {
-                ObjectPoolManager.Instantiate(ClearTileEffectPrefabs[multiplier], TileBoardInstance.TileToWorldPoint(tileCoordinateCach, Vector3.back * 10), Quaternion.identity);
+                ObjectPoolManager.InstantiateGO(ClearTileEffectPrefabs[multiplier], TileBoardInstance.TileToWorldPoint(tileCoordinateCach, Vector3.back * 10), Quaternion.identity);
             }
 
             tile.ClearTile(epicenter);

@@ -43,7 +43,7 @@ public class WikitionaryMeaningGrabberSQLiteThreaded : MonoBehaviour
 			bufferCounter++;
 			string buf = stream.ReadLine();
 			if(buf != null)
-				sourceList.Add(buf);
+				sourceList.Add(buf.ToUpper());
 
 			if((bufferCounter % 1000) == 0)
 			{
@@ -57,6 +57,8 @@ public class WikitionaryMeaningGrabberSQLiteThreaded : MonoBehaviour
 
 		wordLibrary = new SQLiteConnection(Application.dataPath + "/WordLibrary/Packed/WordLibrary.sqlite",true);
 		wordLibraryDiscarded = new SQLiteConnection(Application.dataPath + "/WordLibrary/Packed/wordLibraryDiscarded.dat",true);
+		wordLibrary.CreateTable<Word>();
+		wordLibraryDiscarded.CreateTable<Word>();
 		StreamReader wikitionaryStream = File.OpenText(Application.dataPath + "/WordLibrary/Raw/enwiktionaryPages.xml");
 		XmlReader xmlReader = new XmlTextReader(wikitionaryStream);
 		Debug.Log("stream reader open");

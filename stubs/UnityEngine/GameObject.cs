@@ -18,9 +18,10 @@ namespace UnityEngine
         public GameObject(string name, params Type[] components)
         {
             objName = name;
+            GameObject prev = Engine.constructing;
             Engine.constructing = this;
             tf = new Transform();
-            Engine.constructing = null;
+            Engine.constructing = prev;
             tf.go = this;
             this.components.Add(tf);
             Engine.Register(this);

@@ -45,10 +45,10 @@ namespace UnityEngine
                 }
                 else
                 {
-                    float m01 = 2f * (x * y - w * z), m00 = 1f - 2f * (y * y + z * z);
-                    ey = (float)Math.Atan2(-2f * (x * z - w * y), m00);
+                    // gimbal lock: x is +-90, so put the whole turn about the vertical axis into y
+                    float m20 = 2f * (x * z - w * y), m00 = 1f - 2f * (y * y + z * z);
+                    ey = (float)Math.Atan2(-m20, m00);
                     ez = 0f;
-                    if (m01 == 0f && m00 == 0f) ey = 0f;
                 }
                 return new Vector3(Wrap(ex * Mathf.Rad2Deg), Wrap(ey * Mathf.Rad2Deg), Wrap(ez * Mathf.Rad2Deg));
             }
