@@ -1,6 +1,8 @@
 // The pieces both round scenes (TutorialScene, GameScene) use: the tile prefab and its effects, the
 // board with its controller, input and arrows, the score controller with its panels, and the toasts.
-// Also the small helpers the scene builders share (Ui) and TapName, which names cloned buttons.
+// Also the small helpers the scene builders share (Ui) and the host-side components that make cloned
+// buttons, picture-only toasts, progress bars and toggles usable from the commands (TapName,
+// SpriteCaption, ProgressCaption, ToggleOnTap).
 using UnityEngine;
 using static Build;
 

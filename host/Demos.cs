@@ -186,7 +186,8 @@ public static class Demos
         o.WriteLine("after 60 s: " + Running(demo));
     }
 
-    // Awake calls the command; then the command reaches the receiving side's handler as a message would.
+    // Awake calls the command (the stand-in logs what it sends); then the handler the class registers for
+    // the command receives it, as a server does.
     static void NetworkDemo(TextWriter o)
     {
         bool[,] roles = { { false, false }, { true, false }, { false, true }, { true, true } };
@@ -195,13 +196,11 @@ public static class Demos
             Fresh();
             NetworkClient.active = roles[i, 0];
             NetworkServer.active = roles[i, 1];
-            o.WriteLine("client " + NetworkClient.active + ", server " + NetworkServer.active + ":");
-            int sent = NetworkBehaviour.sentCommands.Count;
+            o.WriteLine("client " + NetworkClient.active + ", server " + NetworkServer.active + ": Awake");
             var demo = Add<DemoNetworkBehaviour>();
-            o.WriteLine("  commands sent: " + (NetworkBehaviour.sentCommands.Count - sent));
-            o.WriteLine("  the command received:");
-            foreach (NetworkBehaviour.CmdDelegate handler in NetworkBehaviour.commands.Values)
-                handler(demo, new NetworkReader());
+            o.WriteLine("  InvokeCmdNetworkMethod");
+            typeof(DemoNetworkBehaviour).GetMethod("InvokeCmdNetworkMethod", BindingFlags.Static | BindingFlags.NonPublic)
+                .Invoke(null, new object[] { demo, new NetworkReader() });
         }
     }
 
@@ -237,12 +236,14 @@ public static class Demos
             start[i] = spin.flares[i].localEulerAngles.z;
             o.WriteLine(spin.flares[i].name + " starts at " + F(start[i]));
         }
+        float total = 0f;
         foreach (float seconds in new[] { 2f, 2f, 4f, 4f })
         {
             EngineHost.Run(seconds);
-            string line = "after " + F(Time.time) + " s turned by";
+            total += seconds;
+            string line = total + " s later, turned by";
             for (int i = 0; i < 3; i++)
-                line += " " + F(Mathf.Repeat(spin.flares[i].localEulerAngles.z - start[i], 360f));
+                line += " " + Math.Round(spin.flares[i].localEulerAngles.z - start[i] + 360f) % 360;
             o.WriteLine(line);
         }
     }
@@ -344,18 +345,9 @@ public static class Demos
         return "IsShowing " + panel.IsShowing + ", position " + V(panel.transform.localPosition);
     }
 
-    /// <summary>The coroutines of that behaviour still running.</summary>
     static string Running(MonoBehaviour b)
     {
-        int running = 0, byName = 0;
-        foreach (Coroutine c in UnityEngine.Coroutines.all)
-            if (c.owner == b && !c.done)
-            {
-                running++;
-                if (c.methodName != null)
-                    byName++;
-            }
-        return running + " coroutines running, " + byName + " of them started by name";
+        return EngineHost.RunningCoroutines(b) + " coroutines running";
     }
 
     static string V(Vector3 v)

@@ -21,7 +21,7 @@ public static class Host
     /// <summary>Frames the finger rests on each cell of a drag.</summary>
     const int FramesPerCell = 3;
 
-    const string Help = "commands: show | tap <name> | drag x,y x,y ... | key <KeyCode> | type <name> <text> | scroll <name> <value> | wait <seconds> | quit";
+    const string Help = "commands: show | tap <name> | drag x,y x,y ... | key <KeyCode> | type <name> <text> | scroll <name> <value> | wait <seconds> | replay | quit";
 
     public static int Main(string[] args)
     {
@@ -101,6 +101,17 @@ public static class Host
                     break;
                 case "scroll":
                     Scroll(rest, output);
+                    break;
+                case "replay":
+                    // The last round played (ReplayRecorder saves it) is played back in a new GameScene.
+                    string saved = PreviewLabs.PlayerPrefs.GetString(GameGlobals.SaveGameKey);
+                    if (saved == null)
+                        output.WriteLine("no saved round");
+                    else
+                    {
+                        ReplayController.ReplayToLoad = Newtonsoft.Json.JsonConvert.DeserializeObject<Replay>(saved, Replay.JsonSettings);
+                        SceneManager.LoadScene("GameScene");
+                    }
                     break;
                 default:
                     output.WriteLine(Help);

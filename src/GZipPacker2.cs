@@ -30,9 +30,9 @@ IEnumerator Start()
     StreamWriter indicesStream = new StreamWriter(new FileStream(_indexFilePath, FileMode.Create));
     FileStream meaningFileStream = new FileStream(_meaningFilePath, FileMode.Create);
     GZipStream meaningFileCompressedStream = new GZipStream(meaningFileStream, CompressionMode.Compress, CompressionLevel.BestCompression);
-    // Finish flush closes out each Write call, so every word's bytes reach the file before
+    // Full flush closes out each Write call, so every word's bytes reach the file before
     // Position is read after it.
-    meaningFileCompressedStream.FlushMode = FlushType.Finish;
+    meaningFileCompressedStream.FlushMode = FlushType.Full;
     UTF8Encoding utf8Encoding = new UTF8Encoding();
     while (true) {
         // Pages of 10000 rows in Spelling order; the offset advances by rows actually returned,

@@ -133,8 +133,9 @@ public class GeneralService : SolvaraMonoSingleton<GeneralService>
 			}
 		
 			_isGettingServerTime = false;
+			if(OnGetTimeComplete != null) OnGetTimeComplete(parseSuccessful);
 			
-		}, null, null, 0);
+		}, (error, transactionId) => { _isGettingServerTime = false; if(OnGetTimeComplete != null) OnGetTimeComplete(false); }, null, 0);
 	}
 
 	#endregion

@@ -132,6 +132,7 @@ public class MainMenuSceneManager : SolvaraMonoSingleton<MainMenuSceneManager>
             // Claiming a daily reward also restarts the per-day game count.
             UserDataManager.Instance.Data.GamesPlayedToday = 0;
         }
+        GeneralService.Instance.OnGetTimeComplete += HandleGetTimestampComplete;
 
         #region Reset games played today
 

@@ -2,6 +2,7 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 using System.Reflection;
+using Newtonsoft.Json;
 
 public class ReplayController : SolvaraMonoSingleton<ReplayController>
 {
@@ -17,6 +18,23 @@ public class ReplayController : SolvaraMonoSingleton<ReplayController>
 	public static Replay ReplayToLoad {
 		get { return _replayToLoad; }
 		set { _replayToLoad = value; } 
+	}
+	#endregion
+
+	#region unity methods
+	void Start() {
+		if (IsThereReplayToLoad) {
+			_player = new ReplayPlayer(JsonConvert.SerializeObject(ReplayToLoad, Replay.JsonSettings));
+		} else {
+			_recorder = new ReplayRecorder();
+			_recorder.StartRecording();
+		}
+	}
+
+	// A replay is played once: the round after it is a new one.
+	protected override void OnDestroy() {
+		if (_player != null) _replayToLoad = null;
+		base.OnDestroy();
 	}
 	#endregion
 }
@@ -60,6 +78,8 @@ public class ReplayPlayer
 	}
 
 	void ParseReplayJson(string json) {
+		// Each move's constructor stamps the current time; its recorded time is then read over it.
+		replayMoveArr = JsonConvert.DeserializeObject<Replay>(json, Replay.JsonSettings).replayMoveList.ToArray();
 	}
 
 	private IEnumerator _AttemptToPlayReplay() {
@@ -133,6 +153,13 @@ public class ReplayRecorder
 	}
 
 	void _SaveReplayToStorage() {
+		Replay replay = new Replay();
+		replay.gameMode = 0;
+		replay.score = ScoreController.TotalScore;
+		replay.seed = SolvaraMonoSingleton<GameManager>.Instance.RandomSeed;
+		replay.replayMoveList = replayMoveList;
+		PreviewLabs.PlayerPrefs.SetString(GameGlobals.SaveGameKey, JsonConvert.SerializeObject(replay, Replay.JsonSettings));
+		PreviewLabs.PlayerPrefs.Flush();
 	}
 	#endregion private methods
 }

@@ -22,6 +22,7 @@ public class WikitionaryMeaningGrabberSQLite : MonoBehaviour
 	IEnumerator Start()
 	{
 		wordLibrary = new SQLite.SQLiteConnection(Application.dataPath + "/WordLibrary/Packed/wordNet.sqlite",true);
+		wordLibrary.CreateTable<Word>();
 		StreamReader wikitionaryStream = File.OpenText(Application.dataPath + "/WordLibrary/Raw/adj.all");
 		XmlReader xmlReader = new XmlTextReader(wikitionaryStream);
 

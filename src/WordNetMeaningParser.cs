@@ -27,8 +27,9 @@ public class WordNetMeaningParser : MonoBehaviour
 
 
         // The second argument asks SQLite-net to store DateTime values as ticks; the Word table
-        // must already exist in this file.
+        // is made here when the file does not have it yet.
         _connection = new SQLiteConnection(Application.dataPath + "/WordLibrary/Packed/wordNet.sqlite", true);
+        _connection.CreateTable<Word>();
 
         string[] fileNameArray = 
         {

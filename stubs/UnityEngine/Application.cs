@@ -60,7 +60,6 @@ namespace UnityEngine
         }
 
         public static bool isEditor { get { return false; } }
-        public static bool isMobilePlatform { get { return true; } }
         public static RuntimePlatform platform { get { return RuntimePlatform.Android; } }
         public static string productName { get { return "Word Game"; } }
         public static string version { get { return "1.0"; } }

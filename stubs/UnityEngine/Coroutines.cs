@@ -16,11 +16,7 @@ namespace UnityEngine
     public sealed class WaitForEndOfFrame : YieldInstruction { }
 
     // Resources.UnloadUnusedAssets and the like: done at once.
-    public class AsyncOperation : YieldInstruction
-    {
-        public bool isDone { get { return true; } }
-        public float progress { get { return 1f; } }
-    }
+    public class AsyncOperation : YieldInstruction { }
 
     public sealed class Coroutine : YieldInstruction
     {
@@ -28,7 +24,6 @@ namespace UnityEngine
 
         internal MonoBehaviour owner;
         internal IEnumerator routine;
-        internal string methodName;
         internal bool done;
         internal Wait wait;
         internal int waitFrame;
@@ -44,15 +39,15 @@ namespace UnityEngine
     {
         internal static readonly List<Coroutine> all = new List<Coroutine>();
 
-        internal static Coroutine Start(MonoBehaviour owner, IEnumerator routine, string methodName)
+        internal static Coroutine Start(MonoBehaviour owner, IEnumerator routine)
         {
             if (routine == null) return null;
             if (owner.go == null || owner.destroyed || !owner.go.activeInHierarchy || Engine.IsAsset(owner.go))
             {
-                Debug.LogError("Coroutine couldn't be started because the the game object '" + owner.name + "' is inactive!");
+                Debug.LogError("Coroutine couldn't be started because the game object '" + owner.name + "' is inactive!");
                 return null;
             }
-            Coroutine c = new Coroutine { owner = owner, routine = routine, methodName = methodName };
+            Coroutine c = new Coroutine { owner = owner, routine = routine };
             all.Add(c);
             Advance(c);
             return c;
@@ -85,7 +80,7 @@ namespace UnityEngine
             else if (y is Coroutine) { c.wait = Coroutine.Wait.Nested; c.inner = (Coroutine)y; }
             else if (y is IEnumerator)
             {
-                c.inner = Start(c.owner, (IEnumerator)y, null);
+                c.inner = Start(c.owner, (IEnumerator)y);
                 if (c.inner != null) c.wait = Coroutine.Wait.Nested;
             }
         }
@@ -133,17 +128,6 @@ namespace UnityEngine
         }
 
         static void Compact() { all.RemoveAll(c => c.done); }
-
-        internal static void Stop(MonoBehaviour owner, Coroutine co, IEnumerator routine, string methodName)
-        {
-            foreach (Coroutine c in all)
-            {
-                if (!ReferenceEquals(c.owner, owner)) continue;
-                if ((co != null && c == co) || (routine != null && c.routine == routine)
-                    || (methodName != null && c.methodName == methodName))
-                    c.done = true;
-            }
-        }
 
         internal static void StopAll(MonoBehaviour owner)
         {

@@ -13,10 +13,6 @@ namespace UnityEngine
         public static void LogWarning(object message, Object context) { Write("[Warning] ", message); }
         public static void LogError(object message) { Write("[Error] ", message); }
         public static void LogError(object message, Object context) { Write("[Error] ", message); }
-        public static void LogFormat(string format, params object[] args) { Write("[Log] ", string.Format(format, args)); }
-        public static void LogException(Exception e) { Engine.Report(e); }
-        public static void DrawLine(Vector3 start, Vector3 end) { }
-        public static void DrawLine(Vector3 start, Vector3 end, Color color) { }
 
         internal static void Write(string prefix, object message)
         {

@@ -1,4 +1,4 @@
-// Stand-in for the engine's GameObject (UnityEngine): components, activation, finds by name and tag.
+// Stand-in for the engine's GameObject (UnityEngine): components, activation, find by name.
 using System;
 using System.Collections.Generic;
 
@@ -32,7 +32,6 @@ namespace UnityEngine
         public GameObject gameObject { get { return this; } }
         public Transform transform { get { return tf; } }
         public string tag { get { return tagName; } set { tagName = value ?? "Untagged"; } }
-        public int layer { get; set; }
         public bool activeSelf { get { return activeSelfFlag; } }
         public bool activeInHierarchy
         {
@@ -43,7 +42,6 @@ namespace UnityEngine
                 return true;
             }
         }
-        public bool CompareTag(string t) { return tagName == t; }
 
         public void SetActive(bool value) { Engine.SetActive(this, value); }
 
@@ -56,13 +54,6 @@ namespace UnityEngine
             foreach (Component c in components)
                 if (!c.destroyed && type.IsInstanceOfType(c)) return c;
             return null;
-        }
-        public T[] GetComponents<T>()
-        {
-            List<T> list = new List<T>();
-            foreach (Component c in components)
-                if (!c.destroyed && c is T) list.Add((T)(object)c);
-            return list.ToArray();
         }
 
         public T GetComponentInChildren<T>() { return GetComponentInChildren<T>(false); }
@@ -85,16 +76,6 @@ namespace UnityEngine
                 if (!c.destroyed && c is T) list.Add((T)(object)c);
             foreach (Transform child in g.tf.children.ToArray()) Collect(child.go, includeInactive, list);
         }
-        public T GetComponentInParent<T>()
-        {
-            for (Transform t = tf; t != null; t = t.parentTf)
-            {
-                if (!t.go.activeInHierarchy) continue;
-                T c = t.go.GetComponent<T>();
-                if (c != null) return c;
-            }
-            return default(T);
-        }
 
         // ---- static finds (active, non-asset objects only)
         public static GameObject Find(string name)
@@ -114,19 +95,6 @@ namespace UnityEngine
                 if (ok && (!name.StartsWith("/") || t.parentTf == null)) return g;
             }
             return null;
-        }
-        public static GameObject FindWithTag(string tag) { return FindGameObjectWithTag(tag); }
-        public static GameObject FindGameObjectWithTag(string tag)
-        {
-            GameObject[] all = FindGameObjectsWithTag(tag);
-            return all.Length > 0 ? all[0] : null;
-        }
-        public static GameObject[] FindGameObjectsWithTag(string tag)
-        {
-            List<GameObject> list = new List<GameObject>();
-            foreach (GameObject g in Engine.LiveObjects())
-                if (g.activeInHierarchy && g.tagName == tag) list.Add(g);
-            return list.ToArray();
         }
     }
 }

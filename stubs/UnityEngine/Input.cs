@@ -20,7 +20,6 @@ namespace UnityEngine
         static bool hostDown, down, wasDown;
         static readonly HashSet<KeyCode> pressed = new HashSet<KeyCode>();
         static readonly HashSet<KeyCode> thisFrame = new HashSet<KeyCode>();
-        static readonly HashSet<KeyCode> lastFrame = new HashSet<KeyCode>();
 
         public static Vector3 mousePosition { get { return hostMouse; } }
         public static bool GetMouseButton(int button) { return button == 0 && down; }
@@ -28,9 +27,6 @@ namespace UnityEngine
         public static bool GetMouseButtonUp(int button) { return button == 0 && !down && wasDown; }
         public static bool GetKeyDown(KeyCode key) { return thisFrame.Contains(key); }
         public static bool GetKey(KeyCode key) { return thisFrame.Contains(key); }
-        public static bool GetKeyUp(KeyCode key) { return lastFrame.Contains(key) && !thisFrame.Contains(key); }
-        public static bool anyKeyDown { get { return thisFrame.Count > 0 || GetMouseButtonDown(0); } }
-        public static int touchCount { get { return 0; } }
 
         internal static void SetMouse(Vector3 p, bool buttonDown) { hostMouse = p; hostDown = buttonDown; }
         internal static void Press(KeyCode key) { pressed.Add(key); }
@@ -39,8 +35,6 @@ namespace UnityEngine
         {
             wasDown = down;
             down = hostDown;
-            lastFrame.Clear();
-            lastFrame.UnionWith(thisFrame);
             thisFrame.Clear();
             thisFrame.UnionWith(pressed);
             pressed.Clear();
@@ -52,7 +46,6 @@ namespace UnityEngine
             hostDown = down = wasDown = false;
             pressed.Clear();
             thisFrame.Clear();
-            lastFrame.Clear();
         }
     }
 

@@ -14,7 +14,7 @@ namespace UnityEngine
 
         public static void print(object message) { Debug.Log(message); }
 
-        public Coroutine StartCoroutine(IEnumerator routine) { return Coroutines.Start(this, routine, null); }
+        public Coroutine StartCoroutine(IEnumerator routine) { return Coroutines.Start(this, routine); }
         public Coroutine StartCoroutine(string methodName) { return StartCoroutine(methodName, null); }
         public Coroutine StartCoroutine(string methodName, object value)
         {
@@ -27,11 +27,7 @@ namespace UnityEngine
             }
             object[] args = m.GetParameters().Length == 0 ? null : new object[] { value };
             IEnumerator routine = m.Invoke(this, args) as IEnumerator;
-            return Coroutines.Start(this, routine, methodName);
+            return Coroutines.Start(this, routine);
         }
-        public void StopCoroutine(Coroutine routine) { Coroutines.Stop(this, routine, null, null); }
-        public void StopCoroutine(IEnumerator routine) { Coroutines.Stop(this, null, routine, null); }
-        public void StopCoroutine(string methodName) { Coroutines.Stop(this, null, null, methodName); }
-        public void StopAllCoroutines() { Coroutines.StopAll(this); }
     }
 }

@@ -1,10 +1,9 @@
-// Stand-in for the engine's ParticleSystem (UnityEngine): play state and duration; nothing is emitted.
+// Stand-in for the engine's ParticleSystem (UnityEngine): a duration; nothing is emitted.
 namespace UnityEngine
 {
     public class ParticleSystem : Component
     {
         [SerializeField] float systemDuration = 1f;
-        bool playing;
 
         public struct MainModule
         {
@@ -14,9 +13,7 @@ namespace UnityEngine
         }
 
         public MainModule main { get { return new MainModule(this); } }
-        public bool isPlaying { get { return playing; } }
-        public void Play() { playing = true; }
-        public void Stop() { playing = false; }
-        public void Clear() { }
+        public void Play() { }
+        public void Stop() { }
     }
 }

@@ -8,10 +8,10 @@ namespace UnityEngine
         internal const int DefaultSeed = 12345;
         static System.Random rng = new System.Random(DefaultSeed);
 
-        public static void InitState(int seed) { rng = new System.Random(seed); }
+        internal static void InitState(int seed) { rng = new System.Random(seed); }
 
         // [0, 1] inclusive
-        public static float value { get { return (float)(rng.Next() / (double)(int.MaxValue - 1)); } }
+        static float value { get { return (float)(rng.Next() / (double)(int.MaxValue - 1)); } }
 
         public static int Range(int min, int max) { return min >= max ? min : rng.Next(min, max); }
         public static float Range(float min, float max) { return min + (max - min) * value; }
@@ -23,16 +23,6 @@ namespace UnityEngine
                 Vector3 v;
                 do { v = new Vector3(Range(-1f, 1f), Range(-1f, 1f), Range(-1f, 1f)); } while (v.sqrMagnitude < 1e-4f || v.sqrMagnitude > 1f);
                 return v.normalized;
-            }
-        }
-        public static Vector3 insideUnitSphere { get { return onUnitSphere * value; } }
-        public static Vector2 insideUnitCircle
-        {
-            get
-            {
-                Vector2 v;
-                do { v = new Vector2(Range(-1f, 1f), Range(-1f, 1f)); } while (v.sqrMagnitude > 1f);
-                return v;
             }
         }
     }

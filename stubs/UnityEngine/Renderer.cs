@@ -13,7 +13,6 @@ namespace UnityEngine
         [SerializeField] Material sharedMat;
 
         public bool enabled { get { return isEnabled; } set { isEnabled = value; } }
-        public bool isVisible { get { return isEnabled && gameObject.activeInHierarchy; } }
 
         [System.NonSerialized] Material instanceMat;
 
@@ -32,7 +31,6 @@ namespace UnityEngine
             }
             set { sharedMat = instanceMat = value; }
         }
-        public Material sharedMaterial { get { return sharedMat; } set { sharedMat = value; instanceMat = null; } }
 
         // From a sibling that knows its drawn size, else an empty box at the object's position.
         public Bounds bounds

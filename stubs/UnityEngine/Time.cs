@@ -8,8 +8,6 @@ namespace UnityEngine
 
         public static float time { get; private set; }
         public static float deltaTime { get; private set; }
-        public static float unscaledTime { get; private set; }
-        public static float unscaledDeltaTime { get; private set; }
         public static float realtimeSinceStartup { get; private set; }
         public static float timeSinceLevelLoad { get { return time - levelLoadTime; } }
         public static int frameCount { get; private set; }
@@ -23,8 +21,6 @@ namespace UnityEngine
         {
             frameCount++;
             realtimeSinceStartup += frame;
-            unscaledTime += frame;
-            unscaledDeltaTime = frame;
             deltaTime = frame * scale;
             time += deltaTime;
         }
@@ -33,7 +29,7 @@ namespace UnityEngine
         {
             scale = 1f;
             levelLoadTime = 0f;
-            time = deltaTime = unscaledTime = unscaledDeltaTime = realtimeSinceStartup = 0f;
+            time = deltaTime = realtimeSinceStartup = 0f;
             frameCount = 0;
         }
     }

@@ -10,10 +10,8 @@ namespace UnityEngine
     {
         byte[] data = new byte[0];
 
-        public string url { get; private set; }
         public string error { get; private set; }
         public bool isDone { get { return true; } }
-        public float progress { get { return 1f; } }
         public byte[] bytes { get { return data; } }
         public string text
         {
@@ -33,7 +31,6 @@ namespace UnityEngine
 
         void Fetch(string u)
         {
-            url = u;
             if (string.IsNullOrEmpty(u)) { error = "empty url"; return; }
             string lower = u.ToLowerInvariant();
             if (lower.StartsWith("http://") || lower.StartsWith("https://"))

@@ -12,11 +12,7 @@ namespace UnityEngine.Advertisements
 
     public static class Advertisement
     {
-        public static bool isInitialized { get { return false; } }
-        public static bool IsReady() { return false; }
         public static bool IsReady(string placementId) { return false; }
-        public static void Show() { }
-        public static void Show(string placementId) { }
         public static void Show(string placementId, ShowOptions options)
         {
             if (options != null && options.resultCallback != null) options.resultCallback(ShowResult.Failed);

@@ -51,13 +51,7 @@ namespace UnityEngine.Networking
         }
     }
 
-    public class NetworkReader
-    {
-        readonly byte[] buffer;
-        public NetworkReader() : this(new byte[0]) { }
-        public NetworkReader(byte[] buffer) { this.buffer = buffer; }
-        public int Length { get { return buffer.Length; } }
-    }
+    public class NetworkReader { }
 
     public class NetworkWriter
     {
@@ -67,8 +61,6 @@ namespace UnityEngine.Networking
         public NetworkWriter() { w = new BinaryWriter(stream); }
 
         public void Write(short value) { w.Write(value); }
-        public void Write(int value) { w.Write(value); }
-        public void Write(uint value) { w.Write(value); }
         public void Write(NetworkInstanceId value) { WritePackedUInt32(value.Value); }
         public void WritePackedUInt32(uint value)
         {
@@ -87,7 +79,6 @@ namespace UnityEngine.Networking
         internal static readonly List<string> sentCommands = new List<string>();
 
         public bool isServer { get { return NetworkServer.active; } }
-        public bool isClient { get { return NetworkClient.active; } }
 
         protected static void RegisterCommandDelegate(Type invokeClass, int cmdHash, CmdDelegate func) { commands[cmdHash] = func; }
 

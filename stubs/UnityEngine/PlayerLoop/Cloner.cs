@@ -40,7 +40,6 @@ namespace UnityEngine
         {
             GameObject g = NewDetached(src.objName);
             g.tag = src.tag;
-            g.layer = src.layer;
             g.activeSelfFlag = src.activeSelfFlag;
             Transform st = src.tf, t = g.tf;
             t.localPosition = st.localPosition;

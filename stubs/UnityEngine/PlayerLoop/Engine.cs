@@ -1,8 +1,6 @@
 // Stand-in for the engine's object world (UnityEngine): registry, finds, scenes, Start calls, error reports.
 using System;
 using System.Collections.Generic;
-using System.Reflection;
-using System.Runtime.ExceptionServices;
 
 namespace UnityEngine
 {
@@ -127,7 +125,7 @@ namespace UnityEngine
                     mb.started = true;
                     any = true;
                     System.Collections.IEnumerator r = Callbacks.Call(mb, "Start") as System.Collections.IEnumerator;
-                    if (r != null) mb.startRoutine = Coroutines.Start(mb, r, "Start");
+                    if (r != null) mb.startRoutine = Coroutines.Start(mb, r);
                 }
                 if (!any) break;
             }

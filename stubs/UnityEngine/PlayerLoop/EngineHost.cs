@@ -116,6 +116,9 @@ namespace UnityEngine
         // Exceptions thrown by callbacks and coroutines since Reset (each was also logged).
         public static IList<Exception> Exceptions { get { return Engine.errors; } }
 
+        // How many coroutines of that behaviour are still running (the obfuscator's coroutine demo).
+        public static int RunningCoroutines(MonoBehaviour b) { return Coroutines.all.FindAll(c => c.owner == b && !c.done).Count; }
+
         // The app goes to the background (true) or comes back (false): OnApplicationPause, then OnApplicationFocus.
         public static void ApplicationPause(bool paused)
         {

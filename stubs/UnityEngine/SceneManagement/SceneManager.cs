@@ -6,7 +6,6 @@ namespace UnityEngine.SceneManagement
         readonly string sceneName;
         internal Scene(string name) { sceneName = name; }
         public string name { get { return sceneName ?? ""; } }
-        public bool IsValid() { return !string.IsNullOrEmpty(sceneName); }
     }
 
     public static class SceneManager

@@ -1,0 +1,43 @@
+using System.Collections.Generic;
+using System.IO;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+public class ReplayTests
+{
+    [Fact]
+    public void ARecordedRoundPlayedBackFindsTheSameWords()
+    {
+        using (new Save())
+        {
+            Host.Start();
+            UserDataManager.Instance.Data.TotalNumOfGamesPlayed = 3; // past both tutorials
+            SceneManager.LoadScene("GameScene");
+            Play.Do("wait 1");
+            foreach (string word in File.ReadLines(Path.Combine(Application.dataPath, "words.txt")))
+            {
+                string cells = word.Length >= 4 && word == word.ToLowerInvariant() ? Play.Cells(word.ToUpperInvariant()) : null;
+                if (cells != null)
+                    Play.Do("drag " + cells);
+                if (ScoreController.NewWordsFormed.Length == 2)
+                    break;
+            }
+            Play.Do("wait 100");
+            List<string> found = WordsFound();
+            Assert.Equal(2, found.Count);
+
+            Play.Do("replay", "wait 100");
+            Assert.Equal(found, WordsFound());
+            Host.Quit();
+        }
+    }
+
+    static List<string> WordsFound()
+    {
+        var words = new List<string>(ScoreController.NewWordsFormed);
+        words.AddRange(ScoreController.OldWordsFormed);
+        words.Sort();
+        return words;
+    }
+}
