@@ -2,7 +2,7 @@
 // board with its controller, input and arrows, the score controller with its panels, and the toasts.
 // Also the small helpers the scene builders share (Ui) and the host-side components that make cloned
 // buttons, picture-only toasts, progress bars and toggles usable from the commands (TapName,
-// SpriteCaption, ProgressCaption, ToggleOnTap).
+// SpriteCaption, ProgressCaption, ToggleCaption, ToggleOnTap).
 using UnityEngine;
 using static Build;
 
@@ -194,12 +194,21 @@ public static class Ui
         return bar;
     }
 
-    /// <summary>A toggle button that a tap flips (see ToggleOnTap).</summary>
-    public static tk2dUIToggleButton Toggle(Transform parent, string name, float x, float y)
+    /// <summary>
+    /// A toggle button that a tap flips (see ToggleOnTap), with a caption saying how it is set
+    /// (see ToggleCaption) at (captionX, 0) from it.
+    /// </summary>
+    public static tk2dUIToggleButton Toggle(Transform parent, string name, float x, float y, string onText, string offText, float captionX)
     {
         tk2dUIItem item = Button(parent, name, x, y);
         item.gameObject.AddComponent<ToggleOnTap>();
-        return item.gameObject.AddComponent<tk2dUIToggleButton>();
+        var toggle = item.gameObject.AddComponent<tk2dUIToggleButton>();
+        var caption = item.gameObject.AddComponent<ToggleCaption>();
+        caption.Toggle = toggle;
+        caption.Caption = Text(item.transform, name + "State", "", captionX, 0f);
+        caption.OnText = onText;
+        caption.OffText = offText;
+        return toggle;
     }
 
     /// <summary>
@@ -307,6 +316,23 @@ public class ProgressCaption : MonoBehaviour
     void LateUpdate()
     {
         Caption.text = Mathf.RoundToInt(Bar.Value * 100f) + "%";
+    }
+}
+
+/// <summary>
+/// Host-side only: a text beside a toggle button saying which way it is set, so that `show`
+/// prints it.
+/// </summary>
+public class ToggleCaption : MonoBehaviour
+{
+    public tk2dUIToggleButton Toggle;
+    public tk2dTextMesh Caption;
+    public string OnText;
+    public string OffText;
+
+    void LateUpdate()
+    {
+        Caption.text = Toggle.IsOn ? OnText : OffText;
     }
 }
 

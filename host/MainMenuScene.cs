@@ -73,9 +73,13 @@ public static class MainMenuScene
 
         play.lifeIcons = new Transform[5];
         for (int i = 0; i < play.lifeIcons.Length; i++)
+        {
             play.lifeIcons[i] = Ui.Sprite(t, "Life" + (i + 1), "heartIcon", -240f + 120f * i, 650f).transform;
+            ShownInPlace.On(play.lifeIcons[i], Text(play.lifeIcons[i], "Heart" + (i + 1), "heart"));
+        }
         play.extraLivesIcon = Ui.Sprite(t, "ExtraLives", "heartIcon", 400f, 650f).transform;
         play.extraLivesText = Text(play.extraLivesIcon, "ExtraLivesText", "");
+        ShownInPlace.On(play.extraLivesIcon, play.extraLivesText);
         play.nextLifeText = Text(t, "NextLife", "", 0f, 520f);
         Ui.Renderer(play.nextLifeText);
 
@@ -118,8 +122,9 @@ public static class MainMenuScene
         dict.CameraAnchor = dict.gameObject.AddComponent<tk2dCameraAnchor>();
         dict.SpacingBetwElements = 80f;
         dict.ScrollListDisplayCount = 10;
-        dict.ToggleBtn = Ui.Toggle(t, "ToggleBtn", -380f, 720f);
-        Text(dict.ToggleBtn.transform, "ToggleLabel", "New only", 0f, -60f);
+        // On lists every word; off lists only the new ones.
+        dict.ToggleBtn = Ui.Toggle(t, "ToggleBtn", -380f, 720f, "All words", "New words only", 0f);
+        dict.ToggleBtn.IsOn = true;
         dict.SearchInput = Child<tk2dUISelectText>(t, "SearchInput");
         dict.SearchInput.transform.localPosition = new Vector3(120f, 720f, 0f);
         dict.EmptySearchFieldGO = Text(dict.SearchInput.transform, "SearchHint", "Search").gameObject;
@@ -306,14 +311,16 @@ public static class MainMenuScene
         Transform t = settings.transform;
         Text(t, "SettingsTitle", "Settings", 0f, 400f);
         settings.Rows = new Transform[4];
-        string[] labels = { "Audio", "Notifications", "Cloud save", "Cloud load" };
+        // The two toggles say themselves what they set (ToggleCaption).
+        string[] labels = { null, null, "Cloud save", "Cloud load" };
         for (int i = 0; i < 4; i++)
         {
             settings.Rows[i] = Ui.Node("Row" + (i + 1), t, 0f, 250f - 150f * i).transform;
-            Text(settings.Rows[i], "Row" + (i + 1) + "Label", labels[i], -200f, 0f);
+            if (labels[i] != null)
+                Text(settings.Rows[i], "Row" + (i + 1) + "Label", labels[i], -200f, 0f);
         }
-        settings.AudioBtn = Ui.Toggle(settings.Rows[0], "AudioBtn", 250f, 0f);
-        settings.NotificationBtn = Ui.Toggle(settings.Rows[1], "NotificationBtn", 250f, 0f);
+        settings.AudioBtn = Ui.Toggle(settings.Rows[0], "AudioBtn", 250f, 0f, "Audio: On", "Audio: Off", -450f);
+        settings.NotificationBtn = Ui.Toggle(settings.Rows[1], "NotificationBtn", 250f, 0f, "Notifications: On", "Notifications: Off", -450f);
         settings.CloudSaveBtn = Ui.Button(settings.Rows[2], "CloudSaveBtn", 250f, 0f);
         settings.CloudLoadBtn = Ui.Button(settings.Rows[3], "CloudLoadBtn", 250f, 0f);
         settings.VersionTextMesh = Text(t, "Version", "", 0f, -350f);
@@ -431,5 +438,29 @@ public static class MainMenuScene
     {
         FieldInfo f = target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public);
         f.SetValue(target, value);
+    }
+}
+
+/// <summary>
+/// Host-side only, standing for the mask over the Play screen's hearts: PlayPanel hides a heart by
+/// sliding it 100 units out of its place, so its caption shows only while the icon is in place.
+/// </summary>
+public class ShownInPlace : MonoBehaviour
+{
+    public tk2dTextMesh Caption;
+    public Vector3 Place;
+
+    public static void On(Transform icon, tk2dTextMesh caption)
+    {
+        ShownInPlace shown = icon.gameObject.AddComponent<ShownInPlace>();
+        shown.Caption = caption;
+        shown.Place = icon.localPosition;
+    }
+
+    void LateUpdate()
+    {
+        Color c = Caption.color;
+        c.a = (transform.localPosition - Place).magnitude < 50f ? 1f : 0f;
+        Caption.color = c;
     }
 }

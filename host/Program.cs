@@ -138,10 +138,14 @@ public static class Host
             if (m != null)
                 m.Invoke(b, null);
         }
-        foreach (GameObject go in live)
-            if (go != null && go.transform.parent == null)
-                Object.Destroy(go);
-        EngineHost.Step();
+        // The scene goes first, then the services kept across loads, which the scene's teardown still reads.
+        foreach (bool kept in new[] { false, true })
+        {
+            foreach (GameObject go in live)
+                if (go != null && go.transform.parent == null && EngineHost.KeptOnLoad(go) == kept)
+                    Object.Destroy(go);
+            EngineHost.Step();
+        }
         // The process would end here: what the game left open (its SQLite connections) is released.
         GC.Collect();
         GC.WaitForPendingFinalizers();
@@ -208,6 +212,7 @@ public static class Host
         var texts = new List<tk2dTextMesh>();
         foreach (tk2dTextMesh t in Find<tk2dTextMesh>(live))
             if (t.gameObject.activeInHierarchy && !string.IsNullOrEmpty(t.text) && t.color.a > 0.01f
+                && (t.GetComponent<Renderer>() == null || t.GetComponent<Renderer>().enabled)
                 && OnScreen(cam, t.transform) && (board == null || !InTile(t.transform)))
                 texts.Add(t);
         texts.Sort((a, b) => CompareScreen(cam, a.transform, b.transform));

@@ -32,6 +32,7 @@ public static class GameResources
         Resource("PowerUps/Vision/UIPowerUpVisionPanel", VisionPanel());
         GameObject arrow = Prefab("TileLinkArrow");
         Child<tk2dSprite>(arrow.transform, "Arrow");
+        arrow.AddComponent<ArrowCaption>().Caption = Text(arrow.transform, "VisionArrow", "");
         Resource("PowerUps/Inspiration/TileLinkArrow", arrow);
     }
 
@@ -78,15 +79,21 @@ public static class GameResources
         return root;
     }
 
-    /// <summary>The scroll that lists the words Inspiration finds: three texts between two handles.</summary>
+    /// <summary>
+    /// The scroll that lists the words Inspiration finds: three texts between two handles. The panel
+    /// lays them out from 0 to its scroll width (1000) and rests at x 0; they sit under a node half
+    /// that width to the left, so that the scroll is centred on the screen (the camera looks at 0).
+    /// </summary>
     static GameObject VisionPanel()
     {
         GameObject root = Prefab("UIPowerUpVisionPanel");
         var panel = root.AddComponent<UIPowerUpVisionPanel>();
+        Transform scroll = Ui.Node("Scroll", root.transform, -500f, 0f).transform;
         panel.TextMeshes = new tk2dTextMesh[3];
         for (int i = 0; i < panel.TextMeshes.Length; i++)
-            panel.TextMeshes[i] = Text(root.transform, "Word" + i, "");
-        Fill(panel);
+            panel.TextMeshes[i] = Text(scroll, "Word" + i, "");
+        panel.LeftScrollHandle = Ui.Node("LeftScrollHandle", scroll, 0f, 0f).transform;
+        panel.RightScrollHandle = Ui.Node("RightScrollHandle", scroll, 0f, 0f).transform;
         return root;
     }
 }

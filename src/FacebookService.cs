@@ -430,6 +430,7 @@ public class FacebookService : SolvaraMonoSingleton<FacebookService>
                     break;
                 }
             }
+            _friendsScore.Sort();
         }
 
         // A missing id, or one starting with "-" like the "-1" placeholder, cannot be sent to the

@@ -156,28 +156,28 @@ public class ScoreService : SolvaraMonoSingleton<ScoreService> {
 		string jsonStr = EncryptedFileStream.Read(Application.persistentDataPath + SAVE_PATH);
 		if (jsonStr != null) {
 			Hashtable loadedData = Newtonsoft.Json.JsonConvert.DeserializeObject<Hashtable>(jsonStr);
-			_loadedWeek = (int)loadedData["loadedWeek"];
-			Dictionary<string, object>[] htHighScoresArray = loadedData["friendsAllTimeHighScore"] as Dictionary<string, object> [];
+			_loadedWeek = Convert.ToInt32(loadedData["loadedWeek"]);
+			Dictionary<string, object>[] htHighScoresArray = (loadedData["friendsAllTimeHighScore"] as Newtonsoft.Json.Linq.JArray)?.ToObject<Dictionary<string, object>[]>();
 			_friendsAllTimeHighScore = new List<FriendScore>(htHighScoresArray == null ? 0 : htHighScoresArray.Length);
 			if (htHighScoresArray != null && htHighScoresArray.Length > 0) {
 				for (int i = 0; i < htHighScoresArray.Length; ++i) {
-					_friendsAllTimeHighScore.Add(new FriendScore(htHighScoresArray[i]["Fbid"] as string, (int)htHighScoresArray[i]["Score"]));
+					_friendsAllTimeHighScore.Add(new FriendScore(htHighScoresArray[i]["Fbid"] as string, Convert.ToInt32(htHighScoresArray[i]["Score"])));
 				}
 			}
 
 			//If we are still on the same week as last time, use the score in cache
 			if (_loadedWeek == Utility.UnixTimeToWeek (SolvaraMonoSingleton<GeneralService>.Instance.TryGetServerTime)) {
-				htHighScoresArray = loadedData ["friendsWeeklyHighScore"] as Dictionary <string, object>[];
+				htHighScoresArray = (loadedData ["friendsWeeklyHighScore"] as Newtonsoft.Json.Linq.JArray)?.ToObject<Dictionary <string, object>[]>();
 				_friendsWeeklyHighScore = new List<FriendScore> (htHighScoresArray == null ? 0 : htHighScoresArray.Length);
 				if (htHighScoresArray != null && htHighScoresArray.Length > 0) {
 					for (int i = 0; i < htHighScoresArray.Length; ++i) {
 						_friendsWeeklyHighScore.Add (new FriendScore (htHighScoresArray [i] ["Fbid"] as string,
-						                              (int)htHighScoresArray [i] ["Score"]));
+						                              Convert.ToInt32(htHighScoresArray [i] ["Score"])));
 					}
 				}
 
 				if (loadedData.ContainsKey("userLastWeekScore")) {
-					_userLastWeekScore = (int)loadedData ["userLastWeekScore"];
+					_userLastWeekScore = Convert.ToInt32(loadedData ["userLastWeekScore"]);
 				}
 
 				if (loadedData.ContainsKey("isScorePushedToServerSucessfully")) {
@@ -194,11 +194,11 @@ public class ScoreService : SolvaraMonoSingleton<ScoreService> {
 			//the week had rolled over, the score is now last week's score
 			else if (_loadedWeek == Utility.UnixTimeToWeek (SolvaraMonoSingleton<GeneralService>.Instance.TryGetServerTime) - 1)
 			{
-				htHighScoresArray = loadedData ["friendsWeeklyHighScore"] as Dictionary <string, object>[];
+				htHighScoresArray = (loadedData ["friendsWeeklyHighScore"] as Newtonsoft.Json.Linq.JArray)?.ToObject<Dictionary <string, object>[]>();
 				if (htHighScoresArray != null && htHighScoresArray.Length > 0) {
 					for (int i = 0; i < htHighScoresArray.Length; ++i) {
 						if (htHighScoresArray [i] ["Fbid"].Equals ("-1")) {
-							_userLastWeekScore = (int)htHighScoresArray [i] ["Score"];
+							_userLastWeekScore = Convert.ToInt32(htHighScoresArray [i] ["Score"]);
 							break;
 						}
 					}

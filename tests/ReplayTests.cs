@@ -27,7 +27,9 @@ public class ReplayTests
             List<string> found = WordsFound();
             Assert.Equal(2, found.Count);
 
-            Play.Do("replay", "wait 100");
+            Play.Do("replay");
+            Assert.Equal("GameScene", Host.SceneName());
+            Play.Do("wait 100");
             Assert.Equal(found, WordsFound());
             Host.Quit();
         }

@@ -116,6 +116,9 @@ namespace UnityEngine
         // Exceptions thrown by callbacks and coroutines since Reset (each was also logged).
         public static IList<Exception> Exceptions { get { return Engine.errors; } }
 
+        // Whether DontDestroyOnLoad keeps that object across scene loads (the host tears the scene down first on quit).
+        public static bool KeptOnLoad(GameObject go) { return go.keepOnLoad; }
+
         // How many coroutines of that behaviour are still running (the obfuscator's coroutine demo).
         public static int RunningCoroutines(MonoBehaviour b) { return Coroutines.all.FindAll(c => c.owner == b && !c.done).Count; }
 

@@ -1,0 +1,342 @@
+using System;
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using VoxelBusters.NativePlugins;
+using Xunit;
+
+public class MainMenuTests
+{
+    static readonly int Interval = GameGlobals.TimeBeforeNewLifeIsGenerated;
+
+    static int Now { get { return GeneralService.Instance.TryGetServerTime; } }
+
+    /// <summary>
+    /// A player past the tutorials on the Play screen; today's daily reward taken, this week's
+    /// reward not yet due, no version-update refill. The setup changes the save first.
+    /// </summary>
+    static UserData Menu(Action<UserData> setup = null)
+    {
+        Host.Start();
+        UserData data = UserDataManager.Instance.Data;
+        data.TotalNumOfGamesPlayed = 5;
+        data.LastRunClientVersion = GameGlobals.Build;
+        data.LastDayDailyRewardClaimed = Utility.UnixTimeToDay(Now);
+        data.LastTimeLifeWasGained = Now;
+        if (setup != null)
+            setup(data);
+        MainMenuSceneManager.DefaultScreen = MainMenuSceneManager.Screens.Play;
+        SceneManager.LoadScene("MainMenuScene");
+        Play.Do("wait 3");
+        return data;
+    }
+
+    [Fact]
+    public void TheHeaderFollowsTheSaveAndOpensSettings()
+    {
+        using (new Save())
+        {
+            UserData data = Menu();
+            data.Exp = 150; // a level up refills lives to five
+            data.Lives = 3;
+            data.Coins = 620;
+            string shown = Play.Do("wait 3", "show", "tap SettingsBtn", "show");
+            Assert.Contains("Level: 2", shown);
+            Assert.Contains("Coins: 620", shown);
+            Assert.Contains("Lives: 3", shown);
+            Assert.Contains("panels: SettingsPanel", shown);
+            Assert.Contains("Version: v", shown);
+            Host.Quit();
+        }
+    }
+
+    [Fact]
+    public void ThePlayScreenCountsLivesAndSendsAPlayerWithoutLivesToTheHearts()
+    {
+        using (new Save())
+        {
+            UserData data = Menu(d => { d.Lives = 7; });
+            string shown = Play.Do("show");
+            Assert.Contains("Heart5: heart", shown);
+            Assert.Contains("ExtraLivesText: +2", shown);
+
+            data.Lives = 0;
+            data.LastTimeLifeWasGained = Now - 100;
+            shown = Play.Do("tap playButton", "show");
+            Assert.DoesNotContain("Heart1: heart", shown);
+            Assert.Contains("NextLife: Next Free Life: 8:1", shown);
+            Assert.Contains("DialogTitle: Lives", shown);
+            shown = Play.Do("tap OkBtn", "show");
+            Assert.Contains("LabTitle: 10 Hearts", shown);
+            Assert.Equal("MainMenuScene", Host.SceneName());
+            Host.Quit();
+        }
+    }
+
+    [Fact]
+    public void LivesComeBackOnePerIntervalUpToFive()
+    {
+        using (new Save())
+        {
+            UserData data = Menu();
+            int last = Now - Interval * 5 / 2;
+            data.LastTimeLifeWasGained = last;
+            data.Lives = 1;
+            Play.Do("wait 1");
+            Assert.Equal(3, data.Lives);
+            Assert.Equal(last + 2 * Interval, data.LastTimeLifeWasGained);
+
+            data.Lives = 4;
+            data.LastTimeLifeWasGained = Now - Interval * 3;
+            Play.Do("wait 1");
+            Assert.Equal(5, data.Lives);
+            Host.Quit();
+        }
+    }
+
+    [Fact]
+    public void TheLabUpgradesAPowerUpForItsCost()
+    {
+        using (new Save())
+        {
+            UserData data = Menu(d => { d.Exp = 5000; });
+            Play.Do("tap LabBoxBtn", "tap UpgradeTabBtn", "tap Buy Inspiration");
+            Assert.Equal(1, PowerUpsData.GetUserUpgradeLevel(PowerUpsEnum.Inspiration));
+            Assert.Equal(2, data.GetStoredPowerUpCount(PowerUpsEnum.Inspiration));
+
+            string shown = Play.Do("tap Buy Inspiration", "show");
+            Assert.Contains("Do you wish to purchase upgrade for 100 Crystals?", shown);
+            shown = Play.Do("tap OkBtn", "show");
+            Assert.Contains("Coins: 400", shown);
+            Assert.Contains("LabLevel: Level 3", shown);
+            shown = Play.Do("tap Info Inspiration", "show");
+            Assert.Contains("in PowerUpDescriptionPanel:", shown);
+            Host.Quit();
+        }
+    }
+
+    [Fact]
+    public void TheLabRefusesAnUpgradeBelowItsLevelOrWithoutTheCoins()
+    {
+        using (new Save())
+        {
+            UserData data = Menu(d => { d.Coins = 50; });
+            string shown = Play.Do("tap LabBoxBtn", "tap UpgradeTabBtn", "tap Buy Freeze", "show");
+            Assert.Contains("You have not met the level requirements", shown);
+            Assert.Equal(0, PowerUpsData.GetUserUpgradeLevel(PowerUpsEnum.Freeze));
+            data.Exp = 5000;
+            shown = Play.Do("tap OkBtn", "tap Buy Inspiration", "tap Buy Inspiration", "show");
+            Assert.Contains("You do not have enough crystals", shown);
+            Assert.Equal(50, data.Coins);
+            Assert.Equal(1, PowerUpsData.GetUserUpgradeLevel(PowerUpsEnum.Inspiration));
+            Host.Quit();
+        }
+    }
+
+    [Fact]
+    public void AGoodStuffItemIsGrantedOnlyWhenTheStoreAnswersPaid()
+    {
+        using (new Save())
+        {
+            UserData data = Menu();
+            string shown = Play.Do("tap LabBoxBtn", "tap GoodStuffTabBtn", "tap Buy 10 Hearts", "show");
+            Assert.Contains("DialogTitle: Purchase failed", shown);
+            Assert.Equal(5, data.Lives);
+            try
+            {
+                BillingStandIn.SetPaidForTest("spellwords_heart10");
+                BillingStandIn.SetPaidForTest("spellwords_double_coin");
+                shown = Play.Do("tap OkBtn", "tap Buy 10 Hearts", "tap Buy Double Coins", "show");
+            }
+            finally
+            {
+                BillingStandIn.ClearForTest();
+            }
+            Assert.Equal(15, data.Lives);
+            Assert.True(data.NewLabUpgrades.ContainsKey(LabUpgradesEnum.DoubleCoinsUpgrade));
+            Assert.Contains("BuyCost: BOUGHT", shown);
+            Host.Quit();
+        }
+    }
+
+    [Fact]
+    public void TheDictionaryListsSearchesFiltersAndExplainsTheWords()
+    {
+        using (new Save())
+        {
+            UserData data = Menu(d => { d.Exp = 98; });
+            foreach (string word in new[] { "APE", "BAT", "CAT", "DOG", "EEL", "FOX", "GNU", "HEN" })
+                UserWordsLibrary.Instance.TryAddWord(word);
+            UserWordsLibrary.Instance.MarkWordRead("WORDS");
+
+            Assert.Equal("BAT", Words(Play.Do("tap DictionaryBtn", "scroll DictionaryScrollableArea 1", "show"))[0]);
+            Assert.Equal(new[] { "APE", "BAT", "CAT" }, Words(Play.Do("tap Bookmark", "show")).Take(3));
+
+            Assert.Equal(new[] { "WORD", "WORDS" }, Words(Play.Do("type SearchInput WO", "show")));
+            Assert.Empty(Words(Play.Do("type SearchInput XYZQ", "show")));
+            Play.Do("type SearchInput ");
+            Assert.DoesNotContain("WORDS", Words(Play.Do("tap ToggleBtn", "show")));
+            Play.Do("tap ToggleBtn");
+
+            string shown = Play.Do("tap WORD", "show");
+            Assert.Contains("MeaningWord: word", shown);
+            Assert.Contains("WordMeaning: Noun", shown);
+            Assert.Equal(103, data.Exp);
+            Assert.Contains("NewLevel: Level 2", shown);
+            Assert.Equal(9, UserWordsLibrary.Instance.CountWordLibrary(null, true));
+            Host.Quit();
+        }
+    }
+
+    /// <summary>The listed words, top to bottom.</summary>
+    static string[] Words(string shown)
+    {
+        return shown.Split('\n').Select(l => l.Trim()).Where(l => l.StartsWith("Word: ")).Select(l => l.Substring(6)).ToArray();
+    }
+
+    [Fact]
+    public void TheAudioAndNotificationSettingsLastAcrossStarts()
+    {
+        using (new Save())
+        {
+            Menu();
+            Play.Do("tap SettingsBtn", "tap AudioBtn", "tap NotificationBtn");
+            Host.Quit();
+
+            Host.Start();
+            string shown = Play.Do("tap SettingsBtn", "show");
+            Assert.Contains("AudioBtnState: Audio: Off", shown);
+            Assert.Contains("NotificationBtnState: Notifications: Off", shown);
+            Assert.False(UserDataManager.Instance.Data.IsAudioOn);
+            Host.Quit();
+        }
+    }
+
+    [Fact]
+    public void TheDailyRewardGrantsTheStacksCoinsOnceADay()
+    {
+        using (new Save())
+        {
+            UserData data = Menu(d => { d.LastDayDailyRewardClaimed--; d.DailyRewardStack = 2; });
+            string shown = Play.Do("show");
+            Assert.Contains("Day3Stamp: Today", shown);
+            Assert.Contains("Day2Stamp: Claimed", shown);
+            shown = Play.Do("tap DailyClaimBtn", "show");
+            Assert.DoesNotContain("DailyRewardsPanel", shown);
+            Assert.Equal(800, data.Coins);
+            Assert.Equal(3, data.DailyRewardStack);
+            Assert.False(DailyRewardsPanel.IsDailyLoginRewardAvailable());
+            Host.Quit();
+        }
+    }
+
+    [Fact]
+    public void TheWeeklyRewardRanksThePlayerAndPaysOnceAWeek()
+    {
+        using (new Save())
+        {
+            int week = 0;
+            UserData data = Menu(d => { week = d.LastWeekWeeklyHighScoreRewardClaimed; d.LastWeekWeeklyHighScoreRewardClaimed--; FacebookService.Instance.SendScore(450); });
+            string shown = Play.Do("show");
+            Assert.Contains("You are ranked 4th", shown);
+            Assert.Contains("LivesGained: +3", shown);
+            Assert.Contains("CoinsGained: +150", shown);
+            Play.Do("tap WeeklyClaimBtn");
+            Assert.Equal(8, data.Lives);
+            Assert.Equal(650, data.Coins);
+            Assert.Equal(week, data.LastWeekWeeklyHighScoreRewardClaimed);
+
+            SceneManager.LoadScene("MainMenuScene");
+            Assert.DoesNotContain("WeeklyHighScoreRewardsPanel", Play.Do("show"));
+            Host.Quit();
+        }
+    }
+
+    [Fact]
+    public void ARoundThatBeatsAComputerPlayerShowsTheRankUp()
+    {
+        using (new Save())
+        {
+            Menu();
+            SceneManager.LoadScene("GameScene");
+            Play.Do("wait 1");
+            foreach (string word in File.ReadLines(Path.Combine(Application.dataPath, "words.txt")))
+            {
+                string cells = word.Length >= 4 && word == word.ToLowerInvariant() ? Play.Cells(word.ToUpperInvariant()) : null;
+                if (cells != null)
+                    Play.Do("drag " + cells);
+                if (ScoreController.TotalScore > 100)
+                    break;
+            }
+            string shown = Play.Do("wait 100", "show");
+            MainMenuSceneManager.DefaultScreen = MainMenuSceneManager.Screens.Play;
+            Assert.Contains("RankUpPanel", shown);
+            Assert.Contains("Name: Novice", shown);
+            Assert.Contains("FriendScore: " + ScoreController.TotalScore, shown);
+            Host.Quit();
+        }
+    }
+
+    [Fact]
+    public void EscapeAsksBeforeQuitting()
+    {
+        using (new Save())
+        {
+            Menu();
+            Assert.Contains("DialogTitle: Quit", Play.Do("key Escape", "show"));
+            Play.Do("tap OkBtn");
+            Assert.True(EngineHost.QuitRequested);
+            Host.Quit();
+        }
+    }
+
+    [Fact]
+    public void AfterFifteenGamesTheReviewPromptOpensTheStore()
+    {
+        using (new Save())
+        {
+            TextWriter stderr = Console.Error;
+            var log = new StringWriter();
+            try
+            {
+                UserData data = Menu(d => { d.TotalNumOfGamesPlayed = 15; });
+                Assert.Contains("DialogTitle: Review", Play.Do("show"));
+                Console.SetError(log);
+                Play.Do("tap OkBtn");
+                Assert.True(data.IsShownReview);
+                Assert.False(data.IsShownCommunityPage);
+            }
+            finally
+            {
+                Console.SetError(stderr);
+            }
+            Assert.Contains("[OpenURL] " + GameGlobals.StoreLink, log.ToString());
+            Host.Quit();
+        }
+    }
+
+    [Fact]
+    public void OnPauseTheNotificationsAreScheduledOnlyWhileSwitchedOn()
+    {
+        using (new Save())
+        {
+            Menu(d => { d.Lives = 2; });
+            var scheduled = NPBinding.NotificationService.ScheduledNotifications;
+            EngineHost.ApplicationPause(true);
+            EngineHost.Step();
+            string livesId = PreviewLabs.PlayerPrefs.GetString("LivesNotificationId");
+            string comeBackId = PreviewLabs.PlayerPrefs.GetString("MIANotificationId");
+            Assert.Contains(scheduled, n => n.GetNotificationID() == livesId && n.AlertBody.Contains("regained all your hearts"));
+            Assert.Contains(scheduled, n => n.GetNotificationID() == comeBackId);
+
+            Play.Do("tap SettingsBtn", "tap NotificationBtn");
+            int count = scheduled.Count;
+            EngineHost.ApplicationPause(true);
+            EngineHost.Step();
+            Assert.Equal(count - 2, scheduled.Count);
+            Assert.DoesNotContain(scheduled, n => n.GetNotificationID() == livesId || n.GetNotificationID() == comeBackId);
+            Host.Quit();
+        }
+    }
+}
