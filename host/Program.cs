@@ -56,6 +56,7 @@ public static class Host
     /// <summary>A fresh engine with every scene and resource registered; loads PreloadScene and runs until it has handed on.</summary>
     public static void Start()
     {
+        Close(GameFiles(Live()));
         EngineHost.Reset();
         RegisterScenes();
         GameResources.Register();
@@ -132,6 +133,7 @@ public static class Host
     public static void Quit()
     {
         HashSet<GameObject> live = Live();
+        List<SQLite.SQLiteConnection> files = GameFiles(live);
         foreach (MonoBehaviour b in Find<MonoBehaviour>(live))
         {
             MethodInfo m = FindMethod(b.GetType(), "OnApplicationQuit");
@@ -146,9 +148,25 @@ public static class Host
                     Object.Destroy(go);
             EngineHost.Step();
         }
-        // The process would end here: what the game left open (its SQLite connections) is released.
-        GC.Collect();
-        GC.WaitForPendingFinalizers();
+        Close(files);
+    }
+
+    /// <summary>The SQLite files the game's behaviours hold open.</summary>
+    static List<SQLite.SQLiteConnection> GameFiles(HashSet<GameObject> objects)
+    {
+        var files = new List<SQLite.SQLiteConnection>();
+        foreach (MonoBehaviour b in Find<MonoBehaviour>(objects))
+            foreach (FieldInfo f in b.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
+                if (f.FieldType == typeof(SQLite.SQLiteConnection) && f.GetValue(b) != null)
+                    files.Add((SQLite.SQLiteConnection)f.GetValue(b));
+        return files;
+    }
+
+    /// <summary>The process would end here: what the game left open is closed (uncommitted work is lost, as when the app is killed).</summary>
+    static void Close(List<SQLite.SQLiteConnection> files)
+    {
+        foreach (SQLite.SQLiteConnection file in files)
+            file.Close();
     }
 
     /// <summary>Runs one component in an empty scene until its Start coroutine has ended; 1 when it threw.</summary>

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.IO;
 using UnityEngine;
-using UnityEngine.SceneManagement;
 using Xunit;
 
 public class ReplayTests
@@ -13,8 +12,9 @@ public class ReplayTests
         {
             Host.Start();
             UserDataManager.Instance.Data.TotalNumOfGamesPlayed = 3; // past both tutorials
-            SceneManager.LoadScene("GameScene");
-            Play.Do("wait 1");
+            Host.Quit();
+            Host.Start();
+            Play.Do("tap playButton");
             foreach (string word in File.ReadLines(Path.Combine(Application.dataPath, "words.txt")))
             {
                 string cells = word.Length >= 4 && word == word.ToLowerInvariant() ? Play.Cells(word.ToUpperInvariant()) : null;
