@@ -7,8 +7,6 @@ namespace UnityEngine
 {
     public enum NetworkReachability { NotReachable = 0, ReachableViaCarrierDataNetwork = 1, ReachableViaLocalAreaNetwork = 2 }
 
-    public enum RuntimePlatform { WindowsEditor = 7, IPhonePlayer = 8, Android = 11, LinuxPlayer = 13 }
-
     public static class Application
     {
         // The folder that holds Game.sln, found from the current directory, then from the program's folder,
@@ -60,7 +58,6 @@ namespace UnityEngine
         }
 
         public static bool isEditor { get { return false; } }
-        public static RuntimePlatform platform { get { return RuntimePlatform.Android; } }
         public static string productName { get { return "Word Game"; } }
         public static string version { get { return "1.0"; } }
 

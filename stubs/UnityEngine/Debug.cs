@@ -8,11 +8,8 @@ namespace UnityEngine
         public static bool isDebugBuild { get { return false; } }
 
         public static void Log(object message) { Write("[Log] ", message); }
-        public static void Log(object message, Object context) { Write("[Log] ", message); }
         public static void LogWarning(object message) { Write("[Warning] ", message); }
-        public static void LogWarning(object message, Object context) { Write("[Warning] ", message); }
         public static void LogError(object message) { Write("[Error] ", message); }
-        public static void LogError(object message, Object context) { Write("[Error] ", message); }
 
         internal static void Write(string prefix, object message)
         {

@@ -23,10 +23,8 @@ namespace UnityEngine
 
         public static Vector3 mousePosition { get { return hostMouse; } }
         public static bool GetMouseButton(int button) { return button == 0 && down; }
-        public static bool GetMouseButtonDown(int button) { return button == 0 && down && !wasDown; }
         public static bool GetMouseButtonUp(int button) { return button == 0 && !down && wasDown; }
         public static bool GetKeyDown(KeyCode key) { return thisFrame.Contains(key); }
-        public static bool GetKey(KeyCode key) { return thisFrame.Contains(key); }
 
         internal static void SetMouse(Vector3 p, bool buttonDown) { hostMouse = p; hostDown = buttonDown; }
         internal static void Press(KeyCode key) { pressed.Add(key); }

@@ -1,6 +1,5 @@
 // Stand-in for the engine's Object (UnityEngine): fake null after Destroy, Instantiate, finds.
 using System;
-using System.Collections.Generic;
 
 namespace UnityEngine
 {
@@ -28,8 +27,6 @@ namespace UnityEngine
                 else objName = value;
             }
         }
-
-        public int GetInstanceID() { return instanceId; }
 
         public override string ToString() { return name + " (" + GetType().FullName + ")"; }
         public override bool Equals(object other)
@@ -59,9 +56,7 @@ namespace UnityEngine
         public static T Instantiate<T>(T original) where T : Object { return (T)Cloner.Clone(original, null, false, Vector3.zero, Quaternion.identity); }
         public static T Instantiate<T>(T original, Transform parent) where T : Object { return (T)Cloner.Clone(original, parent, false, Vector3.zero, Quaternion.identity); }
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object { return (T)Cloner.Clone(original, null, true, position, rotation); }
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object { return (T)Cloner.Clone(original, parent, true, position, rotation); }
         public static Object Instantiate(Object original) { return Cloner.Clone(original, null, false, Vector3.zero, Quaternion.identity); }
-        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) { return Cloner.Clone(original, null, true, position, rotation); }
 
         // ---- finding (active, non-asset objects only)
         public static T FindObjectOfType<T>() where T : Object { return (T)FindObjectOfType(typeof(T), false); }
@@ -71,16 +66,6 @@ namespace UnityEngine
         {
             foreach (Object o in Engine.FindLive(type, includeInactive)) return o;
             return null;
-        }
-        public static T[] FindObjectsOfType<T>() where T : Object { return (T[])FindObjectsOfType(typeof(T), false); }
-        public static T[] FindObjectsOfType<T>(bool includeInactive) where T : Object { return (T[])FindObjectsOfType(typeof(T), includeInactive); }
-        public static Object[] FindObjectsOfType(Type type) { return FindObjectsOfType(type, false); }
-        public static Object[] FindObjectsOfType(Type type, bool includeInactive)
-        {
-            List<Object> found = Engine.FindLive(type, includeInactive);
-            Array arr = Array.CreateInstance(type, found.Count);
-            for (int i = 0; i < found.Count; i++) arr.SetValue(found[i], i);
-            return (Object[])arr;
         }
     }
 }

@@ -22,7 +22,6 @@ namespace UnityEngine
 
         public Vector3 center { get { return c; } set { c = value; } }
         public Vector3 size { get { return ext * 2f; } set { ext = value * 0.5f; } }
-        public Vector3 extents { get { return ext; } set { ext = value; } }
         public Vector3 min { get { return c - ext; } }
         public Vector3 max { get { return c + ext; } }
         public override string ToString() { return "Center: " + c + ", Extents: " + ext; }

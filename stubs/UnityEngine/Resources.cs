@@ -26,7 +26,6 @@ namespace UnityEngine
             for (int i = 0; i < found.Count; i++) arr.SetValue(found[i], i);
             return (Object[])arr;
         }
-        public static T[] FindObjectsOfTypeAll<T>() where T : Object { return (T[])FindObjectsOfTypeAll(typeof(T)); }
 
         public static AsyncOperation UnloadUnusedAssets() { return new AsyncOperation(); }
     }

@@ -1,5 +1,5 @@
 // Stand-in for the game's tk2d UI audio manager (Play with pitch and Stop are the game's additions): no sound
-// device; it records what was played so a caller can read it back.
+// device, so playing and stopping do nothing.
 using UnityEngine;
 
 public class tk2dUIAudioManager : MonoBehaviour
@@ -19,11 +19,6 @@ public class tk2dUIAudioManager : MonoBehaviour
         }
     }
 
-    // Host-facing: the last clip played, its pitch, and whether it still sounds (until Stop).
-    public AudioClip LastClip { get; private set; }
-    public float LastPitch { get; private set; }
-    public bool IsPlaying { get; private set; }
-
     public void Play(AudioClip clip)
     {
         Play(clip, 1f);
@@ -31,13 +26,9 @@ public class tk2dUIAudioManager : MonoBehaviour
 
     public void Play(AudioClip clip, float pitch)
     {
-        LastClip = clip;
-        LastPitch = pitch;
-        IsPlaying = clip != null;
     }
 
     public void Stop()
     {
-        IsPlaying = false;
     }
 }
