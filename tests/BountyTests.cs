@@ -71,7 +71,7 @@ public class BountyTests
     }
 
     [Fact]
-    public void PerGameTasksKeepTheBestRoundAndCumulativeTasksAdd()
+    public void PerGameTasksKeepTheBestRoundCumulativeTasksAddAndNoneIsClaimedBeforeItsGoal()
     {
         using (new Save())
         {
@@ -81,6 +81,11 @@ public class BountyTests
             PlayARoundWithOneWord();
             Assert.Equal(5, (int)perGame.Progress);
             Assert.Equal(6, (int)cumulative.Progress);
+
+            int coins = Data.Coins;
+            Assert.False(BountyService.Instance.Claim(cumulative));
+            Assert.Equal(coins, Data.Coins);
+            Assert.False((bool)cumulative.IsClaimed);
             Host.Quit();
         }
     }
@@ -100,21 +105,6 @@ public class BountyTests
             Assert.Contains("You can only skip each bounty once a day.", Play.Do("tap " + next.Title + " Btn", "show"));
             Assert.Same(next, Data.Bounties[0]);
             Assert.False(BountyService.Instance.Skip(next));
-            Host.Quit();
-        }
-    }
-
-    [Fact]
-    public void NoClaimBeforeTheGoal()
-    {
-        using (new Save())
-        {
-            Bounty task = Task(BountyType.AccumulateXWords, 4, 5);
-            StartWith(task);
-            int coins = Data.Coins;
-            Assert.False(BountyService.Instance.Claim(task));
-            Assert.Equal(coins, Data.Coins);
-            Assert.False((bool)task.IsClaimed);
             Host.Quit();
         }
     }

@@ -96,21 +96,15 @@ public class EditorToolTests
     }
 
     [Fact]
-    public void MeaningGrabberSQLiteStoresPartsOfSpeechInflectionsAndDefinitions()
+    public void MeaningGrabberSQLiteStoresPartsOfSpeechInflectionsAndDefinitionsAndSkipsOddOrLongTitlesAndObsoleteDefinitions()
     {
-        string dir = Run("WikitionaryMeaningGrabberSQLite", Dir("WordLibrary/Raw/adj.all", "<mediawiki><page><title>cat</title><revision><text>==English==\n===Noun===\n{{en-noun|cat|cats}}\n# A small furry pet.\n===Verb===\n{{en-verb}}\n# To hunt mice.\n----\n==French==\n===Noun===\n# chat</text></revision></page></mediawiki>"));
-        Assert.Equal(new[] { "cat==Noun\n{cat|cats\n#A small furry pet.\n=Verb\n#To hunt mice.\n" }, Rows(dir, "WordLibrary/Packed/wordNet.sqlite"));
-    }
-
-    [Fact]
-    public void MeaningGrabberSQLiteSkipsOddOrLongTitlesAndObsoleteDefinitions()
-    {
-        string page = "<page><title>{0}</title><revision><text>==English==\n===Noun===\n# {{{{obsolete}}}} A whip.\n# A pet.</text></revision></page>";
-        string pages = "";
-        foreach (string title in new[] { "dog!", "big_cat", "e.g", "NASA", new string('a', 33), new string('b', 32), "cat" })
-            pages += string.Format(page, title);
-        string dir = Run("WikitionaryMeaningGrabberSQLite", Dir("WordLibrary/Raw/adj.all", "<mediawiki>" + pages + "<page><title>old</title><revision><text>==English==\n===Noun===\n# {{obsolete}} Gone.</text></revision></page></mediawiki>"));
-        Assert.Equal(new[] { new string('b', 32) + "==Noun\n#A pet.\n", "cat==Noun\n#A pet.\n" }, Rows(dir, "WordLibrary/Packed/wordNet.sqlite"));
+        string pages = "<page><title>cat</title><revision><text>==English==\n===Noun===\n{{en-noun|cat|cats}}\n# A small furry pet.\n===Verb===\n{{en-verb}}\n# To hunt mice.\n----\n==French==\n===Noun===\n# chat</text></revision></page>"
+            + "<page><title>old</title><revision><text>==English==\n===Noun===\n# {{obsolete}} Gone.</text></revision></page>";
+        foreach (string title in new[] { "dog!", "big_cat", "e.g", "NASA", new string('a', 33), new string('b', 32) })
+            pages += "<page><title>" + title + "</title><revision><text>==English==\n===Noun===\n# {{obsolete}} A whip.\n# A pet.</text></revision></page>";
+        string dir = Run("WikitionaryMeaningGrabberSQLite", Dir("WordLibrary/Raw/adj.all", "<mediawiki>" + pages + "</mediawiki>"));
+        Assert.Equal(new[] { new string('b', 32) + "==Noun\n#A pet.\n", "cat==Noun\n{cat|cats\n#A small furry pet.\n=Verb\n#To hunt mice.\n" },
+            Rows(dir, "WordLibrary/Packed/wordNet.sqlite"));
     }
 
     [Fact]

@@ -75,9 +75,9 @@ public class HighScoreTests
     }
 
     [Fact]
-    public void TheWeeklyAndAllTimeBestsReadBackAfterARestart()
+    public void TheBestsKeepTheHighestReadBackAfterARestartAndANewWeekMovesThisWeeksToLastWeek()
     {
-        using (new Save())
+        using (Save save = new Save())
         {
             Host.Start();
             ScoreService.Instance.SetHighScore(250);
@@ -88,17 +88,6 @@ public class HighScoreTests
             Assert.Equal(250, ScoreService.Instance.GetWeeklyScoreFromDisk("-1"));
             Assert.Equal(250, ScoreService.Instance.GetAllTimeScoreFromDisk("-1"));
             Host.Quit();
-        }
-    }
-
-    [Fact]
-    public void ANewWeekMovesThisWeeksBestToLastWeek()
-    {
-        using (Save save = new Save())
-        {
-            Host.Start();
-            ScoreService.Instance.SetHighScore(300);
-            Host.Quit();
 
             // The scores were last saved a week earlier.
             string path = save.File("scoreService.dat");
@@ -107,9 +96,9 @@ public class HighScoreTests
             EncryptedFileStream.Write(path, saved.ToString());
 
             Host.Start();
-            Assert.Equal(300, ScoreService.Instance.UserLastWeekScore);
+            Assert.Equal(250, ScoreService.Instance.UserLastWeekScore);
             Assert.Equal(0, ScoreService.Instance.GetWeeklyScoreFromDisk("-1"));
-            Assert.Equal(300, ScoreService.Instance.GetAllTimeScoreFromDisk("-1"));
+            Assert.Equal(250, ScoreService.Instance.GetAllTimeScoreFromDisk("-1"));
             Host.Quit();
         }
     }

@@ -312,26 +312,16 @@ public class PowerUpTests
     }
 
     [Fact]
-    public void ALockedPowerUpDoesNotLoad()
+    public void ALockedOrTooDearPowerUpDoesNotLoadAndVisionNeedsAFreeCharge()
     {
         using (new Save())
         {
-            Menu(500, PowerUpsEnum.Frenzy, 0, 0);
-            string shown = Play.Do("tap FrenzyBtn", "show");
-            Assert.Contains("FrenzyCost: Locked", shown);
+            Menu(89, PowerUpsEnum.Frenzy, 1, 0, PowerUpsEnum.Vision, 1, 0, PowerUpsEnum.Shuffle, 0, 0);
+            string shown = Play.Do("tap ShuffleBtn", "show");
+            Assert.Contains("ShuffleCost: Locked", shown);
             Assert.Contains("Slot1Name: Empty", shown);
-            Assert.Equal(500, Data.Coins);
-            Host.Quit();
-        }
-    }
-
-    [Fact]
-    public void APowerUpDearerThanTheCoinsDoesNotLoadAndVisionNeedsAFreeCharge()
-    {
-        using (new Save())
-        {
-            Menu(89, PowerUpsEnum.Frenzy, 1, 0, PowerUpsEnum.Vision, 1, 0);
-            string shown = Play.Do("tap FrenzyBtn", "show");
+            Assert.Equal(89, Data.Coins);
+            shown = Play.Do("tap FrenzyBtn", "show");
             Assert.Equal(Color.red, Host.FindNamed<tk2dTextMesh>("FrenzyCost").color);
             Assert.Contains("Slot1Name: Empty", shown);
             Assert.Equal(89, Data.Coins);

@@ -3,10 +3,9 @@ using System;
 
 public abstract class AbstractTweenProperty
 {
-    protected bool _isInitialized;
     protected bool _isRelative;
     protected Tween _ownerTween;
-    // (elapsed, start, change, duration) -> value; the tween's ease unless setEaseType chose one.
+    // (elapsed, start, change, duration) -> value; the tween's ease.
     protected Func<float, float, float, float, float> _easeFunction;
 
     public AbstractTweenProperty(bool isRelative = false)
@@ -17,7 +16,6 @@ public abstract class AbstractTweenProperty
     // Called once when the owning tween is made (its target and duration are already set).
     public virtual void init(Tween owner)
     {
-        _isInitialized = true;
         _ownerTween = owner;
     }
 
@@ -33,16 +31,10 @@ public abstract class AbstractTweenProperty
     // totalElapsedTime runs from 0 to the tween's duration (within one iteration).
     public abstract void tick(float totalElapsedTime);
 
-    public void setEaseType(EaseType easeType)
-    {
-        _easeFunction = GoEasing.For(easeType);
-    }
-
     // Each tween gets its own copy of the config's properties, so one config can serve many tweens.
     public AbstractTweenProperty clone()
     {
         var copy = (AbstractTweenProperty)MemberwiseClone();
-        copy._isInitialized = false;
         copy._ownerTween = null;
         return copy;
     }

@@ -1,6 +1,5 @@
 // Stand-in for the engine's old networking (UnityEngine.Networking): no network; client/server flags are plain switches.
 using System;
-using System.Collections.Generic;
 using System.IO;
 
 namespace UnityEngine.Networking
@@ -8,7 +7,6 @@ namespace UnityEngine.Networking
     [AttributeUsage(AttributeTargets.Method)]
     public sealed class CommandAttribute : Attribute
     {
-        public int channel;
     }
 
     // Set by a test or the host: run the command path as client, as server, or neither (both false).
@@ -24,8 +22,7 @@ namespace UnityEngine.Networking
 
     public class NetworkCRC
     {
-        internal static readonly Dictionary<string, int> behaviours = new Dictionary<string, int>();
-        public static void RegisterBehaviour(string name, int channel) { behaviours[name] = channel; }
+        public static void RegisterBehaviour(string name, int channel) { }
     }
 
     public struct NetworkInstanceId
@@ -33,7 +30,6 @@ namespace UnityEngine.Networking
         readonly uint id;
         public NetworkInstanceId(uint value) { id = value; }
         public uint Value { get { return id; } }
-        public override string ToString() { return id.ToString(); }
     }
 
     public class NetworkIdentity : Behaviour
@@ -75,17 +71,13 @@ namespace UnityEngine.Networking
     {
         public delegate void CmdDelegate(NetworkBehaviour obj, NetworkReader reader);
 
-        internal static readonly Dictionary<int, CmdDelegate> commands = new Dictionary<int, CmdDelegate>();
-        internal static readonly List<string> sentCommands = new List<string>();
-
         public bool isServer { get { return NetworkServer.active; } }
 
-        protected static void RegisterCommandDelegate(Type invokeClass, int cmdHash, CmdDelegate func) { commands[cmdHash] = func; }
+        protected static void RegisterCommandDelegate(Type invokeClass, int cmdHash, CmdDelegate func) { }
 
-        // No server to send to: the command is recorded and logged.
+        // No server to send to: the command is logged.
         protected void SendCommandInternal(NetworkWriter writer, int channelId, string cmdName)
         {
-            sentCommands.Add(cmdName);
             Debug.Write("[Network] ", "command " + cmdName + " sent (" + writer.ToArray().Length + " bytes, channel " + channelId + ")");
         }
 
