@@ -145,8 +145,8 @@ public class MainMenuTests
             Assert.Equal(5, data.Lives);
             try
             {
-                BillingStandIn.SetPaidForTest("spellwords_heart10");
-                BillingStandIn.SetPaidForTest("spellwords_double_coin");
+                BillingStandIn.SetPaidForTest(IAPData.GetPremiumItem(2).productId); // 10 Hearts
+                BillingStandIn.SetPaidForTest(IAPData.GetPremiumItem(0).productId); // Double Coins
                 shown = Play.Do("tap OkBtn", "tap Buy 10 Hearts", "tap Buy Double Coins", "show");
             }
             finally
