@@ -102,8 +102,7 @@ public class WikitionaryMeaningGrabberSQLiteThreaded : MonoBehaviour
 			while(activeWordProcessingThreads > 30000)
 				yield return null;
 
-			// Each page gets its own thread. The counter is only incremented inside that thread,
-			// so it can briefly lag behind the threads already started.
+			// Each page gets its own thread.
 			LaunchWordProcessingThread(title, text);
 
 			if( count > 1000)
@@ -182,14 +181,14 @@ public class WikitionaryMeaningGrabberSQLiteThreaded : MonoBehaviour
 
 		Thread newThread = new Thread(() =>
 		                              ProcessWord(threadTitle, threadText));
+		//Shouldn't need lock, but why risk it on an increment.
+		Interlocked.Increment(ref activeWordProcessingThreads);
 		newThread.Start();
 		return newThread;
 	}
 	
 	void ProcessWord(string title, string text)
 	{
-		//Shouldn't need lock, but why risk it on an increment.
-		Interlocked.Increment(ref activeWordProcessingThreads);
 		
 		//filter out Simple Words
 		if(WordIsFilteredOut(title))

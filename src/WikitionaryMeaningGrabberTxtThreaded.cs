@@ -81,8 +81,6 @@ public class WikitionaryMeaningGrabberTxtThreaded : MonoBehaviour
 			if(title.Length>25)
 				continue;
 			
-			// The counter is raised inside the new thread, so a count of zero in the wait loop can
-			// come before a thread has started.
 			CreateFormatterThread(title,text);
 
 			loopCount++;
@@ -158,6 +156,7 @@ public class WikitionaryMeaningGrabberTxtThreaded : MonoBehaviour
 		string tempTitle = title;
 		string tempText = text;
 		Thread initThread = new Thread(() => InitWord(tempTitle, tempText));
+		Interlocked.Increment(ref curThreadCountsRunning); //Increment total thread count
 		initThread.Start();
 		return initThread;
 	}
@@ -166,7 +165,6 @@ public class WikitionaryMeaningGrabberTxtThreaded : MonoBehaviour
 	void InitWord(string title, string text)
 	{
 		// Every return path must decrement, or the wait loop in Start runs until its timeout.
-		Interlocked.Increment(ref curThreadCountsRunning); //Increment total thread count
 
 		
 		//Proceed only if word in index file
