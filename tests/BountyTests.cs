@@ -33,14 +33,7 @@ public class BountyTests
     {
         SceneManager.LoadScene("GameScene");
         Play.Do("wait 1");
-        foreach (string word in File.ReadLines(Path.Combine(Application.dataPath, "words.txt")))
-        {
-            string cells = word.Length >= 4 && word == word.ToLowerInvariant() ? Play.Cells(word.ToUpperInvariant()) : null;
-            if (cells != null)
-                Play.Do("drag " + cells);
-            if (ScoreController.NewWordsFormed.Length + ScoreController.OldWordsFormed.Length == 1)
-                break;
-        }
+        Play.WordsUntil(() => ScoreController.NewWordsFormed.Length + ScoreController.OldWordsFormed.Length == 1);
         Assert.True(EngineHost.RunUntil(() => Host.SceneName() == "MainMenuScene", 200f));
         Play.Do("wait 1");
     }

@@ -261,14 +261,7 @@ public class MainMenuTests
             Menu();
             SceneManager.LoadScene("GameScene");
             Play.Do("wait 1");
-            foreach (string word in File.ReadLines(Path.Combine(Application.dataPath, "words.txt")))
-            {
-                string cells = word.Length >= 4 && word == word.ToLowerInvariant() ? Play.Cells(word.ToUpperInvariant()) : null;
-                if (cells != null)
-                    Play.Do("drag " + cells);
-                if (ScoreController.TotalScore > 100)
-                    break;
-            }
+            Play.WordsUntil(() => ScoreController.TotalScore > 100);
             string shown = Play.Do("wait 100", "show");
             MainMenuSceneManager.DefaultScreen = MainMenuSceneManager.Screens.Play;
             Assert.Contains("RankUpPanel", shown);

@@ -1,7 +1,9 @@
 // Test helper: drives the host like a player (commands) and finds where a word lies on the board.
+using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Text;
+using UnityEngine;
 
 public static class Play
 {
@@ -12,6 +14,19 @@ public static class Play
         foreach (string command in commands)
             Host.Execute(command, output);
         return output.ToString();
+    }
+
+    /// <summary>Drags the list's words of four letters or more that lie on the board, in list order, until done.</summary>
+    public static void WordsUntil(Func<bool> done)
+    {
+        foreach (string word in File.ReadLines(Path.Combine(Application.dataPath, "words.txt")))
+        {
+            string cells = word.Length >= 4 && word == word.ToLowerInvariant() ? Cells(word.ToUpperInvariant()) : null;
+            if (cells != null)
+                Do("drag " + cells);
+            if (done())
+                break;
+        }
     }
 
     /// <summary>"x,y x,y ..." of a path of neighbouring tiles spelling word, or null.</summary>

@@ -15,14 +15,7 @@ public class ReplayTests
             Host.Quit();
             Host.Start();
             Play.Do("tap playButton");
-            foreach (string word in File.ReadLines(Path.Combine(Application.dataPath, "words.txt")))
-            {
-                string cells = word.Length >= 4 && word == word.ToLowerInvariant() ? Play.Cells(word.ToUpperInvariant()) : null;
-                if (cells != null)
-                    Play.Do("drag " + cells);
-                if (ScoreController.NewWordsFormed.Length == 2)
-                    break;
-            }
+            Play.WordsUntil(() => ScoreController.NewWordsFormed.Length == 2);
             Play.Do("wait 100");
             List<string> found = WordsFound();
             Assert.Equal(2, found.Count);
