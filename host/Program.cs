@@ -21,7 +21,7 @@ public static class Host
     /// <summary>Frames the finger rests on each cell of a drag.</summary>
     const int FramesPerCell = 3;
 
-    const string Help = "commands: show | tap <name> | drag x,y x,y ... | key <KeyCode> | type <name> <text> | scroll <name> <value> | wait <seconds> | replay | quit";
+    const string Help = "commands: show | tap <name> | drag x,y x,y ... | key <KeyCode> | type <name> <text> | scroll <name> <value> | wait <seconds> | pause | resume | replay | quit";
 
     public static int Main(string[] args)
     {
@@ -60,6 +60,10 @@ public static class Host
         EngineHost.Reset();
         RegisterScenes();
         GameResources.Register();
+        // The score server's stand-in answers under the game's address, in the game's own encryption.
+        HttpStandIn.ScoreServerUrl = GameGlobals.ServerUrl;
+        HttpStandIn.Encrypt = SolvaraAES.Instance.Encrypt;
+        HttpStandIn.Decrypt = SolvaraAES.Instance.Decrypt;
         SceneManager.LoadScene("PreloadScene");
         EngineHost.Step();
         EngineHost.RunUntil(() => SceneName() != "PreloadScene", 120f);
@@ -102,6 +106,11 @@ public static class Host
                     break;
                 case "scroll":
                     Scroll(rest, output);
+                    break;
+                case "pause":
+                case "resume":
+                    // The app goes to the background or comes back; in the background only real time passes.
+                    EngineHost.ApplicationPause(verb == "pause");
                     break;
                 case "replay":
                     // The last round played (ReplayRecorder saves it) is played back in a new GameScene.

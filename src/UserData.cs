@@ -47,6 +47,7 @@ public class UserData {
         for (int i = 0; i < _loadedPowerUps.Length; ++i) {
             _loadedPowerUps[i] = new SecuredInt();
             _loadedPowerUps[i].Value = 6; 
+            _assignedPowerUps[i].Value = 6;
         }
 
         for (int i = 0; i < _storedPowerUps.Length; ++i) {

@@ -52,12 +52,17 @@ public class BountyTests
             Assert.Contains("BountyProgress: 1/1", shown);
             Assert.Contains("BountyBtnText: Claim", shown);
 
-            // The panel asks the game services for a sign-in first, which the stand-in refuses: claimed as it would be after one.
+            // The first tap asks for the game-services sign-in, which Ok gives; the next claims.
             int coins = Data.Coins;
-            Assert.True(BountyService.Instance.Claim(task));
-            Assert.Contains("Coins: " + (coins + 100).ToString("n0"), Play.Do("wait 3", "show"));
+            Assert.Contains("You have to sign in", Play.Do("tap " + task.Title + " Btn", "show"));
+            Assert.Equal(coins, Data.Coins);
+            Assert.DoesNotContain("LoginText", Play.Do("tap OkBtn", "show"));
+            shown = Play.Do("tap " + task.Title + " Btn", "wait 3", "show");
+            Assert.Contains("Bounty claimed!", shown);
+            Assert.Contains("Coins: " + (coins + 100).ToString("n0"), shown);
+            Assert.Contains("BountyBtnText: Claimed", shown);
 
-            Assert.Contains("Get a new bounty tomorrow!", Play.Do("tap " + task.Title + " Btn", "show"));
+            Assert.Contains("Get a new bounty tomorrow!", Play.Do("tap OkBtn", "tap " + task.Title + " Btn", "show"));
             Assert.Equal(coins + 100, Data.Coins);
             Host.Quit();
         }

@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using Newtonsoft.Json.Linq;
 using Xunit;
@@ -57,19 +58,32 @@ public class HighScoreTests
     }
 
     [Fact]
-    public void APlayerWhoSignedInBeforeIsRefusedAndGetsTheOfflineRanking()
+    public void TheFacebookLoginPaysOnceAndAfterARestartTheScoreServerRanksThePlayerByName()
     {
         using (new Save())
         {
             Host.Start();
-            UserDataManager.Instance.Data.IsSignedInFacebook = true;
-            UserDataManager.Instance.Data.HighScore = 700;
+            UserData data = UserDataManager.Instance.Data;
+            data.TotalNumOfGamesPlayed = 3;
+            data.HighScore = 700;
             Host.Quit();
 
             Host.Start();
-            Assert.False(FacebookService.Instance.IsLoggedIn);
-            Assert.True(FacebookService.Instance.IsDoneRequestingData);
-            Assert.Equal(new[] { "GrandMaster", "Master", "ME", "Expert", "Intermediate", "Novice" }, Ranking());
+            data = UserDataManager.Instance.Data;
+            int lives = data.Lives, coins = data.Coins;
+            Assert.Contains("You have received 20 lives", Play.Do("tap ScoreBtn", "tap FacebookBtn", "show"));
+            Assert.Equal(lives + 20, data.Lives);
+            Assert.Equal(coins + 3000, data.Coins);
+            Assert.True(data.FacebookId.Length > 4);
+            Host.Quit();
+
+            // The next start logs in again by itself and asks the score server, which kept the sent high score.
+            Host.Start();
+            Assert.True(FacebookService.Instance.IsLoggedIn);
+            Assert.Equal(coins + 3000, UserDataManager.Instance.Data.Coins);
+            string shown = Play.Do("tap ScoreBtn", "show");
+            Assert.Contains("Name: " + Environment.UserName + "\n  FriendScore: 700", shown.Replace("\r", ""));
+            Assert.Equal(6, FacebookService.Instance.FbFriendScores.Count);
             Host.Quit();
         }
     }

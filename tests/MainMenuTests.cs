@@ -254,11 +254,11 @@ public class MainMenuTests
     }
 
     [Fact]
-    public void ARoundThatBeatsAComputerPlayerShowsTheRankUp()
+    public void ARoundThatBeatsAComputerPlayerShowsTheRankUpAndTheCoinAdPaysTheRoundsCoinsOnce()
     {
         using (new Save())
         {
-            Menu();
+            UserData data = Menu();
             SceneManager.LoadScene("GameScene");
             Play.Do("wait 1");
             Play.WordsUntil(() => ScoreController.TotalScore > 100);
@@ -267,6 +267,12 @@ public class MainMenuTests
             Assert.Contains("RankUpPanel", shown);
             Assert.Contains("Name: Novice", shown);
             Assert.Contains("FriendScore: " + ScoreController.TotalScore, shown);
+
+            int coins = data.Coins;
+            int gained = int.Parse(shown.Split("CoinsGained: +")[1].Split('\n')[0]);
+            Assert.True(gained > 0);
+            Assert.Contains("no active button", Play.Do("tap VideoLastGameOriginalItem", "tap VideoLastGameOriginalItem"));
+            Assert.Equal(coins + gained, data.Coins);
             Host.Quit();
         }
     }
@@ -316,19 +322,32 @@ public class MainMenuTests
         {
             Menu(d => { d.Lives = 2; });
             var scheduled = NPBinding.NotificationService.ScheduledNotifications;
-            EngineHost.ApplicationPause(true);
-            EngineHost.Step();
+            Play.Do("pause");
             string livesId = PreviewLabs.PlayerPrefs.GetString("LivesNotificationId");
             string comeBackId = PreviewLabs.PlayerPrefs.GetString("MIANotificationId");
             Assert.Contains(scheduled, n => n.GetNotificationID() == livesId && n.AlertBody.Contains("regained all your hearts"));
             Assert.Contains(scheduled, n => n.GetNotificationID() == comeBackId);
 
-            Play.Do("tap SettingsBtn", "tap NotificationBtn");
+            Play.Do("resume", "tap SettingsBtn", "tap NotificationBtn");
             int count = scheduled.Count;
-            EngineHost.ApplicationPause(true);
-            EngineHost.Step();
+            Play.Do("pause");
             Assert.Equal(count - 2, scheduled.Count);
             Assert.DoesNotContain(scheduled, n => n.GetNotificationID() == livesId || n.GetNotificationID() == comeBackId);
+            Host.Quit();
+        }
+    }
+
+    [Fact]
+    public void BackAfterADayInTheBackgroundTheTimeIsAskedAgainAndTheNextDailyRewardOpens()
+    {
+        using (new Save())
+        {
+            Menu(d => { d.DailyRewardStack = 1; });
+            Assert.DoesNotContain("DailyRewardsPanel", Play.Do("pause", "wait 86400", "show"));
+            string shown = Play.Do("resume", "show");
+            Assert.Contains("panels: DailyRewardsPanel", shown);
+            Assert.Contains("Day2Stamp: Today", shown);
+            Assert.True(GeneralService.Instance.TimePastSinceLastPull < 5);
             Host.Quit();
         }
     }

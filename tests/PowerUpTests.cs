@@ -25,8 +25,6 @@ public class PowerUpTests
         Data.LastRunClientVersion = GameGlobals.Build;
         Data.LastDayDailyRewardClaimed = Utility.UnixTimeToDay(GeneralService.Instance.TryGetServerTime);
         Data.Coins = coins;
-        for (int i = 0; i < 3; i++)
-            Data.SetAssignedPowerUp(i, PowerUpsEnum.Null);
         for (int i = 0; i < levelsAndCharges.Length; i += 3)
         {
             var p = (PowerUpsEnum)levelsAndCharges[i];

@@ -1,4 +1,6 @@
-// Stand-in for Facebook.Unity.FB (Facebook SDK): Init calls back; no one is ever logged in; login, Graph API and share calls answer with an error.
+// Stand-in for Facebook.Unity.FB (Facebook SDK): Init calls back; a login signs in one local player (the user running
+// the program) for the rest of the run (EngineHost.Reset starts a new run); the Graph API answers "/me" and
+// "/me/friends" (nobody else is here) and errors otherwise; a share is done at once.
 using System;
 using System.Collections.Generic;
 
@@ -15,11 +17,25 @@ namespace Facebook.Unity
 
     public static class FB
     {
-        private const string NoServiceError = "No sign-in service here.";
+        internal static bool loggedIn;
 
         public static bool IsLoggedIn
         {
-            get { return false; }
+            get { return loggedIn; }
+        }
+
+        // The local player's id: nine digits that stay the same for the same user name.
+        private static string UserId
+        {
+            get
+            {
+                uint hash = 2166136261;
+                foreach (char c in Environment.UserName)
+                {
+                    hash = (hash ^ c) * 16777619;
+                }
+                return (100000000 + hash % 900000000).ToString();
+            }
         }
 
         public static void Init(InitDelegate onInitComplete)
@@ -32,17 +48,31 @@ namespace Facebook.Unity
 
         public static void LogInWithPublishPermissions(IEnumerable<string> permissions, FacebookDelegate<ILoginResult> callback)
         {
+            loggedIn = true;
             if (callback != null)
             {
-                callback(new ErrorResult(NoServiceError));
+                callback(new Result(new Dictionary<string, object> { { "user_id", UserId } }));
             }
         }
 
         public static void API(string query, HttpMethod method, FacebookDelegate<IGraphResult> callback = null, IDictionary<string, string> formData = null)
         {
+            Result result;
+            if (loggedIn && query == "/me")
+            {
+                result = new Result(new Dictionary<string, object> { { "id", UserId }, { "name", Environment.UserName } });
+            }
+            else if (loggedIn && query == "/me/friends")
+            {
+                result = new Result(new Dictionary<string, object> { { "data", new List<object>() } });
+            }
+            else
+            {
+                result = new Result(loggedIn ? "Unknown query " + query : "Not logged in.");
+            }
             if (callback != null)
             {
-                callback(new ErrorResult(NoServiceError));
+                callback(result);
             }
         }
 
@@ -50,7 +80,7 @@ namespace Facebook.Unity
         {
             if (callback != null)
             {
-                callback(new ErrorResult(NoServiceError));
+                callback(new Result(new Dictionary<string, object> { { "posted", true } }));
             }
         }
     }

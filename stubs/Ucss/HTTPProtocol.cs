@@ -17,26 +17,17 @@ namespace Ucss
     {
         private int _lastTransactionId;
 
-        // Returns the transaction id that the callbacks receive. The stand-in always answers in
-        // time, so onTimeOut is never called.
+        // A GET: a post without a form.
         public string GetString(string url, EventHandlerHTTPString onComplete, EventHandlerServiceError onError = null, EventHandlerServiceTimeOut onTimeOut = null, int timeOut = 0)
         {
-            string id = NextTransactionId();
-            Send(url, id, delegate (string text)
-            {
-                if (onComplete != null)
-                {
-                    onComplete(text, id);
-                }
-            }, onError);
-            return id;
+            return PostForm(url, null, onComplete, onError, onTimeOut, timeOut);
         }
 
         // The stand-in's pages are text, never an image, so a page that answers is reported as an error.
         public string GetTexture(string url, EventHandlerHTTPTexture onComplete, EventHandlerServiceError onError = null, EventHandlerServiceTimeOut onTimeOut = null, int timeOut = 0)
         {
             string id = NextTransactionId();
-            Send(url, id, delegate (string text)
+            Send(url, null, id, delegate (string text)
             {
                 if (onError != null)
                 {
@@ -46,10 +37,19 @@ namespace Ucss
             return id;
         }
 
-        // The form is not sent anywhere: the stand-in answers by url alone.
+        // Returns the transaction id that the callbacks receive. The stand-in always answers in
+        // time, so onTimeOut is never called.
         public string PostForm(string url, WWWForm form, EventHandlerHTTPString onComplete, EventHandlerServiceError onError = null, EventHandlerServiceTimeOut onTimeOut = null, int timeOut = 0)
         {
-            return GetString(url, onComplete, onError, onTimeOut, timeOut);
+            string id = NextTransactionId();
+            Send(url, form, id, delegate (string text)
+            {
+                if (onComplete != null)
+                {
+                    onComplete(text, id);
+                }
+            }, onError);
+            return id;
         }
 
         private string NextTransactionId()
@@ -58,17 +58,17 @@ namespace Ucss
             return _lastTransactionId.ToString();
         }
 
-        private static void Send(string url, string id, Action<string> onText, EventHandlerServiceError onError)
+        private static void Send(string url, WWWForm form, string id, Action<string> onText, EventHandlerServiceError onError)
         {
-            UcssRequestRunner.Instance.StartCoroutine(Answer(url, id, onText, onError));
+            UcssRequestRunner.Instance.StartCoroutine(Answer(url, form, id, onText, onError));
         }
 
-        private static IEnumerator Answer(string url, string id, Action<string> onText, EventHandlerServiceError onError)
+        private static IEnumerator Answer(string url, WWWForm form, string id, Action<string> onText, EventHandlerServiceError onError)
         {
             yield return null;
             string text;
             string error;
-            if (HttpStandIn.TryGet(url, out text, out error))
+            if (HttpStandIn.TryGet(url, form, out text, out error))
             {
                 onText(text);
             }

@@ -22,21 +22,21 @@ namespace UnityEngine
             }
         }
 
-        public WWW(string url) { Fetch(url); }
-        public WWW(string url, WWWForm form) { Fetch(url); }
-        public WWW(string url, byte[] postData) { Fetch(url); }
-        public WWW(string url, byte[] postData, Dictionary<string, string> headers) { Fetch(url); }
+        public WWW(string url) { Fetch(url, null); }
+        public WWW(string url, WWWForm form) { Fetch(url, form); }
+        public WWW(string url, byte[] postData) { Fetch(url, null); }
+        public WWW(string url, byte[] postData, Dictionary<string, string> headers) { Fetch(url, null); }
 
         public void Dispose() { }
 
-        void Fetch(string u)
+        void Fetch(string u, WWWForm form)
         {
             if (string.IsNullOrEmpty(u)) { error = "empty url"; return; }
             string lower = u.ToLowerInvariant();
             if (lower.StartsWith("http://") || lower.StartsWith("https://"))
             {
                 string body, err;
-                if (HttpStandIn.TryGet(u, out body, out err)) data = Encoding.UTF8.GetBytes(body ?? "");
+                if (HttpStandIn.TryGet(u, form, out body, out err)) data = Encoding.UTF8.GetBytes(body ?? "");
                 else error = err ?? "request failed";
                 return;
             }
@@ -61,6 +61,9 @@ namespace UnityEngine
 
         public void AddField(string fieldName, string value) { fields.Add(new KeyValuePair<string, string>(fieldName, value ?? "")); }
         public void AddField(string fieldName, int i) { AddField(fieldName, i.ToString()); }
+
+        // The first value under that name, or null.
+        internal string Field(string name) { return fields.Find(f => f.Key == name).Value; }
 
         public Dictionary<string, string> headers
         {

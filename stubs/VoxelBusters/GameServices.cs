@@ -1,4 +1,4 @@
-// Stand-in for VoxelBusters.NativePlugins.GameServices (Native Plugins asset): there is no game service here, so every request answers with an error.
+// Stand-in for VoxelBusters.NativePlugins.GameServices (Native Plugins asset): there is no game service here, so the local player signs in (LocalUser) but every report and view answers with an error.
 namespace VoxelBusters.NativePlugins
 {
     public delegate void GameServiceViewClosed(string _error);

@@ -1,20 +1,23 @@
-// Stand-in for VoxelBusters.NativePlugins.LocalUser (Native Plugins asset): the player is never signed in to a game service; sign-in answers with an error.
+// Stand-in for VoxelBusters.NativePlugins.LocalUser (Native Plugins asset): sign-in signs the local player in for the rest of the run (EngineHost.Reset starts a new run).
 namespace VoxelBusters.NativePlugins
 {
     public class LocalUser
     {
         public delegate void AuthenticationCompletion(bool _success, string _error);
 
+        internal static bool signedIn;
+
         public bool IsAuthenticated
         {
-            get { return false; }
+            get { return signedIn; }
         }
 
         public void Authenticate(AuthenticationCompletion _onCompletion)
         {
+            signedIn = true;
             if (_onCompletion != null)
             {
-                _onCompletion(false, GameServices.NoServiceError);
+                _onCompletion(true, null);
             }
         }
     }

@@ -1,4 +1,4 @@
-// Stand-in for the engine's ads service (UnityEngine.Advertisements): no ad is ever ready.
+// Stand-in for the engine's ads service (UnityEngine.Advertisements): an ad is always ready, and showing one (nothing is shown) finishes at once.
 using System;
 
 namespace UnityEngine.Advertisements
@@ -12,10 +12,10 @@ namespace UnityEngine.Advertisements
 
     public static class Advertisement
     {
-        public static bool IsReady(string placementId) { return false; }
+        public static bool IsReady(string placementId) { return true; }
         public static void Show(string placementId, ShowOptions options)
         {
-            if (options != null && options.resultCallback != null) options.resultCallback(ShowResult.Failed);
+            if (options != null && options.resultCallback != null) options.resultCallback(ShowResult.Finished);
         }
     }
 }

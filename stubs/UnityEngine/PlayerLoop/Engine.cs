@@ -6,6 +6,7 @@ namespace UnityEngine
 {
     internal static partial class Engine
     {
+        internal static bool paused;
         internal static readonly List<GameObject> objects = new List<GameObject>();
         internal static readonly List<MonoBehaviour> behaviours = new List<MonoBehaviour>();
         internal static readonly Dictionary<string, Object> resources = new Dictionary<string, Object>();

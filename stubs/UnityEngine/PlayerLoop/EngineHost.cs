@@ -8,7 +8,8 @@ namespace UnityEngine
     {
         public const float FrameTime = 1f / 30f;
 
-        // Destroys every object (assets too) and clears scenes, resources, Time, Input, the Random seed and the quit flag.
+        // Destroys every object (assets too) and clears scenes, resources, Time, Input, the Random seed, the quit and
+        // background flags and the sign-ins: a new run of the program.
         public static void Reset()
         {
             for (int pass = 0; pass < 5 && Engine.objects.Count > 0; pass++)
@@ -32,6 +33,9 @@ namespace UnityEngine
             Engine.pendingScene = null;
             Engine.quitRequested = false;
             Engine.quitHandled = false;
+            Engine.paused = false;
+            Facebook.Unity.FB.loggedIn = false;
+            VoxelBusters.NativePlugins.LocalUser.signedIn = false;
             Engine.errors.Clear();
             Time.Reset();
             Input.Reset();
@@ -41,9 +45,14 @@ namespace UnityEngine
             UnityEngine.Networking.NetworkClient.active = false;
         }
 
-        // One frame of the player loop.
+        // One frame of the player loop; while the app is in the background only real time passes.
         public static void Step()
         {
+            if (Engine.paused)
+            {
+                Time.AdvanceRealtime(FrameTime);
+                return;
+            }
             Time.Advance(FrameTime);
             Input.BeginFrame();
             Engine.RunStarts();
@@ -125,6 +134,7 @@ namespace UnityEngine
         // The app goes to the background (true) or comes back (false): OnApplicationPause, then OnApplicationFocus.
         public static void ApplicationPause(bool paused)
         {
+            Engine.paused = paused;
             Engine.SendToAll("OnApplicationPause", paused);
             Engine.SendToAll("OnApplicationFocus", !paused);
         }
