@@ -11,7 +11,9 @@ namespace UnityEngine
 
         public static float time { get; private set; }
         public static float deltaTime { get; private set; }
-        public static float realtimeSinceStartup { get; private set; }
+        // Counted in double, as the engine's clock is, so long waits don't drift.
+        static double realtime;
+        public static float realtimeSinceStartup { get { return (float)realtime; } }
         public static float timeSinceLevelLoad { get { return time - levelLoadTime; } }
         public static int frameCount { get; private set; }
         public static float timeScale
@@ -23,7 +25,7 @@ namespace UnityEngine
         internal static void Advance(float frame)
         {
             frameCount++;
-            realtimeSinceStartup += frame;
+            realtime += frame;
             deltaTime = frame * scale;
             time += deltaTime;
         }
@@ -31,7 +33,7 @@ namespace UnityEngine
         // In the background no frame runs, but real time passes.
         internal static void AdvanceRealtime(float seconds)
         {
-            realtimeSinceStartup += seconds;
+            realtime += seconds;
         }
 
         internal static void Reset()
@@ -39,7 +41,8 @@ namespace UnityEngine
             startedAt = DateTimeOffset.UtcNow;
             scale = 1f;
             levelLoadTime = 0f;
-            time = deltaTime = realtimeSinceStartup = 0f;
+            time = deltaTime = 0f;
+            realtime = 0;
             frameCount = 0;
         }
     }
