@@ -24,13 +24,13 @@ namespace UnityEngine
             error = "no server here";
             if (url != null && url.Contains("getServerUnixTime"))
                 text = (Time.startedAt.ToUnixTimeSeconds() + (long)Time.realtimeSinceStartup).ToString();
-            else if (ScoreServerUrl != null && (url == ScoreServerUrl + "/score/send.php" || url == ScoreServerUrl + "/score/getRecords.php"))
-            {
-                text = Answer(form, url.EndsWith("send.php") ? (Func<JsonElement, string, string>)Send : Records);
-                error = "bad request";
-            }
-            if (text != null)
-                error = null;
+            else if (ScoreServerUrl != null && url == ScoreServerUrl + "/score/send.php")
+                text = Answer(form, Send);
+            else if (ScoreServerUrl != null && url == ScoreServerUrl + "/score/getRecords.php")
+                text = Answer(form, Records);
+            else
+                return false;
+            error = text == null ? "bad request" : null;
             return text != null;
         }
 
