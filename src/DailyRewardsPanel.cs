@@ -75,6 +75,7 @@ public class DailyRewardsPanel : SolvaraMonoSingletonFloatingPanel<DailyRewardsP
 					SunburstTransform [i].scale = Vector3.one;
 
 				}
+				CollectedStampText [i].GetComponent<Renderer> ().enabled = true;
 				CollectedStampText [i].Commit ();
 			}
 		}

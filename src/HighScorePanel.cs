@@ -257,9 +257,9 @@ public class HighScorePanel : SolvaraMonoSingleton<HighScorePanel>
     private void RefreshWeekEndingTime()
     {
         // 0x93a80 is 604,800 seconds (one week) and 0xe10 is 3,600. num is the number of seconds
-        // into the current week as counted by UnixTimeToWeek. The days, hours and minutes here
-        // come from that elapsed time.
-        int num = SolvaraMonoSingleton<GeneralService>.Instance.TryGetServerTime - (Utility.UnixTimeToWeek(SolvaraMonoSingleton<GeneralService>.Instance.TryGetServerTime) * 0x93a80);
+        // left to the end of the current week as counted by UnixTimeToWeek. The days, hours and
+        // minutes here come from that remaining time.
+        int num = ((Utility.UnixTimeToWeek(SolvaraMonoSingleton<GeneralService>.Instance.TryGetServerTime) + 1) * 0x93a80) - SolvaraMonoSingleton<GeneralService>.Instance.TryGetServerTime;
         int dayOfWeek = num / 0x15180;
         int hourOfDay = (num / 0xe10) - (dayOfWeek * 0x18);
         int minuteOfHour = ((num / 60) - (hourOfDay * 60)) - (dayOfWeek * 0x5a0);

@@ -342,8 +342,9 @@ public class MainMenuTests
     {
         using (new Save())
         {
-            Menu(d => { d.DailyRewardStack = 1; });
-            Assert.DoesNotContain("DailyRewardsPanel", Play.Do("pause", "wait 86400", "show"));
+            Menu(d => { d.LastDayDailyRewardClaimed--; });
+            Assert.Contains("Day1Stamp: Today", Play.Do("show"));
+            Assert.DoesNotContain("DailyRewardsPanel", Play.Do("tap DailyClaimBtn", "pause", "wait 86400", "show"));
             string shown = Play.Do("resume", "show");
             Assert.Contains("panels: DailyRewardsPanel", shown);
             Assert.Contains("Day2Stamp: Today", shown);
