@@ -25,6 +25,7 @@ public class HighScoreTests
             Host.Quit();
 
             Host.Start();
+            int t = GeneralService.Instance.TryGetServerTime, left = (Utility.UnixTimeToWeek(t) + 1) * 604800 - t;
             string shown = Play.Do("tap ScoreBtn", "show", "scroll HighScoreScrollableArea 1", "show");
             string order = "";
             foreach (string raw in shown.Split('\n'))
@@ -35,8 +36,7 @@ public class HighScoreTests
             }
             Assert.Contains("1. GrandMaster 1,500 2. Master 1,000 3. Expert 600 4. ME 450 5. Intermediate 300", order);
             Assert.Contains("5. Intermediate 300 6. Novice 100", order);
-            int t = GeneralService.Instance.TryGetServerTime, left = (Utility.UnixTimeToWeek(t) + 1) * 604800 - t;
-            Assert.Contains(left < 86400 ? $"Week ending in {left / 3600} hour" : $"Week ending in {left / 86400} day{(left < 172800 ? "" : "s")} & {left / 3600 % 24} hour", shown);
+            Assert.Contains("Week ending in " + (left >= 86400 ? $"{left / 86400} day{(left < 172800 ? "" : "s")} & {left / 3600 % 24} hour" : left >= 3600 ? $"{left / 3600} hour" : $"{left / 60} min"), shown);
             Host.Quit();
         }
     }
