@@ -121,8 +121,8 @@ public class DailyRewardsPanel : SolvaraMonoSingletonFloatingPanel<DailyRewardsP
 		// update
 		UpdateUI ();
 
-		// mark as  collected/claimed
-		SolvaraMonoSingleton<UserDataManager>.Instance.Data.DailyRewardStack++;
+		// mark as  collected/claimed; the stored stack restarts with the cycle
+		SolvaraMonoSingleton<UserDataManager>.Instance.Data.DailyRewardStack = dataDailyRewardStack + 1;
 
 		tk2dUIAudioManager.Instance.Play (ClaimAudio, 1);
 

@@ -227,6 +227,17 @@ public class MainMenuTests
             Assert.Equal(800, data.Coins);
             Assert.Equal(3, data.DailyRewardStack);
             Assert.False(DailyRewardsPanel.IsDailyLoginRewardAvailable());
+
+            // After the seventh day the cycle starts again: day 1, then day 2 on the next day.
+            data.DailyRewardStack = 7;
+            foreach (string day in new[] { "Day1Stamp", "Day2Stamp" })
+            {
+                data.LastDayDailyRewardClaimed--;
+                SceneManager.LoadScene("MainMenuScene");
+                Assert.Contains(day + ": Today", Play.Do("wait 3", "show"));
+                Play.Do("tap DailyClaimBtn");
+            }
+            Assert.Equal(2, data.DailyRewardStack);
             Host.Quit();
         }
     }
