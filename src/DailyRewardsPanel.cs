@@ -56,6 +56,7 @@ public class DailyRewardsPanel : SolvaraMonoSingletonFloatingPanel<DailyRewardsP
 			dataDailyRewardStack = 0;
 
 		for (int i = 0; i < CollectedStampText.Length; i++) {
+			Go.killAllTweensWithTarget (SunburstTransform [i].transform);
 			// mark it as collected
 			if (i > dataDailyRewardStack) {
 				// init as invisible

@@ -17,6 +17,14 @@ public static class Go
         return tween;
     }
 
+    // Stops every tween on that target where it is (no completion handler).
+    public static void killAllTweensWithTarget(object target)
+    {
+        foreach (var tween in _tweens.ToArray())
+            if (tween is Tween t && t.target == target)
+                t.destroy();
+    }
+
     internal static void addTween(AbstractTween tween)
     {
         EnsureTicker();
