@@ -184,8 +184,8 @@ public class tk2dUIQuickScrollableArea : SolvaraMonoBehaviour
 		for (int i = 0; i < _scrollListItemInstances.Length; i++)
 		{
 			int rowIdx = firstIndex + i;
-			// Unlike RefreshContent, this mapping ignores ScrollItemsOffset.
-			int instanceIdx = rowIdx % ScrollListDisplayCount;
+			// The same mapping as RefreshContent, ScrollItemsOffset included.
+			int instanceIdx = (rowIdx + ScrollItemsOffset) % ScrollListDisplayCount;
 			if (rowIdx >= 0)
 			{
 				float step = ((ScrollableArea.scrollAxes != tk2dUIScrollableArea.Axes.XAxis) ? (0f - SpacingBetwElements) : SpacingBetwElements);
