@@ -151,7 +151,8 @@ public class HighScorePanel : SolvaraMonoSingleton<HighScorePanel>
                             ScrollableArea.ContentLength = (((float)SolvaraMonoSingleton<FacebookService>.Instance.FbFriendScores.Count) + 0.1f) * SpacingBetwElements + Mathf.Abs(_scrollItemInstanceYOffset);
                             ScrollableArea.Value = 0f;
                             RefreshContent(0, true);
-                            _lastPullTimestamp = SolvaraMonoSingleton<GeneralService>.Instance.TryGetServerTime;
+                            if (scoreSuccess)
+                                _lastPullTimestamp = SolvaraMonoSingleton<GeneralService>.Instance.TryGetServerTime;
                         };
                         service.RequestScores(callback);
                     }
@@ -237,9 +238,11 @@ public class HighScorePanel : SolvaraMonoSingleton<HighScorePanel>
                             // Entries that are not AI, not the player and not a known app friend
                             // are removed from the shared score list. The counter is stepped back
                             // so the entry that shifts into this index is rendered in the same
-                            // slot.
+                            // slot, and the rest of this pass is rebuilt, since every later row
+                            // now holds another entry.
                             SolvaraMonoSingleton<FacebookService>.Instance.FbFriendScores.RemoveAt(index);
                             num2--;
+                            bruteforce = true;
                         }
                         // After a removal the index may now be past the end of the list, so the
                         // score is set only when it is still in range.
