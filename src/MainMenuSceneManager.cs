@@ -152,15 +152,14 @@ public class MainMenuSceneManager : SolvaraMonoSingleton<MainMenuSceneManager>
         #region Appreciation dialogs.
 
         // Each prompt is flagged as shown as soon as it opens, so it appears at most once. Past 30
-        // games with neither flag set, both prompts fire back to back on the same dialog panel.
+        // games with neither flag set, the review prompt opens first and the community one on a
+        // later visit, since both share the dialog panel.
         if (!UserDataManager.Instance.Data.IsShownReview && UserDataManager.Instance.Data.TotalNumOfGamesPlayed > 14) {
             SolvaraMonoSingletonFloatingPanel<DialogFloatingPanel>.Instance.AnimateIn();
             SolvaraMonoSingletonFloatingPanel<DialogFloatingPanel>.Instance.UpdatePanel("Review", "Thank you for playing Spell Words! Would you like to give us an app review?", "Yes", "No");
             SolvaraMonoSingletonFloatingPanel<DialogFloatingPanel>.Instance.OkBtn.OnClick += OnDialogFloatingPanelOkBtnClick_Review;
             UserDataManager.Instance.Data.IsShownReview = true;
-        }
-
-        if (!UserDataManager.Instance.Data.IsShownCommunityPage && UserDataManager.Instance.Data.TotalNumOfGamesPlayed > 30) {
+        } else if (!UserDataManager.Instance.Data.IsShownCommunityPage && UserDataManager.Instance.Data.TotalNumOfGamesPlayed > 30) {
             SolvaraMonoSingletonFloatingPanel<DialogFloatingPanel>.Instance.AnimateIn();
             SolvaraMonoSingletonFloatingPanel<DialogFloatingPanel>.Instance.UpdatePanel("Community", "Thank you for playing Spell Words! Would you like to visit our community page?", "Yes", "No");
             SolvaraMonoSingletonFloatingPanel<DialogFloatingPanel>.Instance.OkBtn.OnClick += OnDialogFloatingPanelOkBtnClick_Community;
