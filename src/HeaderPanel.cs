@@ -103,7 +103,7 @@ public class HeaderPanel : SolvaraMonoSingleton<HeaderPanel>
 
     protected override void OnDestroy()
     {
-        if (_userDataManager != null) {
+        if (_userDataManager != null && _userDataManager.Data != null) {
             _userDataManager.Data.OnCoinsChanged -= HandleOnCoinsChanged;
             _userDataManager.Data.OnLivesChanged -= HandleOnLivesChanged;
             _userDataManager.Data.OnExpChanged -= HandleOnExpChanged;
