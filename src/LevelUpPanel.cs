@@ -60,6 +60,10 @@ public class LevelUpPanel : SolvaraMonoSingletonFloatingPanel<LevelUpPanel>
             SolvaraMonoSingleton<UserDataManager>.Instance.Data.Lives = 5;
             ReplenishHeartMsgItem.transform.localPosition = new Vector3(ReplenishHeartMsgItem.transform.localPosition.x, -641f, ReplenishHeartMsgItem.transform.localPosition.z);
         }
+        else
+        {
+            ReplenishHeartMsgItem.transform.localPosition = new Vector3(ReplenishHeartMsgItem.transform.localPosition.x, 10000, ReplenishHeartMsgItem.transform.localPosition.z);
+        }
     }
 
     private void DisplaySkillsGainedFromLevelUp()
