@@ -177,7 +177,7 @@ public class DictionaryPanel : SolvaraMonoBehaviour
 
             int wordStartIndex = _userWordLibrary.GetWordStartIdx(alpha) + 1; // add one to offset the header
 
-            float scrollToY = ScrollableArea.ContentLength * ((float) wordStartIndex / (float) _totalWordCount);
+            float scrollToY = _totalWordCount > 0 ? ScrollableArea.ContentLength * ((float) wordStartIndex / (float) _totalWordCount) : 0f;
             // Converts the target Y into the area's 0..1 scroll fraction.
             ScrollableArea.Value = scrollToY / (ScrollableArea.ContentLength - ScrollableArea.VisibleAreaLength);
 
