@@ -1,6 +1,6 @@
 // Stand-in for Facebook.Unity.FB (Facebook SDK): Init calls back; a login signs in one local player (the user running
-// the program) for the rest of the run (EngineHost.Reset starts a new run); the Graph API answers "/me" and
-// "/me/friends" (nobody else is here) and errors otherwise; a share is done at once.
+// the program) for the rest of the run (EngineHost.Reset starts a new run), unless a test has the user cancel it; the
+// Graph API answers "/me" and "/me/friends" (nobody else is here) and errors otherwise; a share is done at once.
 using System;
 using System.Collections.Generic;
 
@@ -18,6 +18,9 @@ namespace Facebook.Unity
     public static class FB
     {
         internal static bool loggedIn;
+
+        // Test hook: while set, the user cancels each login dialog (no error, no sign-in); EngineHost.Reset clears it.
+        public static bool CancelLoginForTest;
 
         public static bool IsLoggedIn
         {
@@ -48,10 +51,10 @@ namespace Facebook.Unity
 
         public static void LogInWithPublishPermissions(IEnumerable<string> permissions, FacebookDelegate<ILoginResult> callback)
         {
-            loggedIn = true;
+            loggedIn |= !CancelLoginForTest;
             if (callback != null)
             {
-                callback(new Result(new Dictionary<string, object> { { "user_id", UserId } }));
+                callback(new Result(CancelLoginForTest ? new Dictionary<string, object> { { "cancelled", true } } : new Dictionary<string, object> { { "user_id", UserId } }));
             }
         }
 

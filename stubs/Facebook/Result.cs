@@ -1,4 +1,5 @@
-// Stand-in for a Facebook SDK result: the answer as a dictionary and as raw JSON text, or an error ({"error": {"message": ...}}).
+// Stand-in for a Facebook SDK result: the answer as a dictionary and as raw JSON text ({"cancelled": true} for a closed dialog),
+// or an error ({"error": {"message": ...}}).
 using System.Collections.Generic;
 using System.Text.Json;
 
@@ -27,7 +28,7 @@ namespace Facebook.Unity
 
         public bool Cancelled
         {
-            get { return false; }
+            get { return _error == null && _dictionary.ContainsKey("cancelled"); }
         }
 
         public string RawResult

@@ -35,6 +35,7 @@ namespace UnityEngine
             Engine.quitHandled = false;
             Engine.paused = false;
             Facebook.Unity.FB.loggedIn = false;
+            Facebook.Unity.FB.CancelLoginForTest = false;
             VoxelBusters.NativePlugins.LocalUser.signedIn = false;
             Engine.errors.Clear();
             Time.Reset();
