@@ -200,7 +200,7 @@ public class FacebookService : SolvaraMonoSingleton<FacebookService>
     {
         FB.LogInWithPublishPermissions(new string[] { "publish_actions" }, delegate(ILoginResult result)
         {
-            if (result.Error == null)
+            if (!result.Cancelled && result.Error == null)
             {
                 // The raw login result is parsed as JSON, and its "user_id" becomes the stored id.
                 var dict = JsonConvert.DeserializeObject<Hashtable>(result.RawResult);
@@ -211,20 +211,21 @@ public class FacebookService : SolvaraMonoSingleton<FacebookService>
                 Debug.LogWarning(result.Error);
             }
 
-            // With no callback given, the login falls through to OnLoginCallback(true) whatever
-            // the result.
+            // With no callback given, a successful login marks the player signed in first and falls
+            // through to OnLoginCallback(true), which then requests the online data.
             if (onComplete != null)
             {
                 onComplete(!result.Cancelled && result.Error == null);
             }
-            else
+            else if (!result.Cancelled && result.Error == null)
             {
+                UserDataManager.Instance.Data.IsSignedInFacebook = true;
                 OnLoginCallback(true);
             }
 
             // The flag is set after the callback runs, so that callback still sees the earlier
             // value of HasLoggedInBefore.
-            if (result.Error == null)
+            if (!result.Cancelled && result.Error == null)
             {
                 UserDataManager.Instance.Data.IsSignedInFacebook = true;
             }
@@ -239,7 +240,7 @@ public class FacebookService : SolvaraMonoSingleton<FacebookService>
 
             IDictionary<string, object> dict = result.ResultDictionary;
 
-            if (dict.ContainsKey("name"))
+            if (dict != null && dict.ContainsKey("name"))
             {
                 UserDataManager.Instance.Data.FacebookName = dict["name"] as string;
                 // The player's own name is also stored under their id so lookups and score
@@ -260,7 +261,7 @@ public class FacebookService : SolvaraMonoSingleton<FacebookService>
         {
             IDictionary<string, object> dict = result.ResultDictionary;
 
-            List<object> data = dict["data"] as List<object>;
+            List<object> data = dict != null && dict.ContainsKey("data") ? dict["data"] as List<object> : null;
             // Entries from the response overwrite names already stored under the same id, so a
             // repeated request updates names rather than adding duplicates.
             lock (_friendsName)
@@ -304,9 +305,9 @@ public class FacebookService : SolvaraMonoSingleton<FacebookService>
 
     public Texture2D GetFacebookPictureFromDisk(string facebookId = null)
     {
-        // "-1" stands for the local player, so the picture is read from the file named after the
-        // stored id.
-        if (facebookId.Equals("-1"))
+        // "-1" or no id stands for the local player, so the picture is read from the file named
+        // after the stored id.
+        if (facebookId == null || facebookId.Equals("-1"))
         {
             facebookId = FacebookId;
         }
@@ -426,7 +427,7 @@ public class FacebookService : SolvaraMonoSingleton<FacebookService>
             {
                 if (_friendsScore[i].fbid.Equals("-1"))
                 {
-                    _friendsScore[i].score = score;
+                    _friendsScore[i].score = Mathf.Max(_friendsScore[i].score, score);
                     break;
                 }
             }
@@ -467,7 +468,7 @@ public class FacebookService : SolvaraMonoSingleton<FacebookService>
         {
             if (_friendsScore[i].fbid.Equals(UserDataManager.Instance.Data.FacebookId))
             {
-                _friendsScore[i].score = score;
+                _friendsScore[i].score = Mathf.Max(_friendsScore[i].score, score);
                 break;
             }
         }
@@ -546,6 +547,12 @@ public class FacebookService : SolvaraMonoSingleton<FacebookService>
         }, delegate(string error, string transactionId)
         {
             Debug.Log(error);
+            _doneRequestingScores = true;
+
+            if (onComplete != null)
+            {
+                onComplete(false);
+            }
         });
     }
     #endregion

@@ -54,6 +54,8 @@ public class HighScoreTests
 
             FacebookService.Instance.SendScore(601);
             Assert.Equal(new[] { "GrandMaster", "Master", "ME", "Expert", "Intermediate", "Novice" }, Ranking());
+            FacebookService.Instance.SendScore(300);
+            Assert.Equal(new[] { "GrandMaster", "Master", "ME", "Expert", "Intermediate", "Novice" }, Ranking());
             Assert.Equal(601, UserDataManager.Instance.Data.HighScore);
             Host.Quit();
         }
