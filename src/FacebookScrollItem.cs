@@ -117,7 +117,7 @@ public class FacebookScrollItem : MonoBehaviour
                             // The timestamp is stored before the reward is granted, so this path
                             // runs once per day window.
                             SolvaraMonoSingleton<UserDataManager>.Instance.Data.InviteFriendsTimestamp2 = serverTimestamp;
-                            // This sets the stored Vision count to 5 rather than adding 5.
+                            // SetStoredPowerUpCount adds its amount, so this adds 5 Vision.
                             SolvaraMonoSingleton<UserDataManager>.Instance.Data.SetStoredPowerUpCount(PowerUpsEnum.Vision, 5);
                             SolvaraMonoSingleton<UserDataManager>.Instance.Data.Coins += 250;
                             SolvaraMonoSingletonFloatingPanel<DialogFloatingPanel>.Instance.UpdatePanel("Rewards!", "Thank you for inviting friends to join in the fun!", "Yay!", null);

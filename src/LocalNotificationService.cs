@@ -41,7 +41,8 @@ public class LocalNotificationService : SolvaraMonoSingleton<LocalNotificationSe
             return;
         }
         int livesGap = 5 - SolvaraMonoSingleton<UserDataManager>.Instance.Data.Lives;
-        int secondsToFutureDate = livesGap * GameGlobals.TimeBeforeNewLifeIsGenerated;
+        // The next life's interval started at LastTimeLifeWasGained, so the time already past counts.
+        int secondsToFutureDate = livesGap * GameGlobals.TimeBeforeNewLifeIsGenerated - (SolvaraMonoSingleton<GeneralService>.Instance.TryGetServerTime - SolvaraMonoSingleton<UserDataManager>.Instance.Data.LastTimeLifeWasGained);
         DateTime nxtDateTime = DateTime.Now.AddSeconds(secondsToFutureDate);
         
         // Specify repeat interval        

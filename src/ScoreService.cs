@@ -133,9 +133,12 @@ public class ScoreService : SolvaraMonoSingleton<ScoreService> {
 	#region Disk I/O
 
 	/// <summary>
-	/// Saves the on-memory score into disk
+	/// Saves the on-memory score into disk, once it has been loaded from there
 	/// </summary>
 	private void SaveDataToDisk() {
+		if (_friendsWeeklyHighScore == null) {
+			return;
+		}
 		Hashtable dataToSave = new Hashtable(3);
 		dataToSave.Add ("loadedWeek", _loadedWeek);
 		dataToSave.Add ("friendsWeeklyHighScore", _friendsWeeklyHighScore);
@@ -411,15 +414,17 @@ public class ScoreService : SolvaraMonoSingleton<ScoreService> {
 		form.AddField ("hash", Md5.Sum (fbidsStr + weeksStr + iv + SolvaraAES.Instance.GetDefaultEncryptionKey ()));
 
 		string path = WwwUtility.AddLocalhostUrlIfEditorMode (GET_SCORES_URL);
+		int numTries = 0; //The failure event is raised only after the last try
 		yield return StartCoroutine (WwwUtility.RepeatIfUnsucessfulCoroutine (path, form, delegate (WWW www) {
+			++numTries;
 			if (www.error != null) {
 				Debug.LogWarning ("GetHighScoresCoroutine Error! Retrying..\n" + www.error + "\n" + www.text);
-				if (OnGetHighScoreComplete != null) {
+				if (numTries == WwwUtility.MaxTries && OnGetHighScoreComplete != null) {
 					OnGetHighScoreComplete.Invoke (false, weeksToPull, null);
 				}
 			} else if (www.text.StartsWith("error")) {
 				Debug.LogWarning ("GetHighScoresCoroutine Error! server returns " + www.text);
-				if (OnGetHighScoreComplete != null) {
+				if (numTries == WwwUtility.MaxTries && OnGetHighScoreComplete != null) {
 					OnGetHighScoreComplete.Invoke (false, weeksToPull, null);
 				}
 			} else {

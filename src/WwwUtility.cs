@@ -33,6 +33,7 @@ public class WwwUtility {
       WWW www = new WWW(url);
       yield return www;
       isSuccessful = func(www);
+      www.Dispose();
       if (!isSuccessful && numTries <= MaxTries) {
         ++numTries;
         yield return new WaitForSeconds(RetryDelaySeconds);
@@ -47,6 +48,7 @@ public class WwwUtility {
       WWW www = new WWW(url, form);
       yield return www;
       isSuccessful = func (www);
+      www.Dispose();
       if (!isSuccessful && numTries <= MaxTries) {
         ++numTries;
         yield return new WaitForSeconds(RetryDelaySeconds);
@@ -61,6 +63,7 @@ public class WwwUtility {
       WWW www = new WWW(url, postData);
       yield return www;
       isSuccessful = func (www);
+      www.Dispose();
       if (!isSuccessful && numTries <= MaxTries) {
         ++numTries;
         yield return new WaitForSeconds(RetryDelaySeconds);
@@ -75,6 +78,7 @@ public class WwwUtility {
       WWW www = new WWW(url, postData, headers);
       yield return www;
       isSuccessful = func (www);
+      www.Dispose();
       if (!isSuccessful && numTries <= MaxTries) {
         ++numTries;
         yield return new WaitForSeconds(RetryDelaySeconds);
