@@ -76,7 +76,7 @@ public class WikitionaryMeaningGrabberTxt : MonoBehaviour
 				continue;
 
 			//Skip word if it isn't in wordlist
-			if(_wordList.BinarySearch(title) < 0)
+			if(_wordList.BinarySearch(title, System.StringComparer.Ordinal) < 0)
 				continue;
 
 			//Filter meaning

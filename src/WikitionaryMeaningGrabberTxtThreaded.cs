@@ -168,7 +168,7 @@ public class WikitionaryMeaningGrabberTxtThreaded : MonoBehaviour
 
 		
 		//Proceed only if word in index file
-		if(_wordList.BinarySearch(title) < 0)
+		if(_wordList.BinarySearch(title, System.StringComparer.Ordinal) < 0)
 		{
 			Interlocked.Decrement(ref curThreadCountsRunning);
 			return;

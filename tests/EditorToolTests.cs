@@ -74,15 +74,15 @@ public class EditorToolTests
     [Fact]
     public void MeaningGrabberTxtIndexesTheEnglishMeaningsOfListedWords()
     {
-        string dir = Run("WikitionaryMeaningGrabberTxt", Dir("WordLibraryTemp/wordList.txt", "cat\ndog\npolish\n", "WordLibraryTemp/enwiktionaryPages.xml", Pages));
-        Assert.Equal("cat,0\ndog,4\npolish,5\n", Read(dir, "WordLibraryTemp/index.txt"));
-        Assert.Equal("=Noun\n{cats\n#A small furry pet.\n%\n%\n=Verb\n#To make shiny.\n%\n", Read(dir, "WordLibraryTemp/meanings.txt"));
+        string dir = Run("WikitionaryMeaningGrabberTxt", Dir("WordLibraryTemp/wordList.txt", "Polish\ncat\ndog\npolish\nzebra\n", "WordLibraryTemp/enwiktionaryPages.xml", Pages));
+        Assert.Equal("cat,0\ndog,4\nzebra,5\npolish,8\n", Read(dir, "WordLibraryTemp/index.txt"));
+        Assert.Equal("=Noun\n{cats\n#A small furry pet.\n%\n%\n=Noun\n#A striped horse.\n%\n=Verb\n#To make shiny.\n%\n", Read(dir, "WordLibraryTemp/meanings.txt"));
     }
 
     [Fact]
     public void MeaningGrabberTxtThreadedIndexesWordsThatKeptLines()
     {
-        string dir = Run("WikitionaryMeaningGrabberTxtThreaded", Dir("WordLibraryTemp/wordList.txt", "cat\ndog\npolish\n", "WordLibraryTemp/enwiktionaryPages.xml", Pages));
+        string dir = Run("WikitionaryMeaningGrabberTxtThreaded", Dir("WordLibraryTemp/wordList.txt", "Polish\ncat\ndog\npolish\nzebra\n", "WordLibraryTemp/enwiktionaryPages.xml", Pages));
         string[] meanings = Read(dir, "WordLibraryTemp/meanings.txt").Split('\n');
         var found = new List<string>();
         foreach (string entry in File.ReadAllLines(Path.Combine(dir, "WordLibraryTemp/indices.txt")))
@@ -91,8 +91,8 @@ public class EditorToolTests
             found.Add(parts[0] + " " + meanings[int.Parse(parts[1])] + " " + meanings[int.Parse(parts[1]) + 1]);
         }
         found.Sort(StringComparer.Ordinal);
-        Assert.Equal(new[] { "cat =Noun {cats", "polish =Verb #To make shiny." }, found);
-        Assert.Equal(8, meanings.Length);
+        Assert.Equal(new[] { "cat =Noun {cats", "polish =Verb #To make shiny.", "zebra =Noun #A striped horse." }, found);
+        Assert.Equal(11, meanings.Length);
     }
 
     [Fact]
