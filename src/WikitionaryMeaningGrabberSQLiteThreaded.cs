@@ -24,7 +24,7 @@ public class WikitionaryMeaningGrabberSQLiteThreaded : MonoBehaviour
 	int activeWordProcessingThreads = 0;
 	int wordCount = 0;
 
-	bool destroyThreadProcessing;
+	volatile bool destroyThreadProcessing;
 
 	List<Word> wordList = new List<Word>(500);
 	List<Word> discardedWordList = new List<Word>(500);
@@ -147,7 +147,7 @@ public class WikitionaryMeaningGrabberSQLiteThreaded : MonoBehaviour
 		lock(this)
 		{
 			// Once this is set, each saver thread flushes whatever is left in its list and then
-			// exits.
+			// exits when no processing thread is left to add more.
 			destroyThreadProcessing = true;
 		}
 		
@@ -424,7 +424,7 @@ public class WikitionaryMeaningGrabberSQLiteThreaded : MonoBehaviour
 				UnityEngine.Debug.Log("Word count: " + wordCount);
 			}
 			
-			if(destroyThreadProcessing == true && wordList.Count <= 0)
+			if(destroyThreadProcessing == true && activeWordProcessingThreads <= 0 && wordList.Count <= 0)
 				return;
 		}
 	}
@@ -454,7 +454,7 @@ public class WikitionaryMeaningGrabberSQLiteThreaded : MonoBehaviour
 				wordLibraryDiscarded.InsertAll(saveArray);
 			}
 			
-			if(destroyThreadProcessing == true && discardedWordList.Count <= 0)
+			if(destroyThreadProcessing == true && activeWordProcessingThreads <= 0 && discardedWordList.Count <= 0)
 				return;
 		}
 	}

@@ -117,8 +117,8 @@ public class WikitionaryMeaningGrabberTxtThreaded : MonoBehaviour
 		print("Wait for writer to finish!");
 		yield return null;
 
-		// Writer drains what is left and closes the files only after this flag; Join blocks the
-		// main thread until then.
+		// Writer drains what is left and closes the files only after this flag and the last
+		// formatter thread; Join blocks the main thread until then.
 		_sentCompleted = true;
 		writeThread.Join();
 
@@ -309,7 +309,7 @@ public class WikitionaryMeaningGrabberTxtThreaded : MonoBehaviour
 			//Keep checking batch queue for items
 			BatchData[] batchData = null;
 			// Over 2000 queued items, 1000 are taken at once; below that the writer waits until
-			// completion, then drains all.
+			// completion, then drains all until no formatter thread is left.
 			if(_batch.Count > 2000)
 			{
 				lock(_batch)
@@ -320,10 +320,13 @@ public class WikitionaryMeaningGrabberTxtThreaded : MonoBehaviour
 			}
 			else if (_sentCompleted && _batch.Count>0)
 			{
-				batchData = _batch.GetRange(0,_batch.Count).ToArray();
-				_batch.RemoveRange(0,_batch.Count);
+				lock(_batch)
+				{
+					batchData = _batch.GetRange(0,_batch.Count).ToArray();
+					_batch.RemoveRange(0,_batch.Count);
+				}
 			}
-			else if(_sentCompleted && _batch.Count<=0)
+			else if(_sentCompleted && curThreadCountsRunning<=0 && _batch.Count<=0)
 			{
 				indexFile.Flush();
 				meaningFile.Flush();

@@ -116,6 +116,19 @@ public class EditorToolTests
     }
 
     [Fact]
+    public void ThreadedGrabbersKeepAWordWhoseThreadOutlastsTheirThirtySecondWait()
+    {
+        // A page with a long run of quotations: its thread is still working when the wait gives up.
+        string pages = "<mediawiki><page><title>yak</title><revision><text>==English==\n===Noun===\n# A long-haired ox.\n"
+            + string.Concat(System.Linq.Enumerable.Repeat("#: A quotation.\n", 100000)) + "</text></revision></page></mediawiki>";
+        string dir = Run("WikitionaryMeaningGrabberSQLiteThreaded", Dir("WordLibrary/Raw/wordList.txt", "yak\n", "WordLibrary/Raw/enwiktionaryPages.xml", pages));
+        Assert.Equal(new[] { "yak==Noun\n#A long-haired ox.\n" }, Rows(dir, "WordLibrary/Packed/WordLibrary.sqlite"));
+        dir = Run("WikitionaryMeaningGrabberTxtThreaded", Dir("WordLibraryTemp/wordList.txt", "yak\n", "WordLibraryTemp/enwiktionaryPages.xml", pages));
+        Assert.Equal("yak,0\n", Read(dir, "WordLibraryTemp/indices.txt"));
+        Assert.Equal("=Noun\n#A long-haired ox.\n%\n", Read(dir, "WordLibraryTemp/meanings.txt"));
+    }
+
+    [Fact]
     public void WordNetMeaningParserJoinsTheMeaningsOfOneSpelling()
     {
         string dir = Run("WordNetMeaningParser", Dir("WordLibrary/Raw/adj.all",
