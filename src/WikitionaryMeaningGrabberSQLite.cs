@@ -190,9 +190,9 @@ public class WikitionaryMeaningGrabberSQLite : MonoBehaviour
 							}
 						}
 						
-						// The search starts at offset 4, past the "# " marker, and only the first
+						// The search starts at offset 2, just past the "# " marker, and only the first
 						// template found there is cut out whole.
-						int bracket3 = newLine.IndexOf("{{",Mathf.Min(line.Length,4));
+						int bracket3 = newLine.IndexOf("{{",Mathf.Min(line.Length,2));
 						if(bracket3 > 0)
 						{
 							int bracket4 = newLine.IndexOf("}}",bracket3);

@@ -326,7 +326,7 @@ public class WikitionaryMeaningGrabberSQLiteThreaded : MonoBehaviour
 						}
 					}
 					
-					int bracket3 = newLine.IndexOf("{{",Mathf.Min(line.Length,4));
+					int bracket3 = newLine.IndexOf("{{",Mathf.Min(line.Length,2));
 					if(bracket3 > 0)
 					{
 						int bracket4 = newLine.IndexOf("}}",bracket3);

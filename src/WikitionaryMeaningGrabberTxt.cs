@@ -159,11 +159,11 @@ public class WikitionaryMeaningGrabberTxt : MonoBehaviour
 					{
 						string line = textLine;
 						//Remove nested curly brackets
-						int nestedCurlyBracketStart =  line.IndexOf("{{",Mathf.Min(textLine.Length, 4)) ;
+						int nestedCurlyBracketStart =  line.IndexOf("{{",Mathf.Min(textLine.Length, 2)) ;
 
 						if(nestedCurlyBracketStart>0)
 						{
-							line = line.Remove(nestedCurlyBracketStart, Mathf.Max(line.IndexOf("}}",nestedCurlyBracketStart) - nestedCurlyBracketStart,0));
+							line = line.Remove(nestedCurlyBracketStart, Mathf.Max(line.IndexOf("}}",nestedCurlyBracketStart) + 2 - nestedCurlyBracketStart,0));
 						}
 
 						line = line.Replace("# ", "#");

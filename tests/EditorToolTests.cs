@@ -12,7 +12,7 @@ public class EditorToolTests
         + "<page><title>cat</title><revision><text>==French==\n# chat\n==English==\n===Noun===\n{{en-noun|cats}}\n# A small furry pet.\n----\n==German==\n# Katze</text></revision></page>"
         + "<page><title>dog</title><revision><text>==English==\n===Etymology===\nOld.</text></revision></page>"
         + "<page><title>zebra</title><revision><text>==English==\n===Noun===\n# A striped horse.</text></revision></page>"
-        + "<page><title>polish</title><revision><text>==English==\n===Verb===\n# To make shiny.</text></revision></page>"
+        + "<page><title>polish</title><revision><text>==English==\n===Verb===\n# {{lb|en|transitive}} To make {{l|en|shiny}}.</text></revision></page>"
         + "</mediawiki>";
 
     /// <summary>A temp data folder with the tools' folders and these files (path, text, path, text...).</summary>
@@ -76,7 +76,7 @@ public class EditorToolTests
     {
         string dir = Run("WikitionaryMeaningGrabberTxt", Dir("WordLibraryTemp/wordList.txt", "Polish\ncat\ndog\npolish\nzebra\n", "WordLibraryTemp/enwiktionaryPages.xml", Pages));
         Assert.Equal("cat,0\ndog,4\nzebra,5\npolish,8\n", Read(dir, "WordLibraryTemp/index.txt"));
-        Assert.Equal("=Noun\n{cats\n#A small furry pet.\n%\n%\n=Noun\n#A striped horse.\n%\n=Verb\n#To make shiny.\n%\n", Read(dir, "WordLibraryTemp/meanings.txt"));
+        Assert.Equal("=Noun\n{cats\n#A small furry pet.\n%\n%\n=Noun\n#A striped horse.\n%\n=Verb\n# To make (l en shiny).\n%\n", Read(dir, "WordLibraryTemp/meanings.txt"));
     }
 
     [Fact]
@@ -91,19 +91,19 @@ public class EditorToolTests
             found.Add(parts[0] + " " + meanings[int.Parse(parts[1])] + " " + meanings[int.Parse(parts[1]) + 1]);
         }
         found.Sort(StringComparer.Ordinal);
-        Assert.Equal(new[] { "cat =Noun {cats", "polish =Verb #To make shiny.", "zebra =Noun #A striped horse." }, found);
+        Assert.Equal(new[] { "cat =Noun {cats", "polish =Verb # To make (l en shiny).", "zebra =Noun #A striped horse." }, found);
         Assert.Equal(11, meanings.Length);
     }
 
     [Fact]
     public void MeaningGrabberSQLiteStoresPartsOfSpeechInflectionsAndDefinitionsAndSkipsOddOrLongTitlesAndObsoleteDefinitions()
     {
-        string pages = "<page><title>cat</title><revision><text>==English==\n===Noun===\n{{en-noun|cat|cats}}\n# A small furry pet.\n===Verb===\n{{en-verb}}\n# To hunt mice.\n----\n==French==\n===Noun===\n# chat</text></revision></page>"
+        string pages = "<page><title>cat</title><revision><text>==English==\n===Noun===\n{{en-noun|cat|cats}}\n# A small furry pet.\n===Verb===\n{{en-verb}}\n# {{lb|en|transitive}} To hunt {{l|en|mice}}.\n----\n==French==\n===Noun===\n# chat</text></revision></page>"
             + "<page><title>old</title><revision><text>==English==\n===Noun===\n# {{obsolete}} Gone.</text></revision></page>";
         foreach (string title in new[] { "dog!", "big_cat", "e.g", "NASA", new string('a', 33), new string('b', 32) })
             pages += "<page><title>" + title + "</title><revision><text>==English==\n===Noun===\n# {{obsolete}} A whip.\n# A pet.</text></revision></page>";
         string dir = Run("WikitionaryMeaningGrabberSQLite", Dir("WordLibrary/Raw/adj.all", "<mediawiki>" + pages + "</mediawiki>"));
-        Assert.Equal(new[] { new string('b', 32) + "==Noun\n#A pet.\n", "cat==Noun\n{cat|cats\n#A small furry pet.\n=Verb\n#To hunt mice.\n" },
+        Assert.Equal(new[] { new string('b', 32) + "==Noun\n#A pet.\n", "cat==Noun\n{cat|cats\n#A small furry pet.\n=Verb\n# To hunt (l en mice).\n" },
             Rows(dir, "WordLibrary/Packed/wordNet.sqlite"));
     }
 
@@ -111,7 +111,7 @@ public class EditorToolTests
     public void MeaningGrabberSQLiteThreadedStoresListedWordsAndDiscardsEnglishPagesWithoutDefinitions()
     {
         string dir = Run("WikitionaryMeaningGrabberSQLiteThreaded", Dir("WordLibrary/Raw/wordList.txt", "cat\ndog\nPolish\n", "WordLibrary/Raw/enwiktionaryPages.xml", Pages));
-        Assert.Equal(new[] { "cat==Noun\n#A small furry pet.\n", "polish==Verb\n#To make shiny.\n" }, Rows(dir, "WordLibrary/Packed/WordLibrary.sqlite"));
+        Assert.Equal(new[] { "cat==Noun\n#A small furry pet.\n", "polish==Verb\n# To make (l en shiny).\n" }, Rows(dir, "WordLibrary/Packed/WordLibrary.sqlite"));
         Assert.Equal(new[] { "dog===English==\n===Etymology===\nOld." }, Rows(dir, "WordLibrary/Packed/wordLibraryDiscarded.dat"));
     }
 
