@@ -55,6 +55,9 @@ public static class Demos
     static void BaseDemo(TextWriter o)
     {
         var demo = Add<tk2dUIBaseDemoController>();
+        // The window's parent is moved and turned, so its rest pose differs in world and local terms.
+        demo.transform.position = new Vector3(1f, 0f, 0f);
+        demo.transform.eulerAngles = new Vector3(0f, 0f, 90f);
         Transform window = Build.Go("Window", demo.transform).transform;
         window.position = new Vector3(3f, 1.5f, 0f);
         o.WriteLine(Pose(window));

@@ -6,7 +6,7 @@ using System.Collections.Generic;
 public class tk2dUIBaseDemoController : MonoBehaviour
 {
     /// <summary>
-    /// Rest pose recorded for a panel: world position, local scale and the Z angle only.
+    /// Rest pose recorded for a panel: local position, local scale and the local Z angle only.
     /// </summary>
     class DefaultRestPosition
     {
@@ -28,9 +28,9 @@ public class tk2dUIBaseDemoController : MonoBehaviour
 		ClampTransformToPixelPerfect(t);
 		SetActive_Local(t);
         DefaultRestPosition defaultRestPosition = new DefaultRestPosition();
-        defaultRestPosition.position = t.position;
+        defaultRestPosition.position = t.localPosition;
         defaultRestPosition.scale = t.localScale;
-        defaultRestPosition.rotation = t.eulerAngles.z; // We only want to rotate around Z
+        defaultRestPosition.rotation = t.localEulerAngles.z; // We only want to rotate around Z
         // Add throws on a duplicate key, so callers check ContainsKey first.
         dictionary.Add(t, defaultRestPosition);
 
@@ -181,9 +181,10 @@ public class tk2dUIBaseDemoController : MonoBehaviour
 
     protected void ClampTransformToPixelPerfect(Transform transform) {
         Vector3 pos = transform.position;
-        // C# % keeps the dividend's sign. x = 5.3 becomes 1.3 and y = -2.4 becomes -0.4.
-        pos.y = pos.y % 1.0f;
-        pos.x = pos.x % 2.0f;
+        // C# % keeps the dividend's sign, so the remainder is taken off toward zero. x = 5.3 becomes
+        // 4 and y = -2.4 becomes -2.
+        pos.y = pos.y - pos.y % 1.0f;
+        pos.x = pos.x - pos.x % 2.0f;
         transform.position = pos;
     }
 }

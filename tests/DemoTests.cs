@@ -30,7 +30,8 @@ public class DemoTests
     {
         string o = Run("tk2dUIBaseDemoController");
         Assert.Contains("Bounce(Window)\nWindow: active, position (-5, 0, 0), scale (0, 0, 0), angles (0, 0, 10)\n", o);
-        Assert.Contains("after 0.5 s: Window: active, position (1, 0.5, 0), scale (1, 1, 1), angles (0, 0, 0)\n", o);
+        // The parent sits at (1, 0) turned 90 degrees: the window, put at (3, 1.5), rests at (2, 1) unturned.
+        Assert.Contains("after 0.5 s: Window: active, position (1, -1, 0), scale (1, 1, 1), angles (0, 0, 270)\n", o);
         Assert.Contains("ZoomOffScreen(Window)\nafter 0.5 s: Window: inactive, position (5, 0, 0), scale (0, 0, 0), angles (0, 0, 350)\n", o);
     }
 
