@@ -23,7 +23,7 @@ IEnumerator Start()
     _meaningFilePath = Application.dataPath + "/WordLibraryTemp/Packed/SQLiteFormat/meanings.gzip";
 
     // Create/open database in local folder
-    var wordLibraryDB = new SQLiteConnection(_dbPath, true); 
+    using var wordLibraryDB = new SQLiteConnection(_dbPath, true); 
 
     int dbCurIndex = 0;
     

@@ -23,8 +23,8 @@ public class WikitionaryMeaningGrabberSQLite : MonoBehaviour
 	{
 		wordLibrary = new SQLite.SQLiteConnection(Application.dataPath + "/WordLibrary/Packed/wordNet.sqlite",true);
 		wordLibrary.CreateTable<Word>();
-		StreamReader wikitionaryStream = File.OpenText(Application.dataPath + "/WordLibrary/Raw/adj.all");
-		XmlReader xmlReader = new XmlTextReader(wikitionaryStream);
+		using StreamReader wikitionaryStream = File.OpenText(Application.dataPath + "/WordLibrary/Raw/adj.all");
+		using XmlReader xmlReader = new XmlTextReader(wikitionaryStream);
 
 		long totalAdded = 0;
 		// Each pass reads one page as a title followed by its text. It stops when no title is
@@ -266,6 +266,7 @@ public class WikitionaryMeaningGrabberSQLite : MonoBehaviour
 		// This flushes the last partial batch of fewer than 100 words.
 		wordLibrary.InsertAll(wordSet);
 		wordSet.Clear();
+		wordLibrary.Close();
 
 		print("Complete!");
 		yield return null;

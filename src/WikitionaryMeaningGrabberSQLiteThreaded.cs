@@ -36,7 +36,7 @@ public class WikitionaryMeaningGrabberSQLiteThreaded : MonoBehaviour
 	/// </summary>
 	IEnumerator Start()
 	{
-		StreamReader stream = File.OpenText(Application.dataPath + "/WordLibrary/Raw/wordList.txt");
+		using StreamReader stream = File.OpenText(Application.dataPath + "/WordLibrary/Raw/wordList.txt");
 		int bufferCounter = 0;
 		while(!stream.EndOfStream)
 		{
@@ -59,8 +59,8 @@ public class WikitionaryMeaningGrabberSQLiteThreaded : MonoBehaviour
 		wordLibraryDiscarded = new SQLiteConnection(Application.dataPath + "/WordLibrary/Packed/wordLibraryDiscarded.dat",true);
 		wordLibrary.CreateTable<Word>();
 		wordLibraryDiscarded.CreateTable<Word>();
-		StreamReader wikitionaryStream = File.OpenText(Application.dataPath + "/WordLibrary/Raw/enwiktionaryPages.xml");
-		XmlReader xmlReader = new XmlTextReader(wikitionaryStream);
+		using StreamReader wikitionaryStream = File.OpenText(Application.dataPath + "/WordLibrary/Raw/enwiktionaryPages.xml");
+		using XmlReader xmlReader = new XmlTextReader(wikitionaryStream);
 		Debug.Log("stream reader open");
 		yield return null;
 
@@ -161,6 +161,8 @@ public class WikitionaryMeaningGrabberSQLiteThreaded : MonoBehaviour
 			wordLibrary.InsertAll(wordList);
 			Debug.Log("Should not add word here, word count: " + wordCount);
 		}
+		wordLibrary.Close();
+		wordLibraryDiscarded.Close();
 
 		print("Complete!");
 		yield return null;

@@ -201,6 +201,8 @@ public class WikitionaryMeaningGrabberTxt : MonoBehaviour
 			}
 		}
 
+		reader.Close();
+		wikitionaryStream.Close();
 		indexFile.Flush();
 		meaningFile.Flush();
 
@@ -211,6 +213,8 @@ public class WikitionaryMeaningGrabberTxt : MonoBehaviour
 		indexFile.BaseStream.Position = 0;
 
 		meaningFile.BaseStream.Position = 0;
+		indexFile.Close();
+		meaningFile.Close();
 		
 		print("Totally complete!");
 	}

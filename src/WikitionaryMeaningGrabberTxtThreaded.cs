@@ -88,6 +88,8 @@ public class WikitionaryMeaningGrabberTxtThreaded : MonoBehaviour
 				yield return null;	
 		}
 
+		reader.Close();
+		wikitionaryStream.Close();
 		Debug.Log("XML file completed. Collecting all formatter threads..");
 		yield return null;
 

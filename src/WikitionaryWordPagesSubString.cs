@@ -13,8 +13,8 @@ public class WikitionaryWordPagesSubString : MonoBehaviour
 
 	IEnumerator Start()
 	{
-		StreamReader streamReader = File.OpenText(Application.dataPath + "/WordLibrary/Raw/enwiktionary-pages.txt");
-		StreamWriter streamWriter = File.CreateText(Application.dataPath + "/WordLibrary/Raw/wordList.txt");
+		using StreamReader streamReader = File.OpenText(Application.dataPath + "/WordLibrary/Raw/enwiktionary-pages.txt");
+		using StreamWriter streamWriter = File.CreateText(Application.dataPath + "/WordLibrary/Raw/wordList.txt");
 
 		int count = 0;
 		long totalCount = 0;

@@ -100,6 +100,8 @@ public class WordLibraryToUpper : MonoBehaviour
 			}
 		}
 		
+		_wordLibrary.Close();
+		_wordLibraryUpper.Close();
 		Debug.Log("Part 3 Complete");
 	}
 

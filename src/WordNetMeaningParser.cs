@@ -38,7 +38,7 @@ public class WordNetMeaningParser : MonoBehaviour
 
         for (int fileNameIdx = 0; fileNameIdx < fileNameArray.Length; fileNameIdx++)
         {
-            StreamReader reader = File.OpenText(Application.dataPath + "/WordLibrary/Raw/" + fileNameArray[fileNameIdx]);
+            using StreamReader reader = File.OpenText(Application.dataPath + "/WordLibrary/Raw/" + fileNameArray[fileNameIdx]);
 
             int totalWordsParsed = 0;
 
