@@ -24,7 +24,7 @@ public class WikitionaryMeaningGrabberSQLiteThreaded : MonoBehaviour
 	int activeWordProcessingThreads = 0;
 	int wordCount = 0;
 
-	bool destroyThreadProcessing;
+	volatile bool destroyThreadProcessing;
 
 	List<Word> wordList = new List<Word>(500);
 	List<Word> discardedWordList = new List<Word>(500);
@@ -36,7 +36,7 @@ public class WikitionaryMeaningGrabberSQLiteThreaded : MonoBehaviour
 	/// </summary>
 	IEnumerator Start()
 	{
-		StreamReader stream = File.OpenText(Application.dataPath + "/WordLibrary/Raw/wordList.txt");
+		using StreamReader stream = File.OpenText(Application.dataPath + "/WordLibrary/Raw/wordList.txt");
 		int bufferCounter = 0;
 		while(!stream.EndOfStream)
 		{
@@ -59,8 +59,8 @@ public class WikitionaryMeaningGrabberSQLiteThreaded : MonoBehaviour
 		wordLibraryDiscarded = new SQLiteConnection(Application.dataPath + "/WordLibrary/Packed/wordLibraryDiscarded.dat",true);
 		wordLibrary.CreateTable<Word>();
 		wordLibraryDiscarded.CreateTable<Word>();
-		StreamReader wikitionaryStream = File.OpenText(Application.dataPath + "/WordLibrary/Raw/enwiktionaryPages.xml");
-		XmlReader xmlReader = new XmlTextReader(wikitionaryStream);
+		using StreamReader wikitionaryStream = File.OpenText(Application.dataPath + "/WordLibrary/Raw/enwiktionaryPages.xml");
+		using XmlReader xmlReader = new XmlTextReader(wikitionaryStream);
 		Debug.Log("stream reader open");
 		yield return null;
 
@@ -147,7 +147,7 @@ public class WikitionaryMeaningGrabberSQLiteThreaded : MonoBehaviour
 		lock(this)
 		{
 			// Once this is set, each saver thread flushes whatever is left in its list and then
-			// exits.
+			// exits when no processing thread is left to add more.
 			destroyThreadProcessing = true;
 		}
 		
@@ -161,6 +161,8 @@ public class WikitionaryMeaningGrabberSQLiteThreaded : MonoBehaviour
 			wordLibrary.InsertAll(wordList);
 			Debug.Log("Should not add word here, word count: " + wordCount);
 		}
+		wordLibrary.Close();
+		wordLibraryDiscarded.Close();
 
 		print("Complete!");
 		yield return null;
@@ -326,7 +328,7 @@ public class WikitionaryMeaningGrabberSQLiteThreaded : MonoBehaviour
 						}
 					}
 					
-					int bracket3 = newLine.IndexOf("{{",Mathf.Min(line.Length,4));
+					int bracket3 = newLine.IndexOf("{{",Mathf.Min(line.Length,2));
 					if(bracket3 > 0)
 					{
 						int bracket4 = newLine.IndexOf("}}",bracket3);
@@ -424,7 +426,7 @@ public class WikitionaryMeaningGrabberSQLiteThreaded : MonoBehaviour
 				UnityEngine.Debug.Log("Word count: " + wordCount);
 			}
 			
-			if(destroyThreadProcessing == true && wordList.Count <= 0)
+			if(destroyThreadProcessing == true && activeWordProcessingThreads <= 0 && wordList.Count <= 0)
 				return;
 		}
 	}
@@ -454,7 +456,7 @@ public class WikitionaryMeaningGrabberSQLiteThreaded : MonoBehaviour
 				wordLibraryDiscarded.InsertAll(saveArray);
 			}
 			
-			if(destroyThreadProcessing == true && discardedWordList.Count <= 0)
+			if(destroyThreadProcessing == true && activeWordProcessingThreads <= 0 && discardedWordList.Count <= 0)
 				return;
 		}
 	}

@@ -76,7 +76,7 @@ public class WikitionaryMeaningGrabberTxt : MonoBehaviour
 				continue;
 
 			//Skip word if it isn't in wordlist
-			if(_wordList.BinarySearch(title) < 0)
+			if(_wordList.BinarySearch(title, System.StringComparer.Ordinal) < 0)
 				continue;
 
 			//Filter meaning
@@ -159,11 +159,11 @@ public class WikitionaryMeaningGrabberTxt : MonoBehaviour
 					{
 						string line = textLine;
 						//Remove nested curly brackets
-						int nestedCurlyBracketStart =  line.IndexOf("{{",Mathf.Min(textLine.Length, 4)) ;
+						int nestedCurlyBracketStart =  line.IndexOf("{{",Mathf.Min(textLine.Length, 2)) ;
 
 						if(nestedCurlyBracketStart>0)
 						{
-							line = line.Remove(nestedCurlyBracketStart, Mathf.Max(line.IndexOf("}}",nestedCurlyBracketStart) - nestedCurlyBracketStart,0));
+							line = line.Remove(nestedCurlyBracketStart, Mathf.Max(line.IndexOf("}}",nestedCurlyBracketStart) + 2 - nestedCurlyBracketStart,0));
 						}
 
 						line = line.Replace("# ", "#");
@@ -201,6 +201,8 @@ public class WikitionaryMeaningGrabberTxt : MonoBehaviour
 			}
 		}
 
+		reader.Close();
+		wikitionaryStream.Close();
 		indexFile.Flush();
 		meaningFile.Flush();
 
@@ -211,6 +213,8 @@ public class WikitionaryMeaningGrabberTxt : MonoBehaviour
 		indexFile.BaseStream.Position = 0;
 
 		meaningFile.BaseStream.Position = 0;
+		indexFile.Close();
+		meaningFile.Close();
 		
 		print("Totally complete!");
 	}

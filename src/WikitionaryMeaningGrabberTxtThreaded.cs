@@ -88,6 +88,8 @@ public class WikitionaryMeaningGrabberTxtThreaded : MonoBehaviour
 				yield return null;	
 		}
 
+		reader.Close();
+		wikitionaryStream.Close();
 		Debug.Log("XML file completed. Collecting all formatter threads..");
 		yield return null;
 
@@ -117,8 +119,8 @@ public class WikitionaryMeaningGrabberTxtThreaded : MonoBehaviour
 		print("Wait for writer to finish!");
 		yield return null;
 
-		// Writer drains what is left and closes the files only after this flag; Join blocks the
-		// main thread until then.
+		// Writer drains what is left and closes the files only after this flag and the last
+		// formatter thread; Join blocks the main thread until then.
 		_sentCompleted = true;
 		writeThread.Join();
 
@@ -168,7 +170,7 @@ public class WikitionaryMeaningGrabberTxtThreaded : MonoBehaviour
 
 		
 		//Proceed only if word in index file
-		if(_wordList.BinarySearch(title) < 0)
+		if(_wordList.BinarySearch(title, System.StringComparer.Ordinal) < 0)
 		{
 			Interlocked.Decrement(ref curThreadCountsRunning);
 			return;
@@ -250,11 +252,11 @@ public class WikitionaryMeaningGrabberTxtThreaded : MonoBehaviour
 				{
 					string line = textLine;
 					//Remove nested curly brackets
-					int nestedCurlyBracketStart =  line.IndexOf("{{",Mathf.Min(textLine.Length, 4)) ;
+					int nestedCurlyBracketStart =  line.IndexOf("{{",Mathf.Min(textLine.Length, 2)) ;
 					
 					if(nestedCurlyBracketStart>0)
 					{
-						line = line.Remove(nestedCurlyBracketStart, Mathf.Max(line.IndexOf("}}",nestedCurlyBracketStart) - nestedCurlyBracketStart,0));
+						line = line.Remove(nestedCurlyBracketStart, Mathf.Max(line.IndexOf("}}",nestedCurlyBracketStart) + 2 - nestedCurlyBracketStart,0));
 					}
 					
 					line = line.Replace("# ", "#");
@@ -309,7 +311,7 @@ public class WikitionaryMeaningGrabberTxtThreaded : MonoBehaviour
 			//Keep checking batch queue for items
 			BatchData[] batchData = null;
 			// Over 2000 queued items, 1000 are taken at once; below that the writer waits until
-			// completion, then drains all.
+			// completion, then drains all until no formatter thread is left.
 			if(_batch.Count > 2000)
 			{
 				lock(_batch)
@@ -320,10 +322,13 @@ public class WikitionaryMeaningGrabberTxtThreaded : MonoBehaviour
 			}
 			else if (_sentCompleted && _batch.Count>0)
 			{
-				batchData = _batch.GetRange(0,_batch.Count).ToArray();
-				_batch.RemoveRange(0,_batch.Count);
+				lock(_batch)
+				{
+					batchData = _batch.GetRange(0,_batch.Count).ToArray();
+					_batch.RemoveRange(0,_batch.Count);
+				}
 			}
-			else if(_sentCompleted && _batch.Count<=0)
+			else if(_sentCompleted && curThreadCountsRunning<=0 && _batch.Count<=0)
 			{
 				indexFile.Flush();
 				meaningFile.Flush();
