@@ -50,6 +50,8 @@ public class GameOverPanel : MonoBehaviour
 	bool shownVideoAsset;
 	SecuredBool getExpFromAds;
 	SecuredBool getCoinsFromAds;
+	Vector3 videoLastGameTimesTwoItemPosition;
+	Vector3 videoLastGameOriginalItemPosition;
 
 	void OnEnable()
 	{
@@ -91,6 +93,8 @@ public class GameOverPanel : MonoBehaviour
 			}
 			VideoLastGameTimesTwoItem.OnClick += StartCoroutineRewardsAlphaVideo;
 			VideoLastGameOriginalItem.OnClick += OnWatchAdButtonPressed;
+			videoLastGameTimesTwoItemPosition = VideoLastGameTimesTwoItem.transform.localPosition;
+			videoLastGameOriginalItemPosition = VideoLastGameOriginalItem.transform.localPosition;
 		}
 		int lastGameScore = ScoreController.TotalScore;
 		bool newHighScore = lastGameScore > UserDataManager.Instance.Data.HighScore;
@@ -180,6 +184,22 @@ public class GameOverPanel : MonoBehaviour
 			coinsGained = (int)coinsGained * 2;
 		}
 
+		// No ad reward is taken yet this round: the buttons an earlier round hid or centred show
+		// again where they were, and the list it moved down and grew goes back.
+		getExpFromAds = false;
+		getCoinsFromAds = false;
+		if (VideoLastGameOriginalItem.gameObject.activeSelf == false &&
+			VideoLastGameTimesTwoItem.gameObject.activeSelf == false)
+		{
+			scrollList.Translate(0, 150, 0);
+			containerBg.dimensions -= new Vector2(0, 150);
+			itemScrollbarController.VisibleAreaLength = itemScrollbarController.VisibleAreaLength - 150;
+		}
+		VideoLastGameOriginalItem.gameObject.SetActive(true);
+		VideoLastGameTimesTwoItem.gameObject.SetActive(true);
+		VideoLastGameOriginalItem.transform.localPosition = videoLastGameOriginalItemPosition;
+		VideoLastGameTimesTwoItem.transform.localPosition = videoLastGameTimesTwoItemPosition;
+
 		// Each owned upgrade hides the ad button for that reward, since the upgrade already
 		// applies the multiplier.
 		RemoveAdsRelatedGetRewards(UserDataManager.Instance.Data.NewLabUpgrades.ContainsKey(LabUpgradesEnum.DoubleCoinsUpgrade),
@@ -189,12 +209,12 @@ public class GameOverPanel : MonoBehaviour
 			UserDataManager.Instance.Data.NewLabUpgrades.ContainsKey(LabUpgradesEnum.DoubleCoinsUpgrade),
 			UserDataManager.Instance.Data.NewLabUpgrades.ContainsKey(LabUpgradesEnum.TripleExpUpgrade));
 
-		StartCoroutine(CoFirstSetRewards(expGained, coinsGained));
+		Job.Make(CoFirstSetRewards(expGained, coinsGained));
 	}
 
 	/// <summary>
 	/// Grants the base rewards after a one second delay. Ad boosts add only the extra part on top
-	/// of this.
+	/// of this. It runs as a job, so leaving the panel within that second does not cancel it.
 	/// </summary>
 	IEnumerator CoFirstSetRewards(int expGained, int coinsGained)
 	{

@@ -173,10 +173,11 @@ public class RoundTests
             data.Bounties[0] = new Bounty { Type = BountyType.AccumulateXPoints, Goal = 100000, TimeIssued = GeneralService.Instance.TryGetServerTime };
             int exp = data.Exp;
 
-            Play.Do("wait 100");
+            Assert.True(EngineHost.RunUntil(() => Host.SceneName() == "MainMenuScene", 200f));
             int score = ScoreController.TotalScore;
             string shown = Play.Do("show");
-            Assert.Equal("MainMenuScene", Host.SceneName());
+            // The player leaves the screen at once; the round's rewards are granted all the same.
+            Play.Do("tap itemOverlay");
             Assert.True(score > 0);
             Assert.Contains("LastGameScore: " + score + "\n", shown.Replace("\r", ""));
             Assert.Contains("WordsFound: 0", shown);
