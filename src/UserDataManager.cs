@@ -50,7 +50,14 @@ public class UserDataManager : SolvaraMonoSingleton<UserDataManager> {
     }
         
     void LoadLocalData() {
-        string rawData = EncryptedFileStream.Read(_persistentDataPath);
+        string rawData = null;
+        try {
+            rawData = EncryptedFileStream.Read(_persistentDataPath);
+        } catch (Exception e) {
+            // A partly written file does not decrypt; like data that does not deserialize
+            // below, it gives a new player.
+            Debug.LogError(e.Message);
+        }
         if (rawData != null) {
             FileStream fileStream = new FileStream(_persistentDataPath, FileMode.Open);
             StreamReader r = new StreamReader(fileStream);
@@ -66,6 +73,7 @@ public class UserDataManager : SolvaraMonoSingleton<UserDataManager> {
                 _userData = JsonConvert.DeserializeObject<UserData>(rawData, jsonSettings);
             } catch (Exception e) {
                 Debug.LogError(e.Message);
+                _userData = new UserData();
             }
         } else {
             _userData = new UserData();

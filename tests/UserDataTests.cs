@@ -27,4 +27,27 @@ public class UserDataTests
             Host.Quit();
         }
     }
+
+    [Fact]
+    public void ASaveCutOffWhileWritingStartsANewPlayerWhoseDataIsSaved()
+    {
+        using (Save save = new Save())
+        {
+            Host.Start();
+            UserDataManager.Instance.Data.Coins = 4321;
+            Host.Quit();
+            string raw = File.ReadAllText(save.File("userData.dat"));
+            string json = EncryptedFileStream.Read(save.File("userData.dat"));
+            // Cut off half way: as stored (it does not decrypt), and as text before encryption (it does not deserialize).
+            foreach (string cut in new[] { raw.Substring(0, raw.Length / 2), SolvaraAES.Instance.Encrypt(json.Substring(0, json.Length / 2)) })
+            {
+                File.WriteAllText(save.File("userData.dat"), cut);
+                Host.Start();
+                Assert.Equal("TutorialScene", Host.SceneName());
+                UserDataManager.Instance.Data.Coins = 1234;
+                Host.Quit();
+                Assert.Contains("1234", EncryptedFileStream.Read(save.File("userData.dat")));
+            }
+        }
+    }
 }
