@@ -39,6 +39,10 @@ public class TimeController : SolvaraMonoSingleton<TimeController>
 		{
 			this._giveHintToPlayerJob.Kill();
 		}
+		if (this._audioCountdownJob != null && !this._audioCountdownJob.Completed)
+		{
+			this._audioCountdownJob.Kill();
+		}
 		base.OnDestroy();
 	}
 

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.IO;
+using System.Reflection;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
@@ -185,6 +186,23 @@ public class RoundTests
             Assert.True(data.Exp > exp);
             Assert.Equal(score, data.HighScore);
             Assert.Equal(score, data.Bounties[0].Progress.Value);
+            Host.Quit();
+        }
+    }
+
+    [Fact]
+    public void LeavingTheSceneWhileTheClockTicksStopsTheTicking()
+    {
+        using (new Save())
+        {
+            Round();
+            Play.Do("wait 80");
+            TimeController clock = TimeController.Reference;
+            FieldInfo ticking = typeof(TimeController).GetField("_audioCountdownJob", BindingFlags.Instance | BindingFlags.NonPublic);
+            Assert.False(((Job)ticking.GetValue(clock)).Completed);
+            SceneManager.LoadScene("MainMenuScene");
+            Play.Do("wait 1");
+            Assert.True(((Job)ticking.GetValue(clock)).Completed);
             Host.Quit();
         }
     }
