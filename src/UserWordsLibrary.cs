@@ -55,7 +55,7 @@ public class UserWordsLibrary : SolvaraMonoSingleton<UserWordsLibrary>
         _wordLibrary.BeginTransaction();
 
         // The seed words go through the same shared connection and command from a background
-        // thread.
+        // thread, so every use of them holds the connection's lock.
         Thread wordThread = new Thread(TryAddInitialWordsThread);
         wordThread.Priority = System.Threading.ThreadPriority.BelowNormal;
         wordThread.Start();
@@ -93,14 +93,21 @@ public class UserWordsLibrary : SolvaraMonoSingleton<UserWordsLibrary>
             args.Add(filter);
         }
 
-        List<UserWordsLibraryClasses.RowCountQuery> countQuery = _wordLibrary.Query<UserWordsLibraryClasses.RowCountQuery>(query.ToString(), args.ToArray());
+        List<UserWordsLibraryClasses.RowCountQuery> countQuery;
+        lock (_wordLibrary)
+        {
+            countQuery = _wordLibrary.Query<UserWordsLibraryClasses.RowCountQuery>(query.ToString(), args.ToArray());
+        }
         return countQuery[0].Count;
     }
 
     public bool TryAddWord(string word)
     {
-        _addWordCommand.Bind("@word", word);
-        return _addWordCommand.ExecuteNonQuery() > 0;
+        lock (_wordLibrary)
+        {
+            _addWordCommand.Bind("@word", word);
+            return _addWordCommand.ExecuteNonQuery() > 0;
+        }
     }
 
     /// <summary>
@@ -109,8 +116,11 @@ public class UserWordsLibrary : SolvaraMonoSingleton<UserWordsLibrary>
     /// </summary>
     public void Commit()
     {
-		_wordLibrary.Commit();
-        _wordLibrary.BeginTransaction();
+        lock (_wordLibrary)
+        {
+            _wordLibrary.Commit();
+            _wordLibrary.BeginTransaction();
+        }
     }
 
     /// <summary>
@@ -142,7 +152,11 @@ public class UserWordsLibrary : SolvaraMonoSingleton<UserWordsLibrary>
         }
 
         query.Append(" ORDER BY word ASC LIMIT 1 OFFSET " + startIdx);
-        List<UserWord> wordList = _wordLibrary.Query<UserWord>(query.ToString(), args.ToArray());
+        List<UserWord> wordList;
+        lock (_wordLibrary)
+        {
+            wordList = _wordLibrary.Query<UserWord>(query.ToString(), args.ToArray());
+        }
 
         if(wordList.Count > 0)
         {
@@ -154,7 +168,11 @@ public class UserWordsLibrary : SolvaraMonoSingleton<UserWordsLibrary>
 
     public bool MarkWordRead(string word)
     {
-        bool result = _wordLibrary.Execute("UPDATE UserWord SET NewWord = 0 WHERE Word = ?", word) > 0;
+        bool result;
+        lock (_wordLibrary)
+        {
+            result = _wordLibrary.Execute("UPDATE UserWord SET NewWord = 0 WHERE Word = ?", word) > 0;
+        }
         // Also commits any words added since the last Commit.
         Commit();
         return result;
@@ -183,7 +201,11 @@ public class UserWordsLibrary : SolvaraMonoSingleton<UserWordsLibrary>
             args.Add(filter);
         }
 
-        List<UserWordsLibraryClasses.RowCountQuery> countQuery = _wordLibrary.Query<UserWordsLibraryClasses.RowCountQuery>(query.ToString(), args.ToArray());
+        List<UserWordsLibraryClasses.RowCountQuery> countQuery;
+        lock (_wordLibrary)
+        {
+            countQuery = _wordLibrary.Query<UserWordsLibraryClasses.RowCountQuery>(query.ToString(), args.ToArray());
+        }
         return countQuery[0].Count - 1;
     }
 }
