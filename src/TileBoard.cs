@@ -183,7 +183,7 @@ public class TileBoard : SolvaraMonoBehaviour
 
 		// if not on board, return FALSE
         if (localPositionInTileBoard.x < 0 || localPositionInTileBoard.y < 0 ||
-            localPositionInTileBoard.x > BOARD_WIDTH_PIXEL || localPositionInTileBoard.y > BOARD_HEIGHT_PIXEL)
+            localPositionInTileBoard.x >= BOARD_WIDTH_PIXEL || localPositionInTileBoard.y >= BOARD_HEIGHT_PIXEL)
         {
             return false;
         }

@@ -38,7 +38,7 @@ public class WordTileObject : SolvaraMonoBehaviour
 		{
 			// Settled means not falling and not in the triggered shake; the last-blast loop only
 			// fires settled tiles.
-			return this._velocity <= 0f && (this._awaitingClearTileTween == null || this._awaitingClearTileTween.state != TweenState.Running);
+			return this._velocity == 0f && (this._awaitingClearTileTween == null || this._awaitingClearTileTween.state != TweenState.Running);
 		}
 	}
 
