@@ -126,20 +126,17 @@ public class ReplayRecorder
 		SolvaraMonoSingleton<TileboardInputController>.Instance.OnUserBacktrackTile += OnUserBackTrack;
 		SolvaraMonoSingleton<TileboardInputController>.Instance.OnUserReleaseLine += OnUserRelease;
 
-		// This lambda is never removed by EndRecording, so calling StartRecording again adds
-		// another save handler.
-		SolvaraMonoSingleton<TimeController>.Instance.OnTimeOver += () => {
-			_SaveReplayToStorage();
-		};
+		SolvaraMonoSingleton<TimeController>.Instance.OnTimeOver += _SaveReplayToStorage;
 	}
 
 	/// <summary>
-	/// Removes only the three input handlers added in StartRecording.
+	/// Removes the handlers added in StartRecording.
 	/// </summary>
 	public void EndRecording() {
 		SolvaraMonoSingleton<TileboardInputController>.Instance.OnUserDrawOnTile -= OnUserDrawTile;
 		SolvaraMonoSingleton<TileboardInputController>.Instance.OnUserBacktrackTile -= OnUserBackTrack;
 		SolvaraMonoSingleton<TileboardInputController>.Instance.OnUserReleaseLine -= OnUserRelease;
+		SolvaraMonoSingleton<TimeController>.Instance.OnTimeOver -= _SaveReplayToStorage;
 	}
 
 	void OnUserDrawTile (PointInt coord) {
