@@ -67,7 +67,7 @@ public class ArrowDrawingController:SolvaraMonoSingleton<ArrowDrawingController>
       newArrow.transform.parent = this.transform;
 
       arrows.Add(newArrow);
-      coveredPoints.Push(coord);
+      coveredPoints.Push(displacement);
     }
 
     public void RemoveLastFewPoints(int iterations)
