@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.IO;
+using System.Reflection;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
@@ -173,10 +174,11 @@ public class RoundTests
             data.Bounties[0] = new Bounty { Type = BountyType.AccumulateXPoints, Goal = 100000, TimeIssued = GeneralService.Instance.TryGetServerTime };
             int exp = data.Exp;
 
-            Play.Do("wait 100");
+            Assert.True(EngineHost.RunUntil(() => Host.SceneName() == "MainMenuScene", 200f));
             int score = ScoreController.TotalScore;
             string shown = Play.Do("show");
-            Assert.Equal("MainMenuScene", Host.SceneName());
+            // The player leaves the screen at once; the round's rewards are granted all the same.
+            Play.Do("tap itemOverlay");
             Assert.True(score > 0);
             Assert.Contains("LastGameScore: " + score + "\n", shown.Replace("\r", ""));
             Assert.Contains("WordsFound: 0", shown);
@@ -184,6 +186,23 @@ public class RoundTests
             Assert.True(data.Exp > exp);
             Assert.Equal(score, data.HighScore);
             Assert.Equal(score, data.Bounties[0].Progress.Value);
+            Host.Quit();
+        }
+    }
+
+    [Fact]
+    public void LeavingTheSceneWhileTheClockTicksStopsTheTicking()
+    {
+        using (new Save())
+        {
+            Round();
+            Play.Do("wait 80");
+            TimeController clock = TimeController.Reference;
+            FieldInfo ticking = typeof(TimeController).GetField("_audioCountdownJob", BindingFlags.Instance | BindingFlags.NonPublic);
+            Assert.False(((Job)ticking.GetValue(clock)).Completed);
+            SceneManager.LoadScene("MainMenuScene");
+            Play.Do("wait 1");
+            Assert.True(((Job)ticking.GetValue(clock)).Completed);
             Host.Quit();
         }
     }
