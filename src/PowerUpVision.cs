@@ -136,7 +136,8 @@ public class PowerUpVision : PowerUpBase
 		// arrows.
 		SetupArrowsTrail (_wordTrailFound);
 
-		// register it on board modification
+		// register it on board modification, once however many charges are used
+		SolvaraMonoSingleton<TileBoardController>.Instance.OnTileBoardModified -= HandleOnBoardModified;
 		SolvaraMonoSingleton<TileBoardController>.Instance.OnTileBoardModified += HandleOnBoardModified;
 	}
 
@@ -254,11 +255,13 @@ public class PowerUpVision : PowerUpBase
 	}
 
 	/// <summary>
-	/// Puts one arrow halfway between each pair of neighbouring tiles in tilePoints. tilePoints
-	/// must not be null.
+	/// Puts one arrow halfway between each pair of neighbouring tiles in tilePoints. A null
+	/// tilePoints, from a search that found no word, puts none.
 	/// </summary>
 	void SetupArrowsTrail(PointInt[] tilePoints)
 	{
+		if (tilePoints == null)
+			return;
 		float zOrderSet = -1.0f;
 		_instantiatedArrows = new GameObject[tilePoints.Length - 1];
 		for (int i = 0; i < tilePoints.Length - 1; ++i)
@@ -300,10 +303,10 @@ public class PowerUpVision : PowerUpBase
 			_instantiatedArrows [i] = instance;
 
 
-			// Vision play audio
-			if (_isHint)
+			// Vision play audio, once for the whole trail
+			if (i == 0 && _isHint)
 				SolvaraMonoSingleton<AudioController>.Instance.PlayHintAudioClip ();
-			else
+			else if (i == 0)
 				SolvaraMonoSingleton<AudioController>.Instance.PlayAudioClip (PowerUpsEnum.Vision);
 
 
@@ -323,8 +326,8 @@ public class PowerUpVision : PowerUpBase
 	void HandleOnBoardModified(WordTileObject[] modifiedTiles, WordTileObject[] additionalTriggeredTiles)
 	{
 		// While waiting for a shuffle to end, further changes are ignored. The coroutine does the
-		// re-search.
-		if (_waitForShuffleEndJob != null)
+		// re-search. With no trail shown (before a re-search) there is nothing to check.
+		if (_waitForShuffleEndJob != null || _wordTrailFound == null)
 			return;
 		
 		bool wordRemoved = false;
