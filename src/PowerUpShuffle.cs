@@ -76,9 +76,9 @@ public class PowerUpShuffle : PowerUpBase
 
 	private IEnumerator ShuffleJobCoroutine(int totalSwaps)
 	{
-		// The shuffle bag is seeded with the game seed, so the sequence of tile pairs repeats for
-		// the same seed.
-		URandom.ShuffleBagCollection<int> tileIndexShuffleBag = new URandom.ShuffleBagCollection<int>(_tileBoard.TotalTiles, new NPack.MersenneTwister(GameManager.Instance.RandomSeed));
+		// The shuffle bag is seeded with the game seed and the charges left, so the sequence of tile
+		// pairs repeats for the same seed, but a second charge does not swap the first one's pairs back.
+		URandom.ShuffleBagCollection<int> tileIndexShuffleBag = new URandom.ShuffleBagCollection<int>(_tileBoard.TotalTiles, new NPack.MersenneTwister(GameManager.Instance.RandomSeed + _numChargesLeft));
 		for (int i = 0; i < _tileBoard.TotalTiles; i++)
 		{
 			tileIndexShuffleBag.Add(i);
