@@ -123,8 +123,9 @@ public class PowerUpFreeze : PowerUpBase
         while(_numChargesLeft > 0)
         {
             // Polling once per second against a 2-second threshold means the check runs at least
-            // once before the clock drops much below 1 second.
-            if(SolvaraMonoSingleton<TimeController>.Instance.GameTimeLeftUnChecked < 2f)
+            // once before the clock drops much below 1 second. While this freeze runs, the clock is
+            // paused below 2 seconds, so it waits for its own run to end too.
+            if(SolvaraMonoSingleton<TimeController>.Instance.GameTimeLeftUnChecked < 2f && !IsRunning())
             {
                 //trigger power up only if all other freeze power up are not running
                 //if some freeze power up that is not this is running, we will wait until it is done
@@ -180,6 +181,8 @@ public class PowerUpFreeze : PowerUpBase
 
     IEnumerator PauseTimeJobCoroutine()
     {
+        // Kept so the next charge lasts the full duration again.
+        float duration = _timeLeft;
         SolvaraMonoSingleton<AudioController>.Instance.PlayAudioClip(PowerUpsEnum.Freeze);
         SolvaraMonoSingleton<TimeController>.Instance.PauseCountDown(true);
 
@@ -224,6 +227,7 @@ public class PowerUpFreeze : PowerUpBase
         // Also runs below level 2, where nothing was subscribed. Removing a handler that is not
         // attached has no effect in C#.
         SolvaraMonoSingleton<TileBoardController>.Instance.OnTileBoardModified -= HandleTileBoardControllerInstanceOnTileBoardModified;
+        _timeLeft = duration;
 
         // Cleared before the final wait so IsRunning turns false and another freeze can trigger
         // while the overlay is still fading out.

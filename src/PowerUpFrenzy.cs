@@ -113,15 +113,16 @@ public class PowerUpFrenzy : PowerUpBase
     public override bool IsResourcesLoaded()
     {
         // Also requires the extension prefab, which is only loaded when _timeBonusAmt is above
-        // zero.
-        return _screenOverlayPrefab != null && _timeExtensionPrefab != null;
+        // zero; below level 2 there is none to wait for.
+        return _screenOverlayPrefab != null && (_timeExtensionPrefab != null || _timeBonusAmt <= 0f);
     }
 
 	public override void Trigger()
 	{
         base.Trigger();
 		// The whole starting duration is handed in as an argument, but the loop below counts down
-		// the _timeLeft field, so extensions added mid-run still take effect.
+		// the _timeLeft field, so extensions added mid-run still take effect; the field gets the
+		// duration back at the end for the next charge.
 		_job = Job.Make(FrenzyForDurationJobCoroutine(_timeLeft));
 	}
 
@@ -188,6 +189,7 @@ public class PowerUpFrenzy : PowerUpBase
         SolvaraMonoSingleton<TileBoardController>.Instance.OnTileBoardModified -= HandleTileBoardControllerInstanceOnTileBoardModified;
 		ScoreController.Instance.OnAddScore -= HandleScoreControllerInstanceOnAddScore;
 		ScoreController.Instance.OnUpdateWordStringScore -= HandleScoreControllerInstanceOnAddScore;
+		_timeLeft = duration;
 		// Clearing the job last keeps IsRunning true until all handlers are removed.
 		_job = null;
 	}

@@ -157,8 +157,8 @@ public class PowerUpInspiration : PowerUpBase
         FillWordFoundArrayAndUI();
 		SolvaraMonoSingleton<TileBoardController>.Instance.OnTileBoardModified += HandleTileBoardControllerInstanceOnTileBoardModified;
         SolvaraMonoSingleton<TileBoardController>.Instance.OnTileBoardFillWithNewTilesCompleted += HandleOnTileBoardFillWithNewTiles;
-        // This value is unused; the real countdown is _timeLeft.
-        Job.Make(DelayedTurnOffPowerUpCoroutine(60.0f));
+        // The countdown is _timeLeft, which gets this value back at the end for the next charge.
+        Job.Make(DelayedTurnOffPowerUpCoroutine(_timeLeft));
 	}
 
 	private void HandleTileBoardControllerInstanceOnTileBoardModified(WordTileObject[] modifiedTiles, WordTileObject[] additionalTilesTriggered)
@@ -281,6 +281,7 @@ public class PowerUpInspiration : PowerUpBase
             }
             yield return null;
         }
+        _timeLeft = delay;
         _isRunning = false;
         _powerUpVisionPanel.AnimateOut();
 		SolvaraMonoSingleton<TileBoardController>.Instance.OnTileBoardModified -= HandleTileBoardControllerInstanceOnTileBoardModified;

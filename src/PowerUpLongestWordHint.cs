@@ -29,9 +29,9 @@ public class PowerUpLongestWordHint : PowerUpBase
 
 	private IEnumerator AssignMemberVariablesWhenLoadedCoroutine()
 	{
-		// Waits only once, for 0.1s, rather than looping, so the dictionary may still be
-		// unassigned afterwards and IsResourcesLoaded stays false.
-		if (!WordLibrary.Instance.IsDawgReady)
+		// Checks again every 0.1s until the dictionary is ready; IsResourcesLoaded is false until
+		// then.
+		while (!WordLibrary.Instance.IsDawgReady)
 		{
 			yield return new WaitForSeconds(0.1f);
 		}
