@@ -55,6 +55,8 @@ public class PlayPanel : MonoBehaviour {
 
 	private bool[] livesShown;
 
+	private Job nextLifeTimerJob;
+
 	private void Awake() {
 		this.playButton.OnClick += OnPlayClicked;
 		for (int i = 0; i < this.powerUpButtons.Length; i = i + 1) {
@@ -104,7 +106,10 @@ public class PlayPanel : MonoBehaviour {
 		UpdatePowerUpCosts();
 		UpdateSlots();
 		yield return null;
-		Job.Make(UpdateNextLifeTimer());
+		// One timer for the panel's life, however often Start runs again.
+		if (this.nextLifeTimerJob == null) {
+			this.nextLifeTimerJob = Job.Make(UpdateNextLifeTimer());
+		}
 	}
 
 	private void OnEnable() {

@@ -230,7 +230,7 @@ public static class PowerUpsData
 			case 4:
 				return "Increase duration to 13s.";
 			case 5:
-				return "Special Tiles have 10% chance to retain their power.";
+				return "Special Tiles have 15% chance to retain their power.";
 			case 6:
 				return "Add 0.75s of Freeze duration per Special tile created.";
 			case 7:

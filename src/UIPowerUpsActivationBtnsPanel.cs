@@ -66,13 +66,12 @@ public class UIPowerUpsActivationBtnsPanel : SolvaraMonoBehaviour
         }
     }
     /// <summary>
-    /// Destroy here receives the button component, not its GameObject, so the cloned objects stay
-    /// in the scene.
+    /// Destroys the cloned buttons' GameObjects; the template in slot 0 stays for the next MyStart.
     /// </summary>
     public void Reset()
     {
-        for (int i = 0; i < _powerUpBtns.Length; ++i)
-            Destroy(_powerUpBtns[i]);
+        for (int i = 1; i < _powerUpBtns.Length; ++i)
+            Destroy(_powerUpBtns[i].gameObject);
         _powerUpBtns = null;
     }
     #endregion
