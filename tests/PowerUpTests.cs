@@ -120,12 +120,27 @@ public class PowerUpTests
     }
 
     [Fact]
+    public void TheSecondShuffleAtLevelTenDoesNotUndoTheFirst()
+    {
+        using (new Save())
+        {
+            Menu(500, PowerUpsEnum.Shuffle, 10, 0);
+            Round(PowerUpsEnum.Shuffle);
+            string before = Letters();
+            Play.Do("tap ShuffleBtn", "tap ShuffleBtn");
+            Assert.NotEqual(before, Letters());
+            Host.Quit();
+        }
+    }
+
+    [Fact]
     public void FrenzyDoublesAWordsPointsAtLevelOne()
     {
         using (new Save())
         {
             Menu(500, PowerUpsEnum.Frenzy, 1, 0);
             Round(PowerUpsEnum.Frenzy);
+            Assert.True(PowerUpsController.Instance.PowerUps[0].IsResourcesLoaded());  // no extension to load at level 1
             // Subscribed before Frenzy's handler, so it sees the word's points before they are multiplied.
             int raw = 0;
             ScoreController.Reference.OnAddScore += (ref int points) => { raw = points; };
@@ -216,6 +231,44 @@ public class PowerUpTests
             Assert.True(IsWord(word), word);
             Play.Do("drag " + path.Trim());
             Assert.DoesNotContain("VisionArrow: ", Play.Do("show"));
+            Host.Quit();
+        }
+    }
+
+    [Fact]
+    public void VisionSearchesAgainAfterAShuffleAndKeepsOneBoardHandler()
+    {
+        using (new Save())
+        {
+            Menu(500, PowerUpsEnum.Vision, 2, 1, PowerUpsEnum.Shuffle, 9, 0);
+            Round(PowerUpsEnum.Vision, PowerUpsEnum.Shuffle);
+            PowerUpBase vision = PowerUpsController.Instance.PowerUps[0], shuffle = PowerUpsController.Instance.PowerUps[1];
+            Play.Do("tap VisionBtn");
+            // 12 swaps move 24 of the 25 tiles, so the trail is hit and Vision searches again 0.5 s after the shuffle.
+            Host.SettleSeconds = 0f;
+            try
+            {
+                Play.Do("tap ShuffleBtn");
+                Assert.True(EngineHost.RunUntil(() => !shuffle.IsRunning(), 3f));
+                string cells = null;
+                foreach (string w in File.ReadLines(Path.Combine(Application.dataPath, "words.txt")))
+                    if (cells == null && w.Length == 4 && w == w.ToLowerInvariant())
+                        cells = Play.Cells(w.ToUpperInvariant());
+                Assert.NotNull(cells);
+                Play.Do("drag " + cells);  // 13 frames, within the wait
+            }
+            finally
+            {
+                Host.SettleSeconds = 2f;
+            }
+            Assert.Contains("VisionArrow: ", Play.Do("wait 1", "show"));
+            Assert.Empty(EngineHost.Exceptions);
+            Play.Do("tap VisionBtn");  // the second charge
+            int handlers = 0;
+            foreach (Delegate d in ((Delegate)Field(TileBoardController.Reference, "OnTileBoardModified")).GetInvocationList())
+                if (d.Target == vision)
+                    handlers++;
+            Assert.Equal(1, handlers);
             Host.Quit();
         }
     }
