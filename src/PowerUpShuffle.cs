@@ -92,6 +92,11 @@ public class PowerUpShuffle : PowerUpBase
 		{
             PointInt tilePt1 = _tileBoard.IndexToBoardCoordinate(tileIndexShuffleBag.Next());
             PointInt tilePt2 = _tileBoard.IndexToBoardCoordinate(tileIndexShuffleBag.Next());
+            // A cell emptied by a word just cleared gets its new tile on the next frame.
+            while (_tileBoard.GetTile(tilePt1) == null || _tileBoard.GetTile(tilePt2) == null)
+            {
+                yield return null;
+            }
 
             if (_level >= 2)
             {
