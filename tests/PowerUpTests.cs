@@ -236,32 +236,42 @@ public class PowerUpTests
     }
 
     [Fact]
-    public void VisionSearchesAgainAfterAShuffleAndKeepsOneBoardHandler()
+    public void VisionAtLevelNineSearchesAgainWhenAWordCrossesItsOwnAndKeepsOneBoardHandler()
     {
         using (new Save())
         {
-            Menu(500, PowerUpsEnum.Vision, 2, 1, PowerUpsEnum.Shuffle, 9, 0);
+            Menu(500, PowerUpsEnum.Vision, 9, 1, PowerUpsEnum.Shuffle, 1, 0);
             Round(PowerUpsEnum.Vision, PowerUpsEnum.Shuffle);
-            PowerUpBase vision = PowerUpsController.Instance.PowerUps[0], shuffle = PowerUpsController.Instance.PowerUps[1];
+            PowerUpBase vision = PowerUpsController.Instance.PowerUps[0];
             Play.Do("tap VisionBtn");
-            // 12 swaps move 24 of the 25 tiles, so the trail is hit and Vision searches again 0.5 s after the shuffle.
+            var trail = new List<string>();
+            foreach (PointInt p in (PointInt[])Field(vision, "_wordTrailFound"))
+                trail.Add(p.x + "," + p.y);
+            string cells = null;
+            foreach (string w in File.ReadLines(Path.Combine(Application.dataPath, "words.txt")))
+            {
+                string[] c = w.Length <= 5 && w == w.ToLowerInvariant() ? (Play.Cells(w.ToUpperInvariant()) ?? "").Split(' ') : new string[0];
+                int on = Array.FindAll(c, trail.Contains).Length;
+                if (on > 0 && on < c.Length)
+                {
+                    cells = string.Join(" ", c);
+                    break;
+                }
+            }
+            Assert.NotNull(cells);
+            // The word crosses the trail, so Vision searches again in 0.5 s; the shuffle's swaps change the board meanwhile.
             Host.SettleSeconds = 0f;
+            string shown;
             try
             {
-                Play.Do("tap ShuffleBtn");
-                Assert.True(EngineHost.RunUntil(() => !shuffle.IsRunning(), 3f));
-                string cells = null;
-                foreach (string w in File.ReadLines(Path.Combine(Application.dataPath, "words.txt")))
-                    if (cells == null && w.Length == 4 && w == w.ToLowerInvariant())
-                        cells = Play.Cells(w.ToUpperInvariant());
-                Assert.NotNull(cells);
-                Play.Do("drag " + cells);  // 13 frames, within the wait
+                shown = Play.Do("drag " + cells, "wait 0.1", "tap ShuffleBtn");
             }
             finally
             {
                 Host.SettleSeconds = 2f;
             }
             Assert.Contains("VisionArrow: ", Play.Do("wait 1", "show"));
+            Assert.DoesNotContain("error", shown);
             Assert.Empty(EngineHost.Exceptions);
             Play.Do("tap VisionBtn");  // the second charge
             int handlers = 0;
