@@ -76,9 +76,9 @@ public class PowerUpShuffle : PowerUpBase
 
 	private IEnumerator ShuffleJobCoroutine(int totalSwaps)
 	{
-		// The shuffle bag is seeded with the game seed, so the sequence of tile pairs repeats for
-		// the same seed.
-		URandom.ShuffleBagCollection<int> tileIndexShuffleBag = new URandom.ShuffleBagCollection<int>(_tileBoard.TotalTiles, new NPack.MersenneTwister(GameManager.Instance.RandomSeed));
+		// The shuffle bag is seeded with the game seed and the charges left, so the sequence of tile
+		// pairs repeats for the same seed, but a second charge does not swap the first one's pairs back.
+		URandom.ShuffleBagCollection<int> tileIndexShuffleBag = new URandom.ShuffleBagCollection<int>(_tileBoard.TotalTiles, new NPack.MersenneTwister(GameManager.Instance.RandomSeed + _numChargesLeft));
 		for (int i = 0; i < _tileBoard.TotalTiles; i++)
 		{
 			tileIndexShuffleBag.Add(i);
@@ -92,6 +92,11 @@ public class PowerUpShuffle : PowerUpBase
 		{
             PointInt tilePt1 = _tileBoard.IndexToBoardCoordinate(tileIndexShuffleBag.Next());
             PointInt tilePt2 = _tileBoard.IndexToBoardCoordinate(tileIndexShuffleBag.Next());
+            // A cell emptied by a word just cleared gets its new tile on the next frame.
+            while (_tileBoard.GetTile(tilePt1) == null || _tileBoard.GetTile(tilePt2) == null)
+            {
+                yield return null;
+            }
 
             if (_level >= 2)
             {

@@ -120,12 +120,27 @@ public class PowerUpTests
     }
 
     [Fact]
+    public void TheSecondShuffleAtLevelTenDoesNotUndoTheFirst()
+    {
+        using (new Save())
+        {
+            Menu(500, PowerUpsEnum.Shuffle, 10, 0);
+            Round(PowerUpsEnum.Shuffle);
+            string before = Letters();
+            Play.Do("tap ShuffleBtn", "tap ShuffleBtn");
+            Assert.NotEqual(before, Letters());
+            Host.Quit();
+        }
+    }
+
+    [Fact]
     public void FrenzyDoublesAWordsPointsAtLevelOne()
     {
         using (new Save())
         {
             Menu(500, PowerUpsEnum.Frenzy, 1, 0);
             Round(PowerUpsEnum.Frenzy);
+            Assert.True(PowerUpsController.Instance.PowerUps[0].IsResourcesLoaded());  // no extension to load at level 1
             // Subscribed before Frenzy's handler, so it sees the word's points before they are multiplied.
             int raw = 0;
             ScoreController.Reference.OnAddScore += (ref int points) => { raw = points; };
@@ -216,6 +231,54 @@ public class PowerUpTests
             Assert.True(IsWord(word), word);
             Play.Do("drag " + path.Trim());
             Assert.DoesNotContain("VisionArrow: ", Play.Do("show"));
+            Host.Quit();
+        }
+    }
+
+    [Fact]
+    public void VisionAtLevelNineSearchesAgainWhenAWordCrossesItsOwnAndKeepsOneBoardHandler()
+    {
+        using (new Save())
+        {
+            Menu(500, PowerUpsEnum.Vision, 9, 1, PowerUpsEnum.Shuffle, 1, 0);
+            Round(PowerUpsEnum.Vision, PowerUpsEnum.Shuffle);
+            PowerUpBase vision = PowerUpsController.Instance.PowerUps[0];
+            Play.Do("tap VisionBtn");
+            var trail = new List<string>();
+            foreach (PointInt p in (PointInt[])Field(vision, "_wordTrailFound"))
+                trail.Add(p.x + "," + p.y);
+            string cells = null;
+            foreach (string w in File.ReadLines(Path.Combine(Application.dataPath, "words.txt")))
+            {
+                string[] c = w.Length <= 5 && w == w.ToLowerInvariant() ? (Play.Cells(w.ToUpperInvariant()) ?? "").Split(' ') : new string[0];
+                int on = Array.FindAll(c, trail.Contains).Length;
+                if (on > 0 && on < c.Length)
+                {
+                    cells = string.Join(" ", c);
+                    break;
+                }
+            }
+            Assert.NotNull(cells);
+            // The word crosses the trail, so Vision searches again in 0.5 s; the shuffle's swaps change the board meanwhile.
+            Host.SettleSeconds = 0f;
+            string shown;
+            try
+            {
+                shown = Play.Do("drag " + cells, "wait 0.1", "tap ShuffleBtn");
+            }
+            finally
+            {
+                Host.SettleSeconds = 2f;
+            }
+            Assert.Contains("VisionArrow: ", Play.Do("wait 1", "show"));
+            Assert.DoesNotContain("error", shown);
+            Assert.Empty(EngineHost.Exceptions);
+            Play.Do("tap VisionBtn");  // the second charge
+            int handlers = 0;
+            foreach (Delegate d in ((Delegate)Field(TileBoardController.Reference, "OnTileBoardModified")).GetInvocationList())
+                if (d.Target == vision)
+                    handlers++;
+            Assert.Equal(1, handlers);
             Host.Quit();
         }
     }
