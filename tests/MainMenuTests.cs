@@ -331,12 +331,15 @@ public class MainMenuTests
     {
         using (new Save())
         {
-            Menu(d => { d.Lives = 2; });
+            Menu(d => { d.Lives = 2; d.LastTimeLifeWasGained = Now - 250; });
             var scheduled = NPBinding.NotificationService.ScheduledNotifications;
             Play.Do("pause");
             string livesId = PreviewLabs.PlayerPrefs.GetString("LivesNotificationId");
             string comeBackId = PreviewLabs.PlayerPrefs.GetString("MIANotificationId");
             Assert.Contains(scheduled, n => n.GetNotificationID() == livesId && n.AlertBody.Contains("regained all your hearts"));
+            // Three lives to go, the first 250 s into its interval.
+            DateTime full = DateTime.Now.AddSeconds(3 * Interval - 250);
+            Assert.Contains(scheduled, n => n.GetNotificationID() == livesId && Math.Abs((n.FireDate - full).TotalSeconds) < 30);
             Assert.Contains(scheduled, n => n.GetNotificationID() == comeBackId);
 
             Play.Do("resume", "tap SettingsBtn", "tap NotificationBtn");
