@@ -52,6 +52,24 @@ public class MainMenuTests
     }
 
     [Fact]
+    public void ALevelUpSaysTheLivesAreFullAgainOnlyWhenItRefilledThem()
+    {
+        using (new Save())
+        {
+            UserData data = Menu(d => { d.Lives = 3; });
+            data.Exp = 150;
+            Assert.Contains("Your lives are full again!", Play.Do("wait 3", "show"));
+            Assert.Equal(5, data.Lives);
+            Play.Do("tap LevelUpCloseBtn");
+            data.Exp = 10000;
+            string shown = Play.Do("wait 3", "show");
+            Assert.Contains("panels: LevelUpPanel", shown);
+            Assert.DoesNotContain("Your lives are full again!", shown);
+            Host.Quit();
+        }
+    }
+
+    [Fact]
     public void ThePlayScreenCountsLivesAndSendsAPlayerWithoutLivesToTheHearts()
     {
         using (new Save())
