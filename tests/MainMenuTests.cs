@@ -328,7 +328,8 @@ public class MainMenuTests
             var log = new StringWriter();
             try
             {
-                UserData data = Menu(d => { d.TotalNumOfGamesPlayed = 15; });
+                // Past thirty games the community prompt is due too; it waits for a later visit.
+                UserData data = Menu(d => { d.TotalNumOfGamesPlayed = 31; });
                 Assert.Contains("DialogTitle: Review", Play.Do("show"));
                 Console.SetError(log);
                 Play.Do("tap OkBtn");
@@ -340,6 +341,7 @@ public class MainMenuTests
                 Console.SetError(stderr);
             }
             Assert.Contains("[OpenURL] " + GameGlobals.StoreLink, log.ToString());
+            Assert.DoesNotContain("[OpenURL] " + GameGlobals.CommunityPage, log.ToString());
             Host.Quit();
         }
     }
