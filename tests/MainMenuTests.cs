@@ -193,6 +193,8 @@ public class MainMenuTests
 
             Assert.Equal(new[] { "WORD", "WORDS" }, Words(Play.Do("type SearchInput WO", "show")));
             Assert.Empty(Words(Play.Do("type SearchInput XYZQ", "show")));
+            Play.Do("tap Bookmark");
+            Assert.Equal(0f, UnityEngine.Object.FindObjectOfType<DictionaryPanel>().ScrollableArea.Value);  // an empty list stays at the top
             Play.Do("type SearchInput ");
             Assert.DoesNotContain("WORDS", Words(Play.Do("tap ToggleBtn", "show")));
             Play.Do("tap ToggleBtn");
