@@ -49,6 +49,9 @@ public class FacebookTests
             Host.Start();
             Play.Do("tap ScoreBtn", "tap GameCenterHighScoreBtn");
             Assert.True(UserDataManager.Instance.Data.IsSignedInGooglePlay);
+            // Back up at once: the next visit asks again, without waiting out the ten seconds a success sets.
+            File.WriteAllText(save.File("scoreServer.json"), "{\"" + UserDataManager.Instance.Data.FacebookId + "\": 4321}");
+            Assert.Contains("FriendScore: 4,321", Play.Do("tap PlayBtn", "tap ScoreBtn", "show"));
             Host.Quit();
         }
     }
