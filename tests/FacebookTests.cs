@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using Facebook.Unity;
 using Xunit;
 
@@ -47,6 +48,8 @@ public class FacebookTests
             // The next start logs in again and asks the score server, which fails: the score screen still opens its buttons.
             File.WriteAllText(save.File("scoreServer.json"), "down");
             Host.Start();
+            // The pull's ten-second wait is static: a new process starts without one, unlike this test process.
+            typeof(HighScorePanel).GetField("_lastPullTimestamp", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, 0);
             Play.Do("tap ScoreBtn", "tap GameCenterHighScoreBtn");
             Assert.True(UserDataManager.Instance.Data.IsSignedInGooglePlay);
             // Back up at once: the next visit asks again, without waiting out the ten seconds a success sets.
