@@ -200,7 +200,8 @@ public class FacebookService : SolvaraMonoSingleton<FacebookService>
     {
         FB.LogInWithPublishPermissions(new string[] { "publish_actions" }, delegate(ILoginResult result)
         {
-            if (!result.Cancelled && result.Error == null)
+            bool success = !result.Cancelled && result.Error == null;
+            if (success)
             {
                 // The raw login result is parsed as JSON, and its "user_id" becomes the stored id.
                 var dict = JsonConvert.DeserializeObject<Hashtable>(result.RawResult);
@@ -215,9 +216,9 @@ public class FacebookService : SolvaraMonoSingleton<FacebookService>
             // through to OnLoginCallback(true), which then requests the online data.
             if (onComplete != null)
             {
-                onComplete(!result.Cancelled && result.Error == null);
+                onComplete(success);
             }
-            else if (!result.Cancelled && result.Error == null)
+            else if (success)
             {
                 UserDataManager.Instance.Data.IsSignedInFacebook = true;
                 OnLoginCallback(true);
@@ -225,7 +226,7 @@ public class FacebookService : SolvaraMonoSingleton<FacebookService>
 
             // The flag is set after the callback runs, so that callback still sees the earlier
             // value of HasLoggedInBefore.
-            if (!result.Cancelled && result.Error == null)
+            if (success)
             {
                 UserDataManager.Instance.Data.IsSignedInFacebook = true;
             }

@@ -304,10 +304,13 @@ public class PowerUpVision : PowerUpBase
 
 
 			// Vision play audio, once for the whole trail
-			if (i == 0 && _isHint)
-				SolvaraMonoSingleton<AudioController>.Instance.PlayHintAudioClip ();
-			else if (i == 0)
-				SolvaraMonoSingleton<AudioController>.Instance.PlayAudioClip (PowerUpsEnum.Vision);
+			if (i == 0)
+			{
+				if (_isHint)
+					SolvaraMonoSingleton<AudioController>.Instance.PlayHintAudioClip ();
+				else
+					SolvaraMonoSingleton<AudioController>.Instance.PlayAudioClip (PowerUpsEnum.Vision);
+			}
 
 
 			// Tween
