@@ -109,9 +109,9 @@ public class FacebookService : SolvaraMonoSingleton<FacebookService>
             { 
                 // The offline ranking holds computer opponents with ids "0" to NumAI-1 plus the
                 // local player under "-1". Sorting uses FBFriendScore's own ordering.
-                for (int i = 0; i < SolvaraMonoSingleton<AIPlayersData>.Instance.NumAI; i++)
+                for (int i = 0; i < AIPlayersData.Instance.NumAI; i++)
                 {
-                    _friendsScore.Add(new FBFriendScore(i.ToString(), SolvaraMonoSingleton<AIPlayersData>.Instance.GetAIHighscore(i)));
+                    _friendsScore.Add(new FBFriendScore(i.ToString(), AIPlayersData.Instance.GetAIHighscore(i)));
                 }
 
                 _friendsScore.Add(new FBFriendScore("-1", UserDataManager.Instance.Data.HighScore));
@@ -139,7 +139,7 @@ public class FacebookService : SolvaraMonoSingleton<FacebookService>
         {
             // The order matters. RequestScores sends the keys of _friendsName, so the name and the
             // friend list must be filled in first.
-            RequestMe(delegate(bool success1)
+            RequestMe(delegate(bool requestMeSuccess)
             {
                 RequestFacebookAppFriends(delegate(bool requestFacebookAppFriendsSuccess)
                 {
@@ -149,9 +149,9 @@ public class FacebookService : SolvaraMonoSingleton<FacebookService>
         }
         else
         {
-            for (int i = 0; i < SolvaraMonoSingleton<AIPlayersData>.Instance.NumAI; i++)
+            for (int i = 0; i < AIPlayersData.Instance.NumAI; i++)
             {
-                _friendsScore.Add(new FBFriendScore(i.ToString(), SolvaraMonoSingleton<AIPlayersData>.Instance.GetAIHighscore(i)));
+                _friendsScore.Add(new FBFriendScore(i.ToString(), AIPlayersData.Instance.GetAIHighscore(i)));
             }
 
             _friendsScore.Add(new FBFriendScore("-1", UserDataManager.Instance.Data.HighScore));
@@ -282,8 +282,7 @@ public class FacebookService : SolvaraMonoSingleton<FacebookService>
                             }
                             else
                             {
-                                string value = myDict["name"] as string;
-                                _friendsName.Add(myFbId, value);
+                                _friendsName.Add(myFbId, myDict["name"] as string);
                             }
                         }
                     }
@@ -531,9 +530,9 @@ public class FacebookService : SolvaraMonoSingleton<FacebookService>
                 }
             }
 
-            for (int i = 0; i < SolvaraMonoSingleton<AIPlayersData>.Instance.NumAI; i++)
+            for (int i = 0; i < AIPlayersData.Instance.NumAI; i++)
             {
-                _friendsScore.Add(new FBFriendScore(i.ToString(), SolvaraMonoSingleton<AIPlayersData>.Instance.GetAIHighscore(i)));
+                _friendsScore.Add(new FBFriendScore(i.ToString(), AIPlayersData.Instance.GetAIHighscore(i)));
             }
 
             _friendsScore.Sort();
