@@ -48,13 +48,13 @@ public class FacebookScrollItem : MonoBehaviour
                 FacebookService.Instance.Login(delegate(bool success) {
                     if (success)
                     {
-                        // IsSignedInFacebook is persisted, so the 20 lives (0x14) and 3,000 coins
-                        // (0xbb8) are granted only on the first successful login ever; later
+                        // IsSignedInFacebook is persisted, so the 20 lives and 3,000 coins
+                        // are granted only on the first successful login ever; later
                         // logins show the "already earned" dialog.
                         if (!UserDataManager.Instance.Data.IsSignedInFacebook)
                         {
-                            UserDataManager.Instance.Data.Lives += 0x14;
-                            UserDataManager.Instance.Data.Coins += 0xbb8;
+                            UserDataManager.Instance.Data.Lives += 20;
+                            UserDataManager.Instance.Data.Coins += 3000;
                             UserDataManager.Instance.Data.IsSignedInFacebook = true;
                             DialogFloatingPanel.Instance.UpdatePanel("Login Reward", "You have received 20 lives\nand 3,000 crystals!", "Yay!", null);
                             DialogFloatingPanel.Instance.AnimateIn();
@@ -96,10 +96,10 @@ public class FacebookScrollItem : MonoBehaviour
                     if (success)
                     {
                         int serverTimestamp = GeneralService.Instance.ServerTimestamp;
-                        // 0x15180 is 86,400 seconds (one day). The reward needs strictly more than
+                        // 86400 seconds is one day. The reward needs strictly more than
                         // a day since the last rewarded invite, by server time, so changing the
                         // device clock does not affect it.
-                        if (serverTimestamp > (UserDataManager.Instance.Data.InviteFriendsTimestamp2 + 0x15180))
+                        if (serverTimestamp > (UserDataManager.Instance.Data.InviteFriendsTimestamp2 + 86400))
                         {
                             // The timestamp is stored before the reward is granted, so this path
                             // runs once per day window.
