@@ -27,11 +27,11 @@ public class FriendScrollItem : SolvaraMonoBehaviour
         _loadingPhotoFbid = fbid;
         if (charLength < 0)
         {
-            SetName(SolvaraMonoSingleton<FacebookService>.Instance.FbAppFriends[fbid]);
+            SetName(FacebookService.Instance.FbAppFriends[fbid]);
         }
         else
         {
-            SetName(Utility.NameStringFormatter(SolvaraMonoSingleton<FacebookService>.Instance.FbAppFriends[fbid], charLength, false));
+            SetName(Utility.NameStringFormatter(FacebookService.Instance.FbAppFriends[fbid], charLength, false));
         }
     }
 
@@ -55,30 +55,27 @@ public class FriendScrollItem : SolvaraMonoBehaviour
 
     public void SetPhoto(string facebookId)
     {
-        if (!SolvaraMonoSingleton<FacebookService>.Instance.IsLoggedIn)
+        if (!FacebookService.Instance.IsLoggedIn)
         {
-            FacebookPhoto.GetComponent<Renderer>().material.mainTexture = SolvaraMonoSingleton<AIPlayersData>.Instance.GetUserDefaultPhoto();
+            FacebookPhoto.GetComponent<Renderer>().material.mainTexture = AIPlayersData.Instance.GetUserDefaultPhoto();
         }
         else
         {
             // Downloads can complete out of order after a row is reused. Only the response whose
             // fbid matches the most recently requested id is applied.
             _loadingPhotoFbid = facebookId;
-            FacebookService.OnRequestPhotoCompleteDelegate onRequestPhotoCompleteDelegate;
-            FacebookService instance = SolvaraMonoSingleton<FacebookService>.Instance;
-            onRequestPhotoCompleteDelegate = delegate (bool success, string fbid, Texture2D texture) {
+            FacebookService.Instance.RequestFacebookPicture(facebookId, delegate (bool success, string fbid, Texture2D texture) {
                 if ((_loadingPhotoFbid != null) && _loadingPhotoFbid.Equals(fbid))
                 {
                     FacebookPhoto.GetComponent<Renderer>().material.mainTexture = texture;
                 }
-            };
-            instance.RequestFacebookPicture(facebookId, onRequestPhotoCompleteDelegate);
+            });
         }
     }
 
     public void SetRank(int rank)
     {
-        RankTextmesh.text = string.Concat(new object[] { rank, "." });
+        RankTextmesh.text = rank + ".";
     }
 
     public void SetBountyAmt(string text)
