@@ -37,12 +37,12 @@ public class LocalNotificationService : SolvaraMonoSingleton<LocalNotificationSe
             return;
         }
         
-        if (SolvaraMonoSingleton<UserDataManager>.Instance.Data.Lives >= 5) {
+        if (UserDataManager.Instance.Data.Lives >= 5) {
             return;
         }
-        int livesGap = 5 - SolvaraMonoSingleton<UserDataManager>.Instance.Data.Lives;
+        int livesGap = 5 - UserDataManager.Instance.Data.Lives;
         // The next life's interval started at LastTimeLifeWasGained, so the time already past counts.
-        int secondsToFutureDate = livesGap * GameGlobals.TimeBeforeNewLifeIsGenerated - (SolvaraMonoSingleton<GeneralService>.Instance.TryGetServerTime - SolvaraMonoSingleton<UserDataManager>.Instance.Data.LastTimeLifeWasGained);
+        int secondsToFutureDate = livesGap * GameGlobals.TimeBeforeNewLifeIsGenerated - (GeneralService.Instance.TryGetServerTime - UserDataManager.Instance.Data.LastTimeLifeWasGained);
         DateTime nxtDateTime = DateTime.Now.AddSeconds(secondsToFutureDate);
         
         // Specify repeat interval        

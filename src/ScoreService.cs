@@ -65,9 +65,9 @@ public class ScoreService : SolvaraMonoSingleton<ScoreService> {
 	}
 
 	private IEnumerator Start () {
-		if (SolvaraMonoSingleton<FacebookService>.Instance.IsLoggedIn) {
-			while (!SolvaraMonoSingleton<UserDataManager>.Instance.IsInitialized || 
-					string.IsNullOrEmpty(SolvaraMonoSingleton<UserDataManager>.Instance.Data.FacebookId)) {
+		if (FacebookService.Instance.IsLoggedIn) {
+			while (!UserDataManager.Instance.IsInitialized || 
+					string.IsNullOrEmpty(UserDataManager.Instance.Data.FacebookId)) {
 				yield return new WaitForSeconds (0.5f);
 			}
 		}
@@ -97,7 +97,7 @@ public class ScoreService : SolvaraMonoSingleton<ScoreService> {
 	/// <returns>The weekly score from disk.</returns>
 	/// <param name="fbId">Facebook ID of the user. If set to `-1` then local user score will be returned</param>
 	public int GetWeeklyScoreFromDisk (string fbId) {
-		if (fbId == SolvaraMonoSingleton<UserDataManager>.Instance.Data.FacebookId) {
+		if (fbId == UserDataManager.Instance.Data.FacebookId) {
 			fbId = "-1";
 		}
 
@@ -116,7 +116,7 @@ public class ScoreService : SolvaraMonoSingleton<ScoreService> {
 	/// <returns>The weekly score from disk.</returns>
 	/// <param name="fbId">Facebook ID of the user. If set to `-1` then local user score will be returned</param>
 	public int GetAllTimeScoreFromDisk (string fbId) {
-		if (fbId == SolvaraMonoSingleton<UserDataManager>.Instance.Data.FacebookId) {
+		if (fbId == UserDataManager.Instance.Data.FacebookId) {
 			fbId = "-1";
 		}
 
@@ -169,7 +169,7 @@ public class ScoreService : SolvaraMonoSingleton<ScoreService> {
 			}
 
 			//If we are still on the same week as last time, use the score in cache
-			if (_loadedWeek == Utility.UnixTimeToWeek (SolvaraMonoSingleton<GeneralService>.Instance.TryGetServerTime)) {
+			if (_loadedWeek == Utility.UnixTimeToWeek (GeneralService.Instance.TryGetServerTime)) {
 				htHighScoresArray = (loadedData ["friendsWeeklyHighScore"] as Newtonsoft.Json.Linq.JArray)?.ToObject<Dictionary <string, object>[]>();
 				_friendsWeeklyHighScore = new List<FriendScore> (htHighScoresArray == null ? 0 : htHighScoresArray.Length);
 				if (htHighScoresArray != null && htHighScoresArray.Length > 0) {
@@ -187,7 +187,7 @@ public class ScoreService : SolvaraMonoSingleton<ScoreService> {
 					_isScorePushedToServerSucessfully = (bool)loadedData["isScorePushedToServerSucessfully"];
 				}
 
-				if (SolvaraMonoSingleton<FacebookService>.Instance.IsLoggedIn && !_isScorePushedToServerSucessfully) {
+				if (FacebookService.Instance.IsLoggedIn && !_isScorePushedToServerSucessfully) {
 					int scoreCached = GetWeeklyScoreFromDisk ("-1");
 					if (scoreCached > 0) {
 						StartCoroutine (WaitForFacebookBeforeSendScore (_loadedWeek, scoreCached));
@@ -195,7 +195,7 @@ public class ScoreService : SolvaraMonoSingleton<ScoreService> {
 				}
 			}
 			//the week had rolled over, the score is now last week's score
-			else if (_loadedWeek == Utility.UnixTimeToWeek (SolvaraMonoSingleton<GeneralService>.Instance.TryGetServerTime) - 1)
+			else if (_loadedWeek == Utility.UnixTimeToWeek (GeneralService.Instance.TryGetServerTime) - 1)
 			{
 				htHighScoresArray = (loadedData ["friendsWeeklyHighScore"] as Newtonsoft.Json.Linq.JArray)?.ToObject<Dictionary <string, object>[]>();
 				if (htHighScoresArray != null && htHighScoresArray.Length > 0) {
@@ -208,7 +208,7 @@ public class ScoreService : SolvaraMonoSingleton<ScoreService> {
 				}
 
 				//If last week score on disk isn't even uploaded to server, then upload it now.
-				if (SolvaraMonoSingleton<FacebookService>.Instance.IsLoggedIn) {
+				if (FacebookService.Instance.IsLoggedIn) {
 					bool isScorePushedToServerSucessfully = true;
 					if (loadedData.ContainsKey("isScorePushedToServerSucessfully")) {
 						isScorePushedToServerSucessfully = (bool)loadedData["isScorePushedToServerSucessfully"];
@@ -231,11 +231,11 @@ public class ScoreService : SolvaraMonoSingleton<ScoreService> {
 			_friendsAllTimeHighScore.Add (new FriendScore ("-1", 0));
 		}
 
-		_loadedWeek = Utility.UnixTimeToWeek(SolvaraMonoSingleton<GeneralService>.Instance.TryGetServerTime);
+		_loadedWeek = Utility.UnixTimeToWeek(GeneralService.Instance.TryGetServerTime);
 	}
 
 	private IEnumerator WaitForFacebookBeforeSendScore(int week, int score) {
-		while (!SolvaraMonoSingleton<FacebookService>.Instance.IsLoggedIn) {
+		while (!FacebookService.Instance.IsLoggedIn) {
 			yield return new WaitForSeconds (0.5f);
 		}
 		
@@ -251,7 +251,7 @@ public class ScoreService : SolvaraMonoSingleton<ScoreService> {
 	/// </summary>
 	/// <param name="score">Score.</param>
 	public void SetHighScore(int score) {
-		int currentWeek = Utility.UnixTimeToWeek (SolvaraMonoSingleton<GeneralService>.Instance.TryGetServerTime);
+		int currentWeek = Utility.UnixTimeToWeek (GeneralService.Instance.TryGetServerTime);
 		string fbId = "-1"; //We use "-1" to denote the local user
 
 		if (_loadedWeek == currentWeek - 1) {
@@ -293,7 +293,7 @@ public class ScoreService : SolvaraMonoSingleton<ScoreService> {
 			_friendsAllTimeHighScore.Add (new FriendScore (fbId, score));
 		}
 		
-		if(!SolvaraMonoSingleton<FacebookService>.Instance.IsLoggedIn) {
+		if(!FacebookService.Instance.IsLoggedIn) {
 			return;
 		}
 		
@@ -312,14 +312,14 @@ public class ScoreService : SolvaraMonoSingleton<ScoreService> {
 
 		Hashtable[] dataToSend = new Hashtable[2];
 		Hashtable ht = new Hashtable(3);
-		ht.Add("fbid", SolvaraMonoSingleton<UserDataManager>.Instance.Data.FacebookId);
+		ht.Add("fbid", UserDataManager.Instance.Data.FacebookId);
 		ht.Add("week", week);
 		ht.Add("score", score);
 		dataToSend[0] = ht;
 
 		
 		ht = new Hashtable(3);
-		ht.Add("fbid", SolvaraMonoSingleton<UserDataManager>.Instance.Data.FacebookId);
+		ht.Add("fbid", UserDataManager.Instance.Data.FacebookId);
 		ht.Add("week", 0);
 		ht.Add("score", GetAllTimeScoreFromDisk("-1"));
 		dataToSend[1] = ht;
@@ -365,7 +365,7 @@ public class ScoreService : SolvaraMonoSingleton<ScoreService> {
 	/// </summary>
 	/// <param name="weeksToPull">Weeks to pull. Ex - Week 0 == all time, etc.</param>
 	public void GetHighScores(int[] weeksToPull) {
-		if (!SolvaraMonoSingleton<FacebookService>.Instance.IsLoggedIn) {
+		if (!FacebookService.Instance.IsLoggedIn) {
 			if (OnGetHighScoreComplete != null)
 			{
 				OnGetHighScoreComplete(false, null, null);
@@ -383,7 +383,7 @@ public class ScoreService : SolvaraMonoSingleton<ScoreService> {
 	/// <returns>The high scores coroutine.</returns>
 	/// <param name="weeksToPull">Array of weeks to pull the scores from. If there are duplicates, they will all be sent as RC event</param>
 	private IEnumerator GetHighScoresCoroutine(int[] weeksToPull) {
-		if (SolvaraMonoSingleton<FacebookService>.Instance.FbAppFriends.Count <= 0) {
+		if (FacebookService.Instance.FbAppFriends.Count <= 0) {
 			if (OnGetHighScoreComplete != null) {
 				OnGetHighScoreComplete.Invoke(true, weeksToPull, null);
 			}
@@ -396,8 +396,8 @@ public class ScoreService : SolvaraMonoSingleton<ScoreService> {
 		
 		WWWForm form = new WWWForm ();
 		StringBuilder sb = new StringBuilder ();
-		sb.Append (SolvaraMonoSingleton<UserDataManager>.Instance.Data.FacebookId);
-		foreach (string key in SolvaraMonoSingleton<FacebookService>.Instance.FbAppFriends.Keys) {
+		sb.Append (UserDataManager.Instance.Data.FacebookId);
+		foreach (string key in FacebookService.Instance.FbAppFriends.Keys) {
 			sb.Append ("," + key);
 		}
 		string fbidsStr = sb.ToString ();
@@ -437,7 +437,7 @@ public class ScoreService : SolvaraMonoSingleton<ScoreService> {
 						string _fbid = ht ["fbid"] as string;
 						int _week = int.Parse (ht ["week"] as string);
 						int _score = int.Parse (ht ["score"] as string);
-						if (_fbid.Equals (SolvaraMonoSingleton<UserDataManager>.Instance.Data.FacebookId)) {
+						if (_fbid.Equals (UserDataManager.Instance.Data.FacebookId)) {
 							_fbid = "-1";
 						}
 						ret [i] = new FriendScore (_fbid, _score);
