@@ -330,7 +330,7 @@ public class ScoreService : SolvaraMonoSingleton<ScoreService> {
 		form.AddField ("iv", iv);
 		form.AddField ("hash", Md5.Sum(load + iv + SolvaraAES.Instance.GetDefaultEncryptionKey()));
 
-		string path = WwwUtility.AddLocalhostUrlIfEditorMode (SET_SCORE_URL);
+		string path = WwwUtility.AddServerUrl (SET_SCORE_URL);
 		bool successfulOperation = false;
 		yield return StartCoroutine (WwwUtility.RepeatIfUnsucessfulCoroutine (path, form, delegate (WWW www) {
 			if (www.error != null) {
@@ -413,7 +413,7 @@ public class ScoreService : SolvaraMonoSingleton<ScoreService> {
 		form.AddField ("iv", iv);
 		form.AddField ("hash", Md5.Sum (fbidsStr + weeksStr + iv + SolvaraAES.Instance.GetDefaultEncryptionKey ()));
 
-		string path = WwwUtility.AddLocalhostUrlIfEditorMode (GET_SCORES_URL);
+		string path = WwwUtility.AddServerUrl (GET_SCORES_URL);
 		int numTries = 0; //The failure event is raised only after the last try
 		yield return StartCoroutine (WwwUtility.RepeatIfUnsucessfulCoroutine (path, form, delegate (WWW www) {
 			++numTries;

@@ -6,7 +6,7 @@ public class WwwUtility {
   public static readonly int MaxTries = 3;
   public static readonly float RetryDelaySeconds = 3f;
   
-  public static string AddLocalhostUrlIfEditorMode(string str) {
+  public static string AddServerUrl(string str) {
     return "http://game-server.example/spellwords/" + str;
   }
 
