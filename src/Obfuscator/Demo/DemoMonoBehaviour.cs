@@ -11,8 +11,7 @@ namespace Obfuscator.Demo
 		{
 			// The string form can pass at most one argument.
 			this.StartCoroutine("MyCoroutine");
-			float num = 12345f;
-			this.StartCoroutine("MyCoroutine", num);
+			this.StartCoroutine("MyCoroutine", 12345f);
 			this.StartCoroutine(this.MyCoroutine());
 			this.StartCoroutine(this.MyCoroutine(12345f));
 		}

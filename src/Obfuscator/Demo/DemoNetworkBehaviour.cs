@@ -76,8 +76,7 @@ namespace Obfuscator.Demo
 		public override bool OnSerialize(NetworkWriter writer, bool forceAll)
 		{
 			// Returns false, so no state is written.
-			bool result = default(bool);
-			return result;
+			return false;
 		}
 
 		public override void OnDeserialize(NetworkReader reader, bool initialState)
