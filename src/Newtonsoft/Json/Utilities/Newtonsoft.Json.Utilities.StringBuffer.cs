@@ -52,9 +52,9 @@ namespace Newtonsoft.Json.Utilities
 		private void EnsureSize(int appendLength)
 		{
 			// New length is twice the needed size: at position 2 appending 1 gives 6 slots.
-			char[] array = new char[(this._position + appendLength) * 2];
-			Array.Copy(this._buffer, array, this._position);
-			this._buffer = array;
+			char[] newBuffer = new char[(this._position + appendLength) * 2];
+			Array.Copy(this._buffer, newBuffer, this._position);
+			this._buffer = newBuffer;
 		}
 
 		public override string ToString()
