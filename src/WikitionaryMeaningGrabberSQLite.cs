@@ -87,20 +87,20 @@ public class WikitionaryMeaningGrabberSQLite : MonoBehaviour
 					category = null;
 
 				//Looking for category
-				int digitChecker = Mathf.Min(line.Length,20);
+				int headerMax = Mathf.Min(line.Length,20);
 
 				// Only the first 20 characters are searched, so a heading keyword mentioned later
 				// in a line never starts a category.
-				if(line.IndexOf("=noun=",0,digitChecker,StringComparison.OrdinalIgnoreCase) >= 0 ||
-				   line.IndexOf("=verb=",0,digitChecker,StringComparison.OrdinalIgnoreCase) >= 0 || 
-				   line.IndexOf("=adverb=",0,digitChecker,StringComparison.OrdinalIgnoreCase) >= 0 || 
-				   line.IndexOf("=preposition=",0,digitChecker,StringComparison.OrdinalIgnoreCase) >= 0 || 
-				   line.IndexOf("=adjective=",0,digitChecker,StringComparison.OrdinalIgnoreCase) >= 0 || 
-				   line.IndexOf("=proper noun=",0,digitChecker,StringComparison.OrdinalIgnoreCase) >= 0 || 
-				   line.IndexOf("=particle=",0,digitChecker,StringComparison.OrdinalIgnoreCase) >= 0 || //kinda weird
-				   line.IndexOf("=interjection=",0,digitChecker,StringComparison.OrdinalIgnoreCase) >= 0 || 
-				   line.IndexOf("=conjunction=",0,digitChecker,StringComparison.OrdinalIgnoreCase) >= 0 || 
-				   line.IndexOf("=Cardinal numeral=",0,digitChecker,StringComparison.OrdinalIgnoreCase) >= 0 )
+				if(line.IndexOf("=noun=",0,headerMax,StringComparison.OrdinalIgnoreCase) >= 0 ||
+				   line.IndexOf("=verb=",0,headerMax,StringComparison.OrdinalIgnoreCase) >= 0 || 
+				   line.IndexOf("=adverb=",0,headerMax,StringComparison.OrdinalIgnoreCase) >= 0 || 
+				   line.IndexOf("=preposition=",0,headerMax,StringComparison.OrdinalIgnoreCase) >= 0 || 
+				   line.IndexOf("=adjective=",0,headerMax,StringComparison.OrdinalIgnoreCase) >= 0 || 
+				   line.IndexOf("=proper noun=",0,headerMax,StringComparison.OrdinalIgnoreCase) >= 0 || 
+				   line.IndexOf("=particle=",0,headerMax,StringComparison.OrdinalIgnoreCase) >= 0 || //kinda weird
+				   line.IndexOf("=interjection=",0,headerMax,StringComparison.OrdinalIgnoreCase) >= 0 || 
+				   line.IndexOf("=conjunction=",0,headerMax,StringComparison.OrdinalIgnoreCase) >= 0 || 
+				   line.IndexOf("=Cardinal numeral=",0,headerMax,StringComparison.OrdinalIgnoreCase) >= 0 )
 				{
 					categoryInserted = false;
 					// Stripping every '=' turns a heading such as "===Noun===" into "Noun", which

@@ -235,18 +235,18 @@ public class WikitionaryMeaningGrabberSQLiteThreaded : MonoBehaviour
 				category = null;
 			
 			//Looking for category
-			int digitChecker = Mathf.Min(line.Length,20);
+			int headerMax = Mathf.Min(line.Length,20);
 			
-			if(line.IndexOf("=noun=",0,digitChecker,StringComparison.OrdinalIgnoreCase) >= 0 ||
-			   line.IndexOf("=verb=",0,digitChecker,StringComparison.OrdinalIgnoreCase) >= 0 || 
-			   line.IndexOf("=adverb=",0,digitChecker,StringComparison.OrdinalIgnoreCase) >= 0 || 
-			   line.IndexOf("=preposition=",0,digitChecker,StringComparison.OrdinalIgnoreCase) >= 0 || 
-			   line.IndexOf("=adjective=",0,digitChecker,StringComparison.OrdinalIgnoreCase) >= 0 || 
-			   line.IndexOf("=proper noun=",0,digitChecker,StringComparison.OrdinalIgnoreCase) >= 0 || 
-			   line.IndexOf("=particle=",0,digitChecker,StringComparison.OrdinalIgnoreCase) >= 0 || //kinda weird
-			   line.IndexOf("=interjection=",0,digitChecker,StringComparison.OrdinalIgnoreCase) >= 0 || 
-			   line.IndexOf("=conjunction=",0,digitChecker,StringComparison.OrdinalIgnoreCase) >= 0 || 
-			   line.IndexOf("=Cardinal numeral=",0,digitChecker,StringComparison.OrdinalIgnoreCase) >= 0 )
+			if(line.IndexOf("=noun=",0,headerMax,StringComparison.OrdinalIgnoreCase) >= 0 ||
+			   line.IndexOf("=verb=",0,headerMax,StringComparison.OrdinalIgnoreCase) >= 0 || 
+			   line.IndexOf("=adverb=",0,headerMax,StringComparison.OrdinalIgnoreCase) >= 0 || 
+			   line.IndexOf("=preposition=",0,headerMax,StringComparison.OrdinalIgnoreCase) >= 0 || 
+			   line.IndexOf("=adjective=",0,headerMax,StringComparison.OrdinalIgnoreCase) >= 0 || 
+			   line.IndexOf("=proper noun=",0,headerMax,StringComparison.OrdinalIgnoreCase) >= 0 || 
+			   line.IndexOf("=particle=",0,headerMax,StringComparison.OrdinalIgnoreCase) >= 0 || //kinda weird
+			   line.IndexOf("=interjection=",0,headerMax,StringComparison.OrdinalIgnoreCase) >= 0 || 
+			   line.IndexOf("=conjunction=",0,headerMax,StringComparison.OrdinalIgnoreCase) >= 0 || 
+			   line.IndexOf("=Cardinal numeral=",0,headerMax,StringComparison.OrdinalIgnoreCase) >= 0 )
 			{
 				categoryInserted = false;
 				category = line.Replace("=",string.Empty);

@@ -18,7 +18,7 @@ public class WikitionaryMeaningGrabberTxtThreaded : MonoBehaviour
 	int _fileCompressionCount;
 	int _indexCompressionCount;
 
-	string persistantDataPath;
+	string dataPath;
 	List<string> _wordList = new List<string>(2500000);
 
 	public class BatchData
@@ -33,7 +33,7 @@ public class WikitionaryMeaningGrabberTxtThreaded : MonoBehaviour
 
 	IEnumerator Start()
 	{
-		persistantDataPath = Application.dataPath;
+		dataPath = Application.dataPath;
 
 		StreamReader wordListStream = File.OpenText(Application.dataPath + "/WordLibraryTemp/wordList.txt");
 		StreamReader wikitionaryStream = File.OpenText(Application.dataPath + "/WordLibraryTemp/enwiktionaryPages.xml");
@@ -301,8 +301,8 @@ public class WikitionaryMeaningGrabberTxtThreaded : MonoBehaviour
 	void WriterCompressionThread()
 	{
 		//Prepare all streams
-		StreamWriter indexFile = File.CreateText (persistantDataPath + "/WordLibraryTemp/indices.txt");
-		StreamWriter meaningFile = File.CreateText (persistantDataPath + "/WordLibraryTemp/meanings.txt");
+		StreamWriter indexFile = File.CreateText (dataPath + "/WordLibraryTemp/indices.txt");
+		StreamWriter meaningFile = File.CreateText (dataPath + "/WordLibraryTemp/meanings.txt");
 		int curCount = 0;
 		long meaningFileLineCount = 0;
 
