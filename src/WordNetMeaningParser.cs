@@ -179,7 +179,7 @@ public class WordNetMeaningParser : MonoBehaviour
     {
         StringBuilder sb = new StringBuilder();
 
-        int idx = 0;
+        int depth = 0;
 
         //Find last () ending, then move inward to find starting index
         for (int i = meaning.Length - 1; i >= 0; i--)
@@ -188,17 +188,17 @@ public class WordNetMeaningParser : MonoBehaviour
             {
                 // Depth drops on '(' before the append check, so the opening paren of the group is
                 // never copied.
-                idx--;
+                depth--;
 
                 //Reached just before beginning of text, terminate loop
-                if (idx <= 0)
+                if (depth <= 0)
                 {
                     break;
                 }
             }
 
             //Collect useful results, which resides between the last set of ()
-            if(idx > 0)
+            if(depth > 0)
             {
                 sb.Append(meaning[i]);
             }
@@ -206,7 +206,7 @@ public class WordNetMeaningParser : MonoBehaviour
             if(meaning[i] == ')')
             {
                 // Depth rises after the append check, so the closing paren itself is excluded.
-                idx++;
+                depth++;
             }
         }
 
