@@ -72,14 +72,14 @@ public class tk2dUIBaseDemoController : MonoBehaviour
 
         float t = 0.0f;
         float u;
-        Vector3 m, n;
+        Vector3 min, max;
         while (t < time) {
 			// Time advances after the yield, so the first frame applies u = 0. A zero time skips
 			// the loop and snaps straight to the target.
 			u = Mathf.SmoothStep(0.0f, 1.0f, Mathf.Clamp01(t / time));
-			m = Vector3.Lerp(oldMin, targetMinBound, u);
-			n = Vector3.Lerp(oldMax, targetMaxBound, u);
-            layout.SetBounds(m, n);
+			min = Vector3.Lerp(oldMin, targetMinBound, u);
+			max = Vector3.Lerp(oldMax, targetMaxBound, u);
+            layout.SetBounds(min, max);
             yield return null;
             t += tk2dUITime.deltaTime;
         }
@@ -95,10 +95,10 @@ public class tk2dUIBaseDemoController : MonoBehaviour
         if (startAngle > 0.0f) { startAngle -= 360.0f; }
 
         float timer = 0.0f;
-        float x, xAng;
+        float ease, xAng;
         while (timer < time) {
-            x = Mathf.SmoothStep(0.0f, 1.0f, Mathf.Clamp01(timer / time));
-            xAng = Mathf.Lerp(startAngle, xAngle, x);
+            ease = Mathf.SmoothStep(0.0f, 1.0f, Mathf.Clamp01(timer / time));
+            xAng = Mathf.Lerp(startAngle, xAngle, ease);
             // Y and Z are forced to 0 and only X is kept.
             t.localEulerAngles = new Vector3(xAng, 0, 0);
             yield return null;
