@@ -76,15 +76,15 @@ public class PlayPanel : MonoBehaviour {
 	}
 
 	private IEnumerator Start() {
-		while (SolvaraMonoSingleton<UserDataManager>.Instance.Data == null) {
+		while (UserDataManager.Instance.Data == null) {
 			yield return null;
 		}
 		// Start runs both as Unity's Start and again from every OnEnable, so removing before
 		// adding keeps exactly one subscription.
-		SolvaraMonoSingleton<UserDataManager>.Instance.Data.OnLivesChanged -= UpdateLives;
-		SolvaraMonoSingleton<UserDataManager>.Instance.Data.OnLivesChanged += UpdateLives;
+		UserDataManager.Instance.Data.OnLivesChanged -= UpdateLives;
+		UserDataManager.Instance.Data.OnLivesChanged += UpdateLives;
 		for (int i = 0; i < this.loadedPowerUps.Length; i = i + 1) {
-			this.loadedPowerUps[i] = SolvaraMonoSingleton<UserDataManager>.Instance.Data.GetLoadedPowerUp(i);
+			this.loadedPowerUps[i] = UserDataManager.Instance.Data.GetLoadedPowerUp(i);
 			if (this.loadedPowerUps[i] != PowerUpsEnum.Null) {
 				// The consumption method is kept only in memory. A power-up restored from saved
 				// data with no known method is treated as paid in coins, so removing it refunds
@@ -94,10 +94,10 @@ public class PlayPanel : MonoBehaviour {
 				}
 				continue;
 			}
-			PowerUpsEnum assignedPowerUp = SolvaraMonoSingleton<UserDataManager>.Instance.Data.GetAssignedPowerUp(i);
+			PowerUpsEnum assignedPowerUp = UserDataManager.Instance.Data.GetAssignedPowerUp(i);
 			// An assigned Vision with no free charges is skipped here, so no Vision dialog pops up
 			// when the panel opens.
-			if (assignedPowerUp == PowerUpsEnum.Null || assignedPowerUp == PowerUpsEnum.Vision && SolvaraMonoSingleton<UserDataManager>.Instance.Data.GetStoredPowerUpCount(PowerUpsEnum.Vision) <= 0) {
+			if (assignedPowerUp == PowerUpsEnum.Null || assignedPowerUp == PowerUpsEnum.Vision && UserDataManager.Instance.Data.GetStoredPowerUpCount(PowerUpsEnum.Vision) <= 0) {
 				continue;
 			}
 			TryLoadPowerUp(i, assignedPowerUp);
@@ -119,8 +119,8 @@ public class PlayPanel : MonoBehaviour {
 	}
 
 	private void OnDestroy() {
-		if ((bool)SolvaraMonoSingleton<UserDataManager>.Reference) {
-			SolvaraMonoSingleton<UserDataManager>.Instance.Data.OnLivesChanged -= UpdateLives;
+		if (UserDataManager.Reference) {
+			UserDataManager.Instance.Data.OnLivesChanged -= UpdateLives;
 		}
 	}
 
@@ -131,17 +131,17 @@ public class PlayPanel : MonoBehaviour {
 			if (this == null) {
 				break;
 			}
-			int curLifeCount = SolvaraMonoSingleton<UserDataManager>.Instance.Data.Lives;
+			int curLifeCount = UserDataManager.Instance.Data.Lives;
 			if (curLifeCount < 5) {
 				nextLifeText.GetComponent<Renderer>().enabled = true;
 				// Seconds left until the next free life: the interval minus the time since the
 				// last life was gained. For example, 125 gives "2:05", because "0#" pads the
 				// seconds to two digits.
-				int num = GameGlobals.TimeBeforeNewLifeIsGenerated - (SolvaraMonoSingleton<GeneralService>.Instance.TryGetServerTime - SolvaraMonoSingleton<UserDataManager>.Instance.Data.LastTimeLifeWasGained);
+				int secondsLeft = GameGlobals.TimeBeforeNewLifeIsGenerated - (GeneralService.Instance.TryGetServerTime - UserDataManager.Instance.Data.LastTimeLifeWasGained);
 				if (nextLifeText.gameObject.activeInHierarchy) {
-					int num7 = num / 60;
-					int num8 = num - num7 * 60;
-					nextLifeText.text = "Next Free Life: " + num7 + ":" + num8.ToString("0#");
+					int minutes = secondsLeft / 60;
+					int seconds = secondsLeft - minutes * 60;
+					nextLifeText.text = "Next Free Life: " + minutes + ":" + seconds.ToString("0#");
 					nextLifeText.Commit();
 				}
 			} else {
@@ -152,24 +152,24 @@ public class PlayPanel : MonoBehaviour {
 	}
 
 	private void OnPlayClicked() {
-		int lives = SolvaraMonoSingleton<UserDataManager>.Instance.Data.Lives;
+		int lives = UserDataManager.Instance.Data.Lives;
 		if (lives <= 0) {
-			SolvaraMonoSingletonFloatingPanel<DialogFloatingPanel>.Instance.AnimateIn();
-			SolvaraMonoSingletonFloatingPanel<DialogFloatingPanel>.Instance.UpdatePanel("Lives", "Would you like to purchase additional hearts?", "Ok", "Cancel");
-			SolvaraMonoSingletonFloatingPanel<DialogFloatingPanel>.Instance.OkBtn.OnClick += OnBuyLivesConfirmed;
-			SolvaraMonoSingletonFloatingPanel<DialogFloatingPanel>.Instance.CancelBtn.OnClick += OnBuyLivesCancelled;
+			DialogFloatingPanel.Instance.AnimateIn();
+			DialogFloatingPanel.Instance.UpdatePanel("Lives", "Would you like to purchase additional hearts?", "Ok", "Cancel");
+			DialogFloatingPanel.Instance.OkBtn.OnClick += OnBuyLivesConfirmed;
+			DialogFloatingPanel.Instance.CancelBtn.OnClick += OnBuyLivesCancelled;
 		} else {
 			// At exactly 5 lives the countdown is hidden. Resetting the timestamp to now makes the
 			// countdown start fresh from this spend, not from an old gain.
 			if (lives == 5) {
-				SolvaraMonoSingleton<UserDataManager>.Instance.Data.LastTimeLifeWasGained = SolvaraMonoSingleton<GeneralService>.Instance.TryGetServerTime;
+				UserDataManager.Instance.Data.LastTimeLifeWasGained = GeneralService.Instance.TryGetServerTime;
 			}
-			SolvaraMonoSingleton<UserDataManager>.Instance.Data.Lives--;
+			UserDataManager.Instance.Data.Lives--;
 			// The loaded power-ups go to the round and are cleared from saved data, so they are
 			// not restored and charged again when the menu comes back.
 			PowerUpsController.AssignAttachedPowerUps(this.loadedPowerUps);
 			for (int i = 0; i < this.loadedPowerUps.Length; i++) {
-				SolvaraMonoSingleton<UserDataManager>.Instance.Data.SetLoadedPowerUp(i, PowerUpsEnum.Null);
+				UserDataManager.Instance.Data.SetLoadedPowerUp(i, PowerUpsEnum.Null);
 			}
 			FadeCamera.FadeOut(delegate {
 				SceneManager.LoadScene("GameScene");
@@ -177,15 +177,9 @@ public class PlayPanel : MonoBehaviour {
 			// Stops a second click during the 0.3 s fade from spending another life.
 			playButton.enabled = false;
 			GameAnalytics.NewProgressionEvent(GAProgressionStatus.Start, "BasicMode");
-			string text = "GamesPlayedToday";
-			UserData data = SolvaraMonoSingleton<UserDataManager>.Instance.Data;
 			// Pre-increment, so the event carries the updated count.
-			int obj = ++data.GamesPlayedToday;
-			GameAnalytics.NewDesignEvent(text, obj);
-			string text2 = "GamesPlayedTotal";
-			UserData data2 = SolvaraMonoSingleton<UserDataManager>.Instance.Data;
-			int obj2 = ++data2.TotalNumOfGamesPlayed;
-			GameAnalytics.NewDesignEvent(text2, obj2);
+			GameAnalytics.NewDesignEvent("GamesPlayedToday", ++UserDataManager.Instance.Data.GamesPlayedToday);
+			GameAnalytics.NewDesignEvent("GamesPlayedTotal", ++UserDataManager.Instance.Data.TotalNumOfGamesPlayed);
 			for (int j = 0; j < this.loadedPowerUps.Length; j++) {
 				if (this.loadedPowerUps[j] != PowerUpsEnum.Null) {
 					GameAnalytics.NewDesignEvent("PowerUpsUsed:" + this.loadedPowerUps[j]);
@@ -195,18 +189,18 @@ public class PlayPanel : MonoBehaviour {
 	}
 
 	private void OnBuyLivesConfirmed() {
-		SolvaraMonoSingleton<MainMenuSceneManager>.Instance.SwitchScreens(MainMenuSceneManager.Screens.Lab);
-		SolvaraMonoSingleton<LabPanel>.Instance.SetTab(LabPanel.Tabs.GoodStuff, 2);
+		MainMenuSceneManager.Instance.SwitchScreens(MainMenuSceneManager.Screens.Lab);
+		LabPanel.Instance.SetTab(LabPanel.Tabs.GoodStuff, 2);
 	}
 
 	private void OnBuyLivesCancelled() {
 	}
 
 	private void OnPowerUpButtonClicked(tk2dUIItem clickedItem) {
-		int num = 0;
+		int buttonIndex = 0;
 		for (int i = 0; i < this.powerUpButtons.Length; i++) {
 			if (this.powerUpButtons[i].Equals(clickedItem)) {
-				num = i;
+				buttonIndex = i;
 				break;
 			}
 		}
@@ -215,9 +209,9 @@ public class PlayPanel : MonoBehaviour {
 		for (int j = 0; j < this.loadedPowerUps.Length; j++) {
 			if (this.loadedPowerUps[j] != PowerUpsEnum.Null)
 				continue;
-			PowerUpsEnum powerUp = this.GetPowerUpForButton(num);
+			PowerUpsEnum powerUp = this.GetPowerUpForButton(buttonIndex);
 			if (this.TryLoadPowerUp(j, powerUp)) {
-				SolvaraMonoSingleton<UserDataManager>.Instance.Data.SetAssignedPowerUp(j, powerUp);
+				UserDataManager.Instance.Data.SetAssignedPowerUp(j, powerUp);
 				UpdateSlots();
 				UpdatePowerUpCosts();
 			}
@@ -227,32 +221,32 @@ public class PlayPanel : MonoBehaviour {
 
 	private void OnSlotButtonClicked(tk2dUIItem clickedItem) {
 		// Falls back to slot 0 if the clicked item is not among slotButtons.
-		int num = 0;
+		int slot = 0;
 		for (int i = 0; i < this.slotButtons.Length; i++) {
 			if (this.slotButtons[i].Equals(clickedItem)) {
-				num = i;
+				slot = i;
 				break;
 			}
 		}
-		if (this.loadedPowerUps[num] != PowerUpsEnum.Null) {
+		if (this.loadedPowerUps[slot] != PowerUpsEnum.Null) {
 			// The refund matches how the slot was paid: the usage cost back in coins, or the 1
 			// that undoes the -1 taken in TryLoadPowerUp.
-			switch (this.consumptionMethods[num]) {
+			switch (this.consumptionMethods[slot]) {
 			case PowerUpConsumptionMethod.Coins: {
-				int usageCost = PowerUpsData.GetUsageCost(this.loadedPowerUps[num]);
-				SolvaraMonoSingleton<UserDataManager>.Instance.Data.Coins += usageCost;
+				int usageCost = PowerUpsData.GetUsageCost(this.loadedPowerUps[slot]);
+				UserDataManager.Instance.Data.Coins += usageCost;
 				break;
 			}
 			case PowerUpConsumptionMethod.FreeCharges:
-				SolvaraMonoSingleton<UserDataManager>.Instance.Data.SetStoredPowerUpCount(this.loadedPowerUps[num], 1);
+				UserDataManager.Instance.Data.SetStoredPowerUpCount(this.loadedPowerUps[slot], 1);
 				break;
 			}
 			// This runs before the slot is cleared because the button is looked up by the loaded
 			// power-up.
-			this.EnablePowerUpButton(this.loadedPowerUps[num]);
-			this.loadedPowerUps[num] = PowerUpsEnum.Null;
-			SolvaraMonoSingleton<UserDataManager>.Instance.Data.SetLoadedPowerUp(num, PowerUpsEnum.Null);
-			SolvaraMonoSingleton<UserDataManager>.Instance.Data.SetAssignedPowerUp(num, PowerUpsEnum.Null);
+			this.EnablePowerUpButton(this.loadedPowerUps[slot]);
+			this.loadedPowerUps[slot] = PowerUpsEnum.Null;
+			UserDataManager.Instance.Data.SetLoadedPowerUp(slot, PowerUpsEnum.Null);
+			UserDataManager.Instance.Data.SetAssignedPowerUp(slot, PowerUpsEnum.Null);
 			UpdateSlots();
 			UpdatePowerUpCosts();
 		}
@@ -263,28 +257,28 @@ public class PlayPanel : MonoBehaviour {
 		if (PowerUpsData.GetUserUpgradeLevel(powerUp) < 1) {
 			return false;
 		}
-		if (powerUp == PowerUpsEnum.Vision && SolvaraMonoSingleton<UserDataManager>.Instance.Data.GetStoredPowerUpCount(powerUp) <= 0) {
-			if (!SolvaraMonoSingleton<FacebookService>.Instance.IsLoggedIn) {
-				SolvaraMonoSingletonFloatingPanel<DialogFloatingPanel>.Instance.UpdatePanel("Vision", "Login to Facebook and send your friends hearts to receive free Vision power-ups!", "Ok", null);
-				SolvaraMonoSingletonFloatingPanel<DialogFloatingPanel>.Instance.AnimateIn();
-			} else if (SolvaraMonoSingleton<UserDataManager>.Instance.Data.GetStoredPowerUpCount(powerUp) <= 0) {
-				SolvaraMonoSingletonFloatingPanel<DialogFloatingPanel>.Instance.UpdatePanel("Vision", "Send your friends hearts to receive free Vision power-ups!", "Ok", null);
-				SolvaraMonoSingletonFloatingPanel<DialogFloatingPanel>.Instance.AnimateIn();
+		if (powerUp == PowerUpsEnum.Vision && UserDataManager.Instance.Data.GetStoredPowerUpCount(powerUp) <= 0) {
+			if (!FacebookService.Instance.IsLoggedIn) {
+				DialogFloatingPanel.Instance.UpdatePanel("Vision", "Login to Facebook and send your friends hearts to receive free Vision power-ups!", "Ok", null);
+				DialogFloatingPanel.Instance.AnimateIn();
+			} else if (UserDataManager.Instance.Data.GetStoredPowerUpCount(powerUp) <= 0) {
+				DialogFloatingPanel.Instance.UpdatePanel("Vision", "Send your friends hearts to receive free Vision power-ups!", "Ok", null);
+				DialogFloatingPanel.Instance.AnimateIn();
 			}
 		}
 		// Free charges are always spent before coins.
-		if (SolvaraMonoSingleton<UserDataManager>.Instance.Data.GetStoredPowerUpCount(powerUp) > 0) {
-			SolvaraMonoSingleton<UserDataManager>.Instance.Data.SetStoredPowerUpCount(powerUp, -1);
-			SolvaraMonoSingleton<UserDataManager>.Instance.Data.SetLoadedPowerUp(slot, powerUp);
+		if (UserDataManager.Instance.Data.GetStoredPowerUpCount(powerUp) > 0) {
+			UserDataManager.Instance.Data.SetStoredPowerUpCount(powerUp, -1);
+			UserDataManager.Instance.Data.SetLoadedPowerUp(slot, powerUp);
 			this.consumptionMethods[slot] = PowerUpConsumptionMethod.FreeCharges;
 			this.loadedPowerUps[slot] = powerUp;
 			return true;
 		}
-		int coins = SolvaraMonoSingleton<UserDataManager>.Instance.Data.Coins;
+		int coins = UserDataManager.Instance.Data.Coins;
 		int usageCost = PowerUpsData.GetUsageCost(powerUp);
 		if (coins >= usageCost) {
-			SolvaraMonoSingleton<UserDataManager>.Instance.Data.Coins -= usageCost;
-			SolvaraMonoSingleton<UserDataManager>.Instance.Data.SetLoadedPowerUp(slot, powerUp);
+			UserDataManager.Instance.Data.Coins -= usageCost;
+			UserDataManager.Instance.Data.SetLoadedPowerUp(slot, powerUp);
 			this.consumptionMethods[slot] = PowerUpConsumptionMethod.Coins;
 			this.loadedPowerUps[slot] = powerUp;
 			return true;
@@ -307,29 +301,29 @@ public class PlayPanel : MonoBehaviour {
 			}
 			extraLivesIcon.localPosition += new Vector3(-100f, 0f, 0f);
 		}
-		int lives = SolvaraMonoSingleton<UserDataManager>.Instance.Data.Lives;
-		float num = 0f;
+		int lives = UserDataManager.Instance.Data.Lives;
+		float delay = 0f;
 		for (int i = 0; i < this.lifeIcons.Length; i++) {
 			// An icon moves only when its shown state changes. Each move is delayed 0.2 s more
 			// than the last, giving a staggered animation.
 			if (!this.livesShown[i] && i < lives) {
-				Go.to(this.lifeIcons[i], 1f, new TweenConfig().localPosition(new Vector3(0f, 100f, 0f), true).setEaseType(EaseType.QuadOut).setDelay(num));
+				Go.to(this.lifeIcons[i], 1f, new TweenConfig().localPosition(new Vector3(0f, 100f, 0f), true).setEaseType(EaseType.QuadOut).setDelay(delay));
 				this.livesShown[i] = true;
-				num += 0.2f;
+				delay += 0.2f;
 			} else if (this.livesShown[i] && i >= lives) {
-				Go.to(this.lifeIcons[i], 1f, new TweenConfig().localPosition(new Vector3(0f, -100f, 0f), true).setEaseType(EaseType.QuadOut).setDelay(num));
+				Go.to(this.lifeIcons[i], 1f, new TweenConfig().localPosition(new Vector3(0f, -100f, 0f), true).setEaseType(EaseType.QuadOut).setDelay(delay));
 				this.livesShown[i] = false;
-				num += 0.2f;
+				delay += 0.2f;
 			}
 		}
 		// More than 5 lives shows the extra icon with the surplus, e.g. 7 lives gives "+2".
 		if (!this.livesShown[lifeIcons.Length] && lives > 5) {
-			Go.to(this.extraLivesIcon, 1f, new TweenConfig().localPosition(new Vector3(100f, 0f, 0f), true).setEaseType(EaseType.QuadOut).setDelay(num));
+			Go.to(this.extraLivesIcon, 1f, new TweenConfig().localPosition(new Vector3(100f, 0f, 0f), true).setEaseType(EaseType.QuadOut).setDelay(delay));
 			this.livesShown[lifeIcons.Length] = true;
 			this.extraLivesText.text = "+" + (lives - 5);
 			this.extraLivesText.Commit();
 		} else if (this.livesShown[lifeIcons.Length] && lives <= 5) {
-			Go.to(this.extraLivesIcon, 1f, new TweenConfig().localPosition(new Vector3(-100f, 0f, 0f), true).setEaseType(EaseType.QuadOut).setDelay(num));
+			Go.to(this.extraLivesIcon, 1f, new TweenConfig().localPosition(new Vector3(-100f, 0f, 0f), true).setEaseType(EaseType.QuadOut).setDelay(delay));
 			this.livesShown[lifeIcons.Length] = false;
 		}
 	}
@@ -355,18 +349,18 @@ public class PlayPanel : MonoBehaviour {
 	}
 
 	private void UpdatePowerUpCosts() {
-		int coins = SolvaraMonoSingleton<UserDataManager>.Instance.Data.Coins;
+		int coins = UserDataManager.Instance.Data.Coins;
 		for (int i = 0; i < this.powerUpButtons.Length; i = i + 1) {
 			PowerUpsEnum powerUp = this.GetPowerUpForButton(i);
 			if (PowerUpsData.GetUserUpgradeLevel(powerUp) < 1) {
 				this.powerUpCostTexts[i].text = "Locked";
 				this.powerUpCostTexts[i].color = Color.black;
 			} else {
-				int num = SolvaraMonoSingleton<UserDataManager>.Instance.Data.GetStoredPowerUpCount(powerUp);
+				int freeCharges = UserDataManager.Instance.Data.GetStoredPowerUpCount(powerUp);
 				// A free-charge count takes precedence over the coin price. Vision has no coin
 				// price display and shows "0 Left" instead.
-				if (num > 0) {
-					this.powerUpCostTexts[i].text = num + " Free";
+				if (freeCharges > 0) {
+					this.powerUpCostTexts[i].text = freeCharges + " Free";
 					this.powerUpCostTexts[i].color = Color.black;
 				} else if (powerUp != PowerUpsEnum.Vision) {
 					int usageCost = PowerUpsData.GetUsageCost(powerUp);
