@@ -23,15 +23,15 @@ public class PowerUpFreeze : PowerUpBase
 
     public PowerUpFreeze()
     {
-        var userData = SolvaraMonoSingleton<UserDataManager>.Instance.Data;
+        var userData = UserDataManager.Instance.Data;
         userData.NewLabUpgrades.TryGetValue(LabUpgradesEnum.FreezeLvlUpgrade, out _level);
 
         // The request map and random generator exist only from level 2. The board handler is
         // subscribed only at the same level, so it never sees them null.
         if(_level >= 2)
         {
-            _nextTileSpecialRequest = SolvaraMonoSingleton<TileBoardController>.Instance.NextTileSpecialRequest;
-            _rand = new UnityRandom(SolvaraMonoSingleton<GameManager>.Instance.RandomSeed);
+            _nextTileSpecialRequest = TileBoardController.Instance.NextTileSpecialRequest;
+            _rand = new UnityRandom(GameManager.Instance.RandomSeed);
         }
 
         if(_level >= 8)
@@ -118,14 +118,14 @@ public class PowerUpFreeze : PowerUpBase
     IEnumerator TriggerWhenTimeIs1SecLeft()
     {
         var wait = new WaitForSeconds(1f);
-        var powerUps = SolvaraMonoSingleton<PowerUpsController>.Instance.PowerUps;
+        var powerUps = PowerUpsController.Instance.PowerUps;
 
         while(_numChargesLeft > 0)
         {
             // Polling once per second against a 2-second threshold means the check runs at least
             // once before the clock drops much below 1 second. While this freeze runs, the clock is
             // paused below 2 seconds, so it waits for its own run to end too.
-            if(SolvaraMonoSingleton<TimeController>.Instance.GameTimeLeftUnChecked < 2f && !IsRunning())
+            if(TimeController.Instance.GameTimeLeftUnChecked < 2f && !IsRunning())
             {
                 //trigger power up only if all other freeze power up are not running
                 //if some freeze power up that is not this is running, we will wait until it is done
@@ -149,9 +149,9 @@ public class PowerUpFreeze : PowerUpBase
                 {
                     // Adds just over one frame's time before pausing, so the countdown cannot
                     // reach zero in the same frame the freeze starts.
-                    SolvaraMonoSingleton<TimeController>.Instance.AddTime(Time.deltaTime + float.Epsilon);
+                    TimeController.Instance.AddTime(Time.deltaTime + float.Epsilon);
                     Trigger();
-                    SolvaraMonoSingleton<PowerUpsController>.Instance.UpdateUIPanel();
+                    PowerUpsController.Instance.UpdateUIPanel();
                 }
             }
 
@@ -183,8 +183,8 @@ public class PowerUpFreeze : PowerUpBase
     {
         // Kept so the next charge lasts the full duration again.
         float duration = _timeLeft;
-        SolvaraMonoSingleton<AudioController>.Instance.PlayAudioClip(PowerUpsEnum.Freeze);
-        SolvaraMonoSingleton<TimeController>.Instance.PauseCountDown(true);
+        AudioController.Instance.PlayAudioClip(PowerUpsEnum.Freeze);
+        TimeController.Instance.PauseCountDown(true);
 
         _screenOverlayObject.SetActive(true);
         var overlay = _screenOverlayObject.GetComponentInChildren<tk2dBaseSprite>();
@@ -192,7 +192,7 @@ public class PowerUpFreeze : PowerUpBase
 
         if (_level >= 2)
         {
-            SolvaraMonoSingleton<TileBoardController>.Instance.OnTileBoardModified += HandleTileBoardControllerInstanceOnTileBoardModified;
+            TileBoardController.Instance.OnTileBoardModified += HandleTileBoardControllerInstanceOnTileBoardModified;
         }
 
         var overlayColor = overlay.color;
@@ -223,10 +223,10 @@ public class PowerUpFreeze : PowerUpBase
         tk2dUIAudioManager.Instance.Stop();
         yield return new WaitForSeconds(1);
 
-        SolvaraMonoSingleton<TimeController>.Instance.PauseCountDown(false);
+        TimeController.Instance.PauseCountDown(false);
         // Also runs below level 2, where nothing was subscribed. Removing a handler that is not
         // attached has no effect in C#.
-        SolvaraMonoSingleton<TileBoardController>.Instance.OnTileBoardModified -= HandleTileBoardControllerInstanceOnTileBoardModified;
+        TileBoardController.Instance.OnTileBoardModified -= HandleTileBoardControllerInstanceOnTileBoardModified;
         _timeLeft = duration;
 
         // Cleared before the final wait so IsRunning turns false and another freeze can trigger

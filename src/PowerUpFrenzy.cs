@@ -96,7 +96,7 @@ public class PowerUpFrenzy : PowerUpBase
             yield return null;
         }
 
-        _screenOverlayObject = Object.Instantiate(_screenOverlayPrefab, Vector3.zero, Quaternion.identity) as GameObject;
+        _screenOverlayObject = Object.Instantiate(_screenOverlayPrefab, Vector3.zero, Quaternion.identity);
         _screenOverlayObject.SetActive(false);
     }
 
@@ -141,12 +141,12 @@ public class PowerUpFrenzy : PowerUpBase
 
 	private IEnumerator FrenzyForDurationJobCoroutine(float duration)
 	{
-		SolvaraMonoSingleton<AudioController>.Instance.PlayAudioClip(PowerUpsEnum.Frenzy);
+		AudioController.Instance.PlayAudioClip(PowerUpsEnum.Frenzy);
 		ScoreController.Instance.OnAddScore += HandleScoreControllerInstanceOnAddScore;
 		ScoreController.Instance.OnUpdateWordStringScore += HandleScoreControllerInstanceOnAddScore;
         if (_level >= 2)
         {
-            SolvaraMonoSingleton<TileBoardController>.Instance.OnTileBoardModified += HandleTileBoardControllerInstanceOnTileBoardModified;
+            TileBoardController.Instance.OnTileBoardModified += HandleTileBoardControllerInstanceOnTileBoardModified;
         }
 
         _screenOverlayObject.SetActive(true);
@@ -186,7 +186,7 @@ public class PowerUpFrenzy : PowerUpBase
 
 		_screenOverlayObject.SetActive(false);
         // Removing a handler that was never added, as at level 1, is harmless for C# events.
-        SolvaraMonoSingleton<TileBoardController>.Instance.OnTileBoardModified -= HandleTileBoardControllerInstanceOnTileBoardModified;
+        TileBoardController.Instance.OnTileBoardModified -= HandleTileBoardControllerInstanceOnTileBoardModified;
 		ScoreController.Instance.OnAddScore -= HandleScoreControllerInstanceOnAddScore;
 		ScoreController.Instance.OnUpdateWordStringScore -= HandleScoreControllerInstanceOnAddScore;
 		_timeLeft = duration;

@@ -147,7 +147,7 @@ public class PowerUpInspiration : PowerUpBase
 	{
         _numChargesLeft--;
         _isRunning = true;
-		SolvaraMonoSingleton<AudioController>.Instance.PlayAudioClip(PowerUpsEnum.Inspiration);
+		AudioController.Instance.PlayAudioClip(PowerUpsEnum.Inspiration);
         // The panel comes from the pool created in LoadPrefabIntoObjPoolCoroutine, so
         // IsResourcesLoaded must be true before Trigger is called.
         GameObject go = ObjectPoolManager.InstantiateGO(_visionPanelPrefab, new Vector3(0f, UIPowerUpVisionPanel.PANEL_Y_COORDINATE, -10f), Quaternion.identity);
@@ -155,8 +155,8 @@ public class PowerUpInspiration : PowerUpBase
         _powerUpVisionPanel.DisplayNumTextMeshes(_numberOfWords);
         _powerUpVisionPanel.AnimateIn();
         FillWordFoundArrayAndUI();
-		SolvaraMonoSingleton<TileBoardController>.Instance.OnTileBoardModified += HandleTileBoardControllerInstanceOnTileBoardModified;
-        SolvaraMonoSingleton<TileBoardController>.Instance.OnTileBoardFillWithNewTilesCompleted += HandleOnTileBoardFillWithNewTiles;
+		TileBoardController.Instance.OnTileBoardModified += HandleTileBoardControllerInstanceOnTileBoardModified;
+        TileBoardController.Instance.OnTileBoardFillWithNewTilesCompleted += HandleOnTileBoardFillWithNewTiles;
         // The countdown is _timeLeft, which gets this value back at the end for the next charge.
         Job.Make(DelayedTurnOffPowerUpCoroutine(_timeLeft));
 	}
@@ -172,11 +172,11 @@ public class PowerUpInspiration : PowerUpBase
 
         // While a shuffle is running, trails are invalidated many times over, so all words are
         // cleared and searched again once it ends instead of checking each swap.
-        for (int i = 0; i < SolvaraMonoSingleton<PowerUpsController>.Instance.PowerUps.Length; i++)
+        for (int i = 0; i < PowerUpsController.Instance.PowerUps.Length; i++)
         {
-            if (SolvaraMonoSingleton<PowerUpsController>.Instance.PowerUps[i].IsRunning())
+            if (PowerUpsController.Instance.PowerUps[i].IsRunning())
             {
-                PowerUpShuffle powerUp = SolvaraMonoSingleton<PowerUpsController>.Instance.PowerUps[i] as PowerUpShuffle;
+                PowerUpShuffle powerUp = PowerUpsController.Instance.PowerUps[i] as PowerUpShuffle;
                 if (powerUp != null)
                 {
                     if (_waitForShuffleEndJob == null)
@@ -284,8 +284,8 @@ public class PowerUpInspiration : PowerUpBase
         _timeLeft = delay;
         _isRunning = false;
         _powerUpVisionPanel.AnimateOut();
-		SolvaraMonoSingleton<TileBoardController>.Instance.OnTileBoardModified -= HandleTileBoardControllerInstanceOnTileBoardModified;
-        SolvaraMonoSingleton<TileBoardController>.Instance.OnTileBoardFillWithNewTilesCompleted -= HandleOnTileBoardFillWithNewTiles;
+		TileBoardController.Instance.OnTileBoardModified -= HandleTileBoardControllerInstanceOnTileBoardModified;
+        TileBoardController.Instance.OnTileBoardFillWithNewTilesCompleted -= HandleOnTileBoardFillWithNewTiles;
         // Recycling is delayed so the out animation can finish first.
         ObjectPoolManager.RecycleToPool(_powerUpVisionPanel.gameObject, UIPowerUpVisionPanel.ANIMATE_OUT_DURATION);
 	}
@@ -376,7 +376,7 @@ public class PowerUpInspiration : PowerUpBase
             {
                 int tryDir = (i + startDir) % 8;
                 Point newPt = new Point(lastPt.x + dx[tryDir], lastPt.y + dy[tryDir]);
-                WordTileObject wordTile = SolvaraMonoSingleton<TileBoardController>.Instance.TileBoardInstance.GetTile(newPt);
+                WordTileObject wordTile = TileBoardController.Instance.TileBoardInstance.GetTile(newPt);
                 if (wordTile != null
                     && wordTile.IsSettled
                     // if we haven't already visited this point in our trail

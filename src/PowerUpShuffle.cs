@@ -55,7 +55,7 @@ public class PowerUpShuffle : PowerUpBase
             _numChargesLeft = 2;
         }
 
-		_tileBoard = SolvaraMonoSingleton<TileBoardController>.Instance.TileBoardInstance;
+		_tileBoard = TileBoardController.Instance.TileBoardInstance;
 	}
 
     public override bool IsResourcesLoaded()
@@ -86,8 +86,8 @@ public class PowerUpShuffle : PowerUpBase
 
         // Input is paused during the shuffle so the player cannot pick tiles while they are
         // moving.
-        SolvaraMonoSingleton<TileboardInputController>.Instance.Pause(true);
-        SolvaraMonoSingleton<AudioController>.Instance.PlayAudioClip(PowerUpsEnum.Shuffle);
+        TileboardInputController.Instance.Pause(true);
+        AudioController.Instance.PlayAudioClip(PowerUpsEnum.Shuffle);
 		for (int i = 0; i < totalSwaps; i++)
 		{
             PointInt tilePt1 = _tileBoard.IndexToBoardCoordinate(tileIndexShuffleBag.Next());
@@ -150,10 +150,10 @@ public class PowerUpShuffle : PowerUpBase
 
             // Multipliers are applied to the tiles before the swap, so they move with the tiles to
             // their new positions.
-            SolvaraMonoSingleton<TileBoardController>.Instance.SwapTile(tilePt1, tilePt2);
+            TileBoardController.Instance.SwapTile(tilePt1, tilePt2);
 			yield return new WaitForSeconds(SwapTileWaitInterval);
 		}
-        SolvaraMonoSingleton<TileboardInputController>.Instance.Pause(false);
+        TileboardInputController.Instance.Pause(false);
 		// Cleared last, after input is restored, so IsRunning stays true for the whole shuffle;
 		// inspiration waits on this before refilling its words.
 		_shufflingJob = null;

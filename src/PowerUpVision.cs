@@ -19,46 +19,46 @@ public class PowerUpVision : PowerUpBase
 	public PowerUpVision()
 	{
 		// get level upgrade from user data
-		SolvaraMonoSingleton<UserDataManager>.Instance.Data.NewLabUpgrades.TryGetValue (LabUpgradesEnum.VisionLvlUpgrade, out _level);
+		UserDataManager.Instance.Data.NewLabUpgrades.TryGetValue (LabUpgradesEnum.VisionLvlUpgrade, out _level);
 
 		// The length grows by one every two levels: 1-2 give 5, 3-4 give 6, 5-6 give 7, 7-8 give
 		// 8, and 9 or more gives 9.
-		if ((int)_level >= 9)
+		if (_level >= 9)
 			_maxWordLength = 9;
-		else if ((int)_level >= 7)
+		else if (_level >= 7)
 			_maxWordLength = 8;
-		else if ((int)_level >= 5)
+		else if (_level >= 5)
 			_maxWordLength = 7;
-		else if ((int)_level >= 3)
+		else if (_level >= 3)
 			_maxWordLength = 6;
 		else
 			_maxWordLength = 5;
 
 		// how many charges
-		if ((int)_level >= 9) {
+		if (_level >= 9) {
 			// Level 9 and up always gives 3 charges. Below level 2 no branch runs, so the base
 			// default of 1 charge stays.
 			_numChargesLeft = 3;
-		} else if ((int)_level >= 4) {
+		} else if (_level >= 4) {
 			// level 4: 25% to get 3 charges
 			// level 6: 50% to get 3 charges
 			int rand = _rand.Range (0, 101);
 			// The level 6 test comes first, so a level 6 or higher roll gets the wider chance and
 			// does not fall through to the level 4 chance.
-			if ((int)_level >= 6 && rand < 50)
+			if (_level >= 6 && rand < 50)
 				_numChargesLeft = 3;
-			else if ((int)_level >= 4 && rand < 25)
+			else if (_level >= 4 && rand < 25)
 				_numChargesLeft = 3;
 			else
 				_numChargesLeft = 2;
-		} else if ((int)_level >= 2) {
+		} else if (_level >= 2) {
 			_numChargesLeft = 2;
 		}
 
 		// Reseeded from the game seed here, so the start tile and neighbour order in the search
 		// follow GameManager.RandomSeed.
-		_rand = new UnityRandom (SolvaraMonoSingleton<GameManager>.Instance.RandomSeed);
-		_tileBoard = SolvaraMonoSingleton<TileBoardController>.Instance.TileBoardInstance;
+		_rand = new UnityRandom (GameManager.Instance.RandomSeed);
+		_tileBoard = TileBoardController.Instance.TileBoardInstance;
 		// The dictionary and the arrow prefab load over later frames. IsResourcesLoaded stays
 		// false until both coroutines have finished.
 		Job.Make (AssignMemberVariablesWhenLoadedCoroutine ());
@@ -75,8 +75,8 @@ public class PowerUpVision : PowerUpBase
 		_numChargesLeft = 1;
 		_isHint = isHint;
 
-		_rand = new UnityRandom (SolvaraMonoSingleton<GameManager>.Instance.RandomSeed);
-		_tileBoard = SolvaraMonoSingleton<TileBoardController>.Instance.TileBoardInstance;
+		_rand = new UnityRandom (GameManager.Instance.RandomSeed);
+		_tileBoard = TileBoardController.Instance.TileBoardInstance;
 		Job.Make (AssignMemberVariablesWhenLoadedCoroutine ());
 		Job.Make (LoadPrefabIntoObjPoolCoroutine ());	// load prefab into _arrowPrefab and then into obj pool
 	}
@@ -137,8 +137,8 @@ public class PowerUpVision : PowerUpBase
 		SetupArrowsTrail (_wordTrailFound);
 
 		// register it on board modification, once however many charges are used
-		SolvaraMonoSingleton<TileBoardController>.Instance.OnTileBoardModified -= HandleOnBoardModified;
-		SolvaraMonoSingleton<TileBoardController>.Instance.OnTileBoardModified += HandleOnBoardModified;
+		TileBoardController.Instance.OnTileBoardModified -= HandleOnBoardModified;
+		TileBoardController.Instance.OnTileBoardModified += HandleOnBoardModified;
 	}
 
 	/// <summary>
@@ -231,7 +231,7 @@ public class PowerUpVision : PowerUpBase
 				// allowed.
 				PointInt newPt = new PointInt(prevPt.x + dx[k], prevPt.y + dy[k]);
 
-				if (SolvaraMonoSingleton<TileBoardController>.Instance.TileBoardInstance.GetTile (newPt) == null)
+				if (TileBoardController.Instance.TileBoardInstance.GetTile (newPt) == null)
 					continue;
 
 				// check for duplicates
@@ -272,8 +272,8 @@ public class PowerUpVision : PowerUpBase
 			Vector3 locationTile;
 
 			// Get start and end anchor points in World
-			endAnchorPoint = SolvaraMonoSingleton<TileBoardController>.Instance.TileBoardInstance.TileToWorldPoint(tilePoints[i + 1], Vector3.back * 2.0f);
-			startAnchorPoint = SolvaraMonoSingleton<TileBoardController>.Instance.TileBoardInstance.TileToWorldPoint(tilePoints[i], Vector3.back * 2.0f);
+			endAnchorPoint = TileBoardController.Instance.TileBoardInstance.TileToWorldPoint(tilePoints[i + 1], Vector3.back * 2.0f);
+			startAnchorPoint = TileBoardController.Instance.TileBoardInstance.TileToWorldPoint(tilePoints[i], Vector3.back * 2.0f);
 
 
 			// Must be done in world coordinate because local coordinate has zero as origin anyway
@@ -307,9 +307,9 @@ public class PowerUpVision : PowerUpBase
 			if (i == 0)
 			{
 				if (_isHint)
-					SolvaraMonoSingleton<AudioController>.Instance.PlayHintAudioClip ();
+					AudioController.Instance.PlayHintAudioClip ();
 				else
-					SolvaraMonoSingleton<AudioController>.Instance.PlayAudioClip (PowerUpsEnum.Vision);
+					AudioController.Instance.PlayAudioClip (PowerUpsEnum.Vision);
 			}
 
 
@@ -389,17 +389,17 @@ public class PowerUpVision : PowerUpBase
 		{
 			// At level 9 and up, a partly hit word is replaced by a new search instead of ending
 			// the power-up.
-			if ((int)_level >= 9 && !completeWordCleared)
+			if (_level >= 9 && !completeWordCleared)
 			{
 				Job.Make(ClearTrailAndFindAnotherWordCoroutine());
 			}
 			else
 			{
 				// while a shuffle is running, wait for it to end and then find another word
-				for (int i = 0; i < SolvaraMonoSingleton<PowerUpsController>.Instance.PowerUps.Length; ++i)
+				for (int i = 0; i < PowerUpsController.Instance.PowerUps.Length; ++i)
 				{
-					if (SolvaraMonoSingleton<PowerUpsController>.Instance.PowerUps [i].IsRunning ()) {
-						PowerUpShuffle shufflePowerUp = SolvaraMonoSingleton<PowerUpsController>.Instance.PowerUps [i] as PowerUpShuffle;
+					if (PowerUpsController.Instance.PowerUps [i].IsRunning ()) {
+						PowerUpShuffle shufflePowerUp = PowerUpsController.Instance.PowerUps [i] as PowerUpShuffle;
 						if (shufflePowerUp != null && _waitForShuffleEndJob == null) {
 							_waitForShuffleEndJob = Job.Make (WaitForShuffleEndCoroutine (shufflePowerUp));
 							// clear trail instances immediately to hide the visual glitch
@@ -411,7 +411,7 @@ public class PowerUpVision : PowerUpBase
 					
 				// Ending path: the handler is removed so later board changes no longer reach this
 				// instance.
-				SolvaraMonoSingleton<TileBoardController>.Instance.OnTileBoardModified -= HandleOnBoardModified;
+				TileBoardController.Instance.OnTileBoardModified -= HandleOnBoardModified;
 				ClearArrowTrail ();
 			}
 		}
