@@ -75,23 +75,23 @@ public static class PowerUpsData
 		SecuredInt level = 0;
 		switch (powerup) {
 		case PowerUpsEnum.Inspiration:
-			SolvaraMonoSingleton<UserDataManager>.Instance.Data.NewLabUpgrades.TryGetValue 
+			UserDataManager.Instance.Data.NewLabUpgrades.TryGetValue 
 			(LabUpgradesEnum.InspirationLvlUpgrade, out level);
 			break;
 		case PowerUpsEnum.Freeze:
-			SolvaraMonoSingleton<UserDataManager>.Instance.Data.NewLabUpgrades.TryGetValue 
+			UserDataManager.Instance.Data.NewLabUpgrades.TryGetValue 
 			(LabUpgradesEnum.FreezeLvlUpgrade, out level);
 			break;
 		case PowerUpsEnum.Shuffle:
-			SolvaraMonoSingleton<UserDataManager>.Instance.Data.NewLabUpgrades.TryGetValue 
+			UserDataManager.Instance.Data.NewLabUpgrades.TryGetValue 
 			(LabUpgradesEnum.ShuffleLvlUpgrade, out level);
 			break;
 		case PowerUpsEnum.Frenzy:
-			SolvaraMonoSingleton<UserDataManager>.Instance.Data.NewLabUpgrades.TryGetValue 
+			UserDataManager.Instance.Data.NewLabUpgrades.TryGetValue 
 			(LabUpgradesEnum.FrenzyLvlUpgrade, out level);
 			break;
 		case PowerUpsEnum.Vision:
-			SolvaraMonoSingleton<UserDataManager>.Instance.Data.NewLabUpgrades.TryGetValue 
+			UserDataManager.Instance.Data.NewLabUpgrades.TryGetValue 
 			(LabUpgradesEnum.VisionLvlUpgrade, out level);
 			break;
 		default:
@@ -106,32 +106,32 @@ public static class PowerUpsData
 	/// whatever deltaLevel is. Otherwise deltaLevel is added to the stored level.
 	/// </summary>
 	public static void SetUserUpgradeLevel (PowerUpsEnum powerup, int deltaLevel) {
-		LabUpgradesEnum powerUpEnum = LabUpgradesEnum.InspirationLvlUpgrade;
+		LabUpgradesEnum labUpgrade = LabUpgradesEnum.InspirationLvlUpgrade;
 		switch (powerup) {
 		case PowerUpsEnum.Inspiration:
-			powerUpEnum = LabUpgradesEnum.InspirationLvlUpgrade;
+			labUpgrade = LabUpgradesEnum.InspirationLvlUpgrade;
 			break;
 		case PowerUpsEnum.Freeze:
-			powerUpEnum = LabUpgradesEnum.FreezeLvlUpgrade;
+			labUpgrade = LabUpgradesEnum.FreezeLvlUpgrade;
 			break;
 		case PowerUpsEnum.Shuffle:
-			powerUpEnum = LabUpgradesEnum.ShuffleLvlUpgrade;
+			labUpgrade = LabUpgradesEnum.ShuffleLvlUpgrade;
 			break;
 		case PowerUpsEnum.Frenzy:
-			powerUpEnum = LabUpgradesEnum.FrenzyLvlUpgrade;
+			labUpgrade = LabUpgradesEnum.FrenzyLvlUpgrade;
 			break;
 		case PowerUpsEnum.Vision:
-			powerUpEnum = LabUpgradesEnum.VisionLvlUpgrade;
+			labUpgrade = LabUpgradesEnum.VisionLvlUpgrade;
 			break;
 		default:
 			break;
 		}
 
 		// just making sure there is a pair of key & value for this powerup type
-		if (SolvaraMonoSingleton<UserDataManager>.Instance.Data.NewLabUpgrades.ContainsKey(powerUpEnum)) {
-			SolvaraMonoSingleton<UserDataManager>.Instance.Data.NewLabUpgrades[powerUpEnum] += deltaLevel;
+		if (UserDataManager.Instance.Data.NewLabUpgrades.ContainsKey(labUpgrade)) {
+			UserDataManager.Instance.Data.NewLabUpgrades[labUpgrade] += deltaLevel;
 		} else {
-			SolvaraMonoSingleton<UserDataManager>.Instance.Data.NewLabUpgrades.Add (powerUpEnum, 1);
+			UserDataManager.Instance.Data.NewLabUpgrades.Add (labUpgrade, 1);
 		}
 	}
 
@@ -378,21 +378,21 @@ public static class PowerUpsData
 			// shown.
 			return "- " + duration + "s duration\n- " + maxWordLength + " letter max word length\n- " + numWords + " word shown";
 		case PowerUpsEnum.Freeze:
-			int tenPercentRetention = 0;
+			int retentionPercent = 0;
 			int baseDuration = 10;
 			float secGainPerSpecial = 0.0f;
 			// retention chance
 			if ( level >= 8) {
-				tenPercentRetention = 20;
+				retentionPercent = 20;
 			}
 			else if (level >= 5 ) {
-				tenPercentRetention = 15;
+				retentionPercent = 15;
 			}
 			else if (level >= 2 ) {
-				tenPercentRetention = 10;
+				retentionPercent = 10;
 			}
 			else {
-				tenPercentRetention = 0;
+				retentionPercent = 0;
 			}
 			// base duration
 			if (level >= 10) {
@@ -422,7 +422,7 @@ public static class PowerUpsData
 			// The retention and per-special lines appear only once their value is above zero. For
 			// example, level 3 adds 0.5 s per special with 10% retention.
 			return "- " + baseDuration + "s duration\n"
-				+ (tenPercentRetention > 0 ? "- Special Tiles have " + tenPercentRetention + "% chance to retain their power\n" : string.Empty)
+				+ (retentionPercent > 0 ? "- Special Tiles have " + retentionPercent + "% chance to retain their power\n" : string.Empty)
 				+ (secGainPerSpecial > 0.0f ? "- Adds " + secGainPerSpecial.ToString("0.##") + "s of Freeze duration per Special tile created" :  string.Empty);
 		case PowerUpsEnum.Shuffle:
 			// base number of tiles
