@@ -17,7 +17,7 @@ public class TutorialSceneManager : MonoBehaviour
 
 	private void Awake()
 	{
-		_tileBoardController = SolvaraMonoSingleton<TileBoardController>.Instance;
+		_tileBoardController = TileBoardController.Instance;
 		// One pooled instance per lesson is enough since only one lesson is shown at a time.
 		foreach (GameObject lessonPrefab in LessonPrefabs)
 		{
@@ -30,7 +30,7 @@ public class TutorialSceneManager : MonoBehaviour
 	{
 		_currentLesson = 0;
 		_currentLessonObject = ObjectPoolManager.InstantiateGO(LessonPrefabs[_currentLesson], new Vector3(540f, 960f, 1f), Quaternion.identity);
-		SolvaraMonoSingleton<ScoreController>.Instance.MyStart();
+		ScoreController.Instance.MyStart();
 		StartCoroutine(SpawnLessonTiles(_currentLesson));
 		MainMenuSceneManager.DefaultScreen = MainMenuSceneManager.Screens.Play;
 	}
@@ -51,9 +51,9 @@ public class TutorialSceneManager : MonoBehaviour
 			return;
 		}
 		// After the last lesson the tutorial counts as a played game and ends the score session.
-		SolvaraMonoSingleton<UserDataManager>.Instance.Data.TotalNumOfGamesPlayed++;
+		UserDataManager.Instance.Data.TotalNumOfGamesPlayed++;
 		Debug.Log("HEREREEE");
-		SolvaraMonoSingleton<ScoreController>.Instance.EndGame();
+		ScoreController.Instance.EndGame();
 		// If the word database is not loaded yet, the preload scene is loaded instead of the main
 		// menu.
 		if (WordLibrary.Instance.IsSqlLiteLoaded)
