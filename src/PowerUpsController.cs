@@ -105,13 +105,13 @@ public class PowerUpsController : SolvaraMonoSingleton<PowerUpsController>
 		}
 	}
 
-	void HandleOnClickUIItem(tk2dUIItem obj)
+	void HandleOnClickUIItem(tk2dUIItem clickedItem)
 	{
 		// Get index for btn;
 		int powerUpBtnIndex = -1;
 		for (int i = 0; i < PowerUpsActivationPanel.PowerUpBtns.Length; ++i)
 		{
-			if (PowerUpsActivationPanel.PowerUpBtns [i].uiItem == obj)
+			if (PowerUpsActivationPanel.PowerUpBtns [i].uiItem == clickedItem)
 			{
 				powerUpBtnIndex = i;
 				break;

@@ -43,10 +43,10 @@ public class UIPowerUpsActivationBtnsPanel : SolvaraMonoBehaviour
         {
             // Copies are cloned from the template at its current state, so call this before the
             // template is changed or hidden.
-            GameObject prefab = Instantiate(PowerUpBtnInstance);
-            prefab.transform.parent = transform;
+            GameObject copy = Instantiate(PowerUpBtnInstance);
+            copy.transform.parent = transform;
 
-            _powerUpBtns[i] = prefab.GetComponent<UIPowerUpActivationBtn>();
+            _powerUpBtns[i] = copy.GetComponent<UIPowerUpActivationBtn>();
         }
         // set icon sprites
         for (int i = 0; i < powerUpsToLoad.Length; ++i)
