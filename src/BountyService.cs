@@ -24,27 +24,27 @@ public class BountyService : SolvaraMonoSingleton<BountyService>
 		switch (bounty.RewardType)
 		{
 		case RewardType.Crystals:
-			SolvaraMonoSingleton<UserDataManager>.Instance.Data.Coins += bounty.Reward;
+			UserDataManager.Instance.Data.Coins += bounty.Reward;
 			break;
 		case RewardType.Lives:
-			SolvaraMonoSingleton<UserDataManager>.Instance.Data.Lives += bounty.Reward;
+			UserDataManager.Instance.Data.Lives += bounty.Reward;
 			break;
 		case RewardType.Powerup_Inspiration:
 			// Power-up slot order is Inspiration, Freeze, Shuffle, Frenzy, Vision, which differs
 			// from the enum order used elsewhere.
-			SolvaraMonoSingleton<UserDataManager>.Instance.Data.NewStoredPowerUps[0] += bounty.Reward;
+			UserDataManager.Instance.Data.NewStoredPowerUps[0] += bounty.Reward;
 			break;
 		case RewardType.Powerup_Freeze:
-			SolvaraMonoSingleton<UserDataManager>.Instance.Data.NewStoredPowerUps[1] += bounty.Reward;
+			UserDataManager.Instance.Data.NewStoredPowerUps[1] += bounty.Reward;
 			break;
 		case RewardType.Powerup_Shuffle:
-			SolvaraMonoSingleton<UserDataManager>.Instance.Data.NewStoredPowerUps[2] += bounty.Reward;
+			UserDataManager.Instance.Data.NewStoredPowerUps[2] += bounty.Reward;
 			break;
 		case RewardType.Powerup_Frenzy:
-			SolvaraMonoSingleton<UserDataManager>.Instance.Data.NewStoredPowerUps[3] += bounty.Reward;
+			UserDataManager.Instance.Data.NewStoredPowerUps[3] += bounty.Reward;
 			break;
 		case RewardType.Powerup_Vision:
-			SolvaraMonoSingleton<UserDataManager>.Instance.Data.NewStoredPowerUps[4] += bounty.Reward;
+			UserDataManager.Instance.Data.NewStoredPowerUps[4] += bounty.Reward;
 			break;
 		}
 		bounty.IsClaimed = true;
@@ -64,40 +64,40 @@ public class BountyService : SolvaraMonoSingleton<BountyService>
 	{
 		// Times are in seconds, so dividing by 86400 gives a day number; a skip is refused if the
 		// last skip fell on the same server day.
-		if (bounty.TimeSkipped / 86400 == SolvaraMonoSingleton<GeneralService>.Instance.TryGetServerTime / 86400)
+		if (bounty.TimeSkipped / 86400 == GeneralService.Instance.TryGetServerTime / 86400)
 		{
 			return false;
 		}
 		// If the task is not found in the list, slot 0 is replaced.
-		int num = 0;
-		for (int i = 0; i < SolvaraMonoSingleton<UserDataManager>.Instance.Data.Bounties.Length; i++)
+		int slot = 0;
+		for (int i = 0; i < UserDataManager.Instance.Data.Bounties.Length; i++)
 		{
-			if (bounty == SolvaraMonoSingleton<UserDataManager>.Instance.Data.Bounties[i])
+			if (bounty == UserDataManager.Instance.Data.Bounties[i])
 			{
-				num = i;
+				slot = i;
 				break;
 			}
 		}
-		SolvaraMonoSingleton<UserDataManager>.Instance.Data.Bounties[num] = GenerateNewBounty(num);
+		UserDataManager.Instance.Data.Bounties[slot] = GenerateNewBounty(slot);
 		// The skip time is written on the new task, so the one-per-day limit follows the slot.
-		SolvaraMonoSingleton<UserDataManager>.Instance.Data.Bounties[num].TimeSkipped = SolvaraMonoSingleton<GeneralService>.Instance.TryGetServerTime;
+		UserDataManager.Instance.Data.Bounties[slot].TimeSkipped = GeneralService.Instance.TryGetServerTime;
 		return true;
 	}
 
 	public void UpdateBountyList()
 	{
 		// A missing or wrongly sized list is discarded and fully regenerated.
-		if (SolvaraMonoSingleton<UserDataManager>.Instance.Data.Bounties == null || SolvaraMonoSingleton<UserDataManager>.Instance.Data.Bounties.Length != GameGlobals.NumDailyBounties)
+		if (UserDataManager.Instance.Data.Bounties == null || UserDataManager.Instance.Data.Bounties.Length != GameGlobals.NumDailyBounties)
 		{
-			SolvaraMonoSingleton<UserDataManager>.Instance.Data.Bounties = new Bounty[GameGlobals.NumDailyBounties];
+			UserDataManager.Instance.Data.Bounties = new Bounty[GameGlobals.NumDailyBounties];
 		}
-		for (int i = 0; i < SolvaraMonoSingleton<UserDataManager>.Instance.Data.Bounties.Length; i++)
+		for (int i = 0; i < UserDataManager.Instance.Data.Bounties.Length; i++)
 		{
 			// Only a claimed task issued on an earlier day is replaced; an unclaimed one stays
 			// until finished or skipped.
-			if (SolvaraMonoSingleton<UserDataManager>.Instance.Data.Bounties[i] == null || (SolvaraMonoSingleton<UserDataManager>.Instance.Data.Bounties[i].IsClaimed && SolvaraMonoSingleton<GeneralService>.Instance.TryGetServerTime / 86400 - SolvaraMonoSingleton<UserDataManager>.Instance.Data.Bounties[i].TimeIssued / 86400 > 0))
+			if (UserDataManager.Instance.Data.Bounties[i] == null || (UserDataManager.Instance.Data.Bounties[i].IsClaimed && GeneralService.Instance.TryGetServerTime / 86400 - UserDataManager.Instance.Data.Bounties[i].TimeIssued / 86400 > 0))
 			{
-				SolvaraMonoSingleton<UserDataManager>.Instance.Data.Bounties[i] = GenerateNewBounty(i);
+				UserDataManager.Instance.Data.Bounties[i] = GenerateNewBounty(i);
 			}
 		}
 	}
@@ -110,16 +110,16 @@ public class BountyService : SolvaraMonoSingleton<BountyService>
 		// Slot 3 draws only cumulative task types.
 		if (level == 3)
 		{
-			BountyType[] array = new BountyType[4]
+			BountyType[] cumulativeTypes = new BountyType[4]
 			{
 				BountyType.AccumulateClearXTiles,
 				BountyType.AccumulateXPoints,
 				BountyType.AccumulateXWords,
 				BountyType.LearnXNewWords
 			};
-			bountyType = array[Random.Range(0, array.Length)];
+			bountyType = cumulativeTypes[Random.Range(0, cumulativeTypes.Length)];
 		}
-		int[] array2 = new int[5]
+		int[] goalMultipliers = new int[5]
 		{
 			1,
 			2,
@@ -129,7 +129,7 @@ public class BountyService : SolvaraMonoSingleton<BountyService>
 		};
 		// Multiplier per slot: slot 2 gives 4, so tile goals fall in 200 to 300. Clamp allows
 		// index 5, one past the table.
-		float num = array2[Mathf.Clamp(level, 0, array2.Length)];
+		float multiplier = goalMultipliers[Mathf.Clamp(level, 0, goalMultipliers.Length)];
 		switch (bountyType)
 		{
 		case BountyType.FindWord:
@@ -140,16 +140,16 @@ public class BountyService : SolvaraMonoSingleton<BountyService>
 			break;
 		case BountyType.AccumulateClearXTiles:
 			bounty = new Bounty();
-			bounty.Goal = Mathf.RoundToInt(UnityRandom.Instance.Range(50f * num, 75f * num));
+			bounty.Goal = Mathf.RoundToInt(UnityRandom.Instance.Range(50f * multiplier, 75f * multiplier));
 			break;
 		case BountyType.AccumulateXPoints:
 			bounty = new Bounty();
 			// Points goals are whole tens: a multiplier of 2 gives 1000 to 2000.
-			bounty.Goal = Mathf.RoundToInt(UnityRandom.Instance.Range(50f * num, 100f * num)) * 10;
+			bounty.Goal = Mathf.RoundToInt(UnityRandom.Instance.Range(50f * multiplier, 100f * multiplier)) * 10;
 			break;
 		case BountyType.AccumulateXWords:
 			bounty = new Bounty();
-			bounty.Goal = Mathf.RoundToInt(UnityRandom.Instance.Range(15f * num, 25f * num));
+			bounty.Goal = Mathf.RoundToInt(UnityRandom.Instance.Range(15f * multiplier, 25f * multiplier));
 			break;
 		case BountyType.ClearXTilesInAGame:
 			bounty = new Bounty();
@@ -234,59 +234,52 @@ public class BountyService : SolvaraMonoSingleton<BountyService>
 		}
 		bounty.Type = bountyType;
 		bounty.Level = level;
-		bounty.TimeIssued = SolvaraMonoSingleton<GeneralService>.Instance.TryGetServerTime;
+		bounty.TimeIssued = GeneralService.Instance.TryGetServerTime;
 		// Draws 0 to 10: 0-4 gives coins, 5-10 gives Vision, so the later branches are not
 		// reached.
-		int num2 = Random.Range(0, 11);
-		if (num2 <= 4)
+		int rewardRoll = Random.Range(0, 11);
+		if (rewardRoll <= 4)
 		{
 			bounty.RewardType = RewardType.Crystals;
 			// Slot 1 yields 150 to 200 coins.
-			int num3 = Mathf.RoundToInt(UnityRandom.Instance.Range(75 * (level + 1), 100 * (level + 1)));
-			bounty.Reward = num3;
+			bounty.Reward = Mathf.RoundToInt(UnityRandom.Instance.Range(75 * (level + 1), 100 * (level + 1)));
 		}
-		else if (num2 <= 10)
+		else if (rewardRoll <= 10)
 		{
 			bounty.RewardType = RewardType.Powerup_Vision;
-			int num3 = UnityRandom.Instance.Range(level + 1, 2 * (level + 1));
-			bounty.Reward = num3;
+			bounty.Reward = UnityRandom.Instance.Range(level + 1, 2 * (level + 1));
 		}
-		else if (num2 <= 13)
+		else if (rewardRoll <= 13)
 		{
 			bounty.RewardType = RewardType.Lives;
-			int num3 = UnityRandom.Instance.Range(level + 1, Mathf.Max(2 * (level + 1) - 1, 2));
-			bounty.Reward = num3;
+			bounty.Reward = UnityRandom.Instance.Range(level + 1, Mathf.Max(2 * (level + 1) - 1, 2));
 		}
-		else if (num2 == 14)
+		else if (rewardRoll == 14)
 		{
 			bounty.RewardType = RewardType.Powerup_Freeze;
-			int num3 = UnityRandom.Instance.Range(1, 3) + level;
-			bounty.Reward = num3;
+			bounty.Reward = UnityRandom.Instance.Range(1, 3) + level;
 		}
-		else if (num2 == 15)
+		else if (rewardRoll == 15)
 		{
 			bounty.RewardType = RewardType.Powerup_Frenzy;
-			int num3 = UnityRandom.Instance.Range(1, 3) + level;
-			bounty.Reward = num3;
+			bounty.Reward = UnityRandom.Instance.Range(1, 3) + level;
 		}
-		else if (num2 == 16)
+		else if (rewardRoll == 16)
 		{
 			bounty.RewardType = RewardType.Powerup_Inspiration;
-			int num3 = UnityRandom.Instance.Range(1, 3) + level;
-			bounty.Reward = num3;
+			bounty.Reward = UnityRandom.Instance.Range(1, 3) + level;
 		}
-		else if (num2 == 17)
+		else if (rewardRoll == 17)
 		{
 			bounty.RewardType = RewardType.Powerup_Shuffle;
-			int num3 = UnityRandom.Instance.Range(1, 3) + level;
-			bounty.Reward = num3;
+			bounty.Reward = UnityRandom.Instance.Range(1, 3) + level;
 		}
 		return bounty;
 	}
 
 	public void ReportWordFormed(string word)
 	{
-		for (int i = 0; i < SolvaraMonoSingleton<UserDataManager>.Instance.Data.Bounties.Length; i++)
+		for (int i = 0; i < UserDataManager.Instance.Data.Bounties.Length; i++)
 		{
 		}
 	}
@@ -298,13 +291,13 @@ public class BountyService : SolvaraMonoSingleton<BountyService>
 	public void ReportGameEnd()
 	{
 		// Nothing is tracked before user data and the task list exist.
-		if (SolvaraMonoSingleton<UserDataManager>.Instance.Data == null || SolvaraMonoSingleton<UserDataManager>.Instance.Data.Bounties == null)
+		if (UserDataManager.Instance.Data == null || UserDataManager.Instance.Data.Bounties == null)
 		{
 			return;
 		}
-		for (int i = 0; i < SolvaraMonoSingleton<UserDataManager>.Instance.Data.Bounties.Length; i++)
+		for (int i = 0; i < UserDataManager.Instance.Data.Bounties.Length; i++)
 		{
-			Bounty bounty = SolvaraMonoSingleton<UserDataManager>.Instance.Data.Bounties[i];
+			Bounty bounty = UserDataManager.Instance.Data.Bounties[i];
 			if (bounty == null)
 			{
 				continue;
@@ -317,11 +310,11 @@ public class BountyService : SolvaraMonoSingleton<BountyService>
 				{
 					break;
 				}
-				string value = wordBounty.WordToFind.Value;
+				string wordToFind = wordBounty.WordToFind.Value;
 				for (int j = 0; j < ScoreController.NewWordsFormed.Length; j++)
 				{
 					// Counts every matching entry, so a word listed twice adds 2.
-					if (string.CompareOrdinal(value, ScoreController.NewWordsFormed[j]) == 0)
+					if (string.CompareOrdinal(wordToFind, ScoreController.NewWordsFormed[j]) == 0)
 					{
 						bounty.Progress += 1;
 					}
@@ -329,10 +322,10 @@ public class BountyService : SolvaraMonoSingleton<BountyService>
 				break;
 			}
 			case BountyType.AccumulateClearXTiles:
-				bounty.Progress += SolvaraMonoSingleton<TileBoardController>.Instance.NumTilesCleared;
+				bounty.Progress += TileBoardController.Instance.NumTilesCleared;
 				break;
 			case BountyType.ClearXTilesInAGame:
-				bounty.Progress = Mathf.Max(bounty.Progress, SolvaraMonoSingleton<TileBoardController>.Instance.NumTilesCleared);
+				bounty.Progress = Mathf.Max(bounty.Progress, TileBoardController.Instance.NumTilesCleared);
 				break;
 			case BountyType.AccumulateXPoints:
 				bounty.Progress += ScoreController.TotalScore;
@@ -347,9 +340,9 @@ public class BountyService : SolvaraMonoSingleton<BountyService>
 				break;
 			case BountyType.GetXWordsInAGame:
 			{
-				int a = ScoreController.NewWordsFormed.Length;
-				a += ScoreController.OldWordsFormed.Length;
-				bounty.Progress = Mathf.Max(bounty.Progress, a);
+				int wordsFormed = ScoreController.NewWordsFormed.Length;
+				wordsFormed += ScoreController.OldWordsFormed.Length;
+				bounty.Progress = Mathf.Max(bounty.Progress, wordsFormed);
 				break;
 			}
 			case BountyType.LearnXNewWords:
