@@ -34,16 +34,16 @@ public class BountyPanel : MonoBehaviour
 
 		BountyPlatformLoginScrollItem.UpdateUI();
 
-		SolvaraMonoSingleton<BountyService>.Instance.UpdateBountyList();
+		BountyService.Instance.UpdateBountyList();
 	
 		// generate instance
-		_scrollListItemInstances = new BountyScrollItem[SolvaraMonoSingleton<UserDataManager>.Instance.Data.Bounties.Length];
+		_scrollListItemInstances = new BountyScrollItem[UserDataManager.Instance.Data.Bounties.Length];
 		// The scene row is reused as slot 0, so the list assumes at least one bounty; an empty
 		// Bounties array throws here.
 		_scrollListItemInstances[0] = _bountyItemScrollListItemInstance;
 		for(int i=1; i< _scrollListItemInstances.Length; i++)
 		{
-			BountyScrollItem newItem = (BountyScrollItem)Instantiate(_bountyItemScrollListItemInstance);
+			BountyScrollItem newItem = Instantiate(_bountyItemScrollListItemInstance);
 			_scrollListItemInstances[i] = newItem;
 			// Clones share the login row's parent so they scroll inside the same content area.
 			_scrollListItemInstances[i].transform.parent = BountyPlatformLoginScrollItem.transform.parent;
@@ -99,7 +99,7 @@ public class BountyPanel : MonoBehaviour
 			// at -600.
 			startY -= _verticalSpaceBtwnEachScrollItem;
 
-			Bounty currBounty = SolvaraMonoSingleton<UserDataManager>.Instance.Data.Bounties[i];
+			Bounty currBounty = UserDataManager.Instance.Data.Bounties[i];
 
 			// Null bounty slots keep their position but are hidden, leaving a gap.
 			if(currBounty == null)
@@ -155,7 +155,7 @@ public class BountyPanel : MonoBehaviour
 				if (_success) {
 					Debug.Log("Sign-In Successfully");
 					Debug.Log("Local User Details : " + NPBinding.GameServices.LocalUser.ToString());
-					SolvaraMonoSingleton<UserDataManager>.Instance.Data.IsSignedInGooglePlay = true;
+					UserDataManager.Instance.Data.IsSignedInGooglePlay = true;
 					// Unity's overloaded null check catches a panel destroyed before the async
 					// sign-in callback returns.
 					if(this != null)
@@ -176,13 +176,13 @@ public class BountyPanel : MonoBehaviour
 	/// </summary>
 	void HandleBountyButtonClickedEvent(int index)
 	{
-		Bounty currBounty = SolvaraMonoSingleton<UserDataManager>.Instance.Data.Bounties[index];
+		Bounty currBounty = UserDataManager.Instance.Data.Bounties[index];
 
 		if(currBounty.IsComplete && currBounty.IsClaimed)
 		{
 			// bounty has been claimed
-			SolvaraMonoSingletonFloatingPanel<DialogFloatingPanel>.Instance.AnimateIn();
-			SolvaraMonoSingletonFloatingPanel<DialogFloatingPanel>.Instance.UpdatePanel("Bounty", "Get a new bounty tomorrow!", "Ok");
+			DialogFloatingPanel.Instance.AnimateIn();
+			DialogFloatingPanel.Instance.UpdatePanel("Bounty", "Get a new bounty tomorrow!", "Ok");
 		}
 		else if(currBounty.IsComplete)
 		{
@@ -190,34 +190,34 @@ public class BountyPanel : MonoBehaviour
 			if(!NPBinding.GameServices.LocalUser.IsAuthenticated)
 			{
 				// ask for sign in
-				SolvaraMonoSingletonFloatingPanel<DialogFloatingPanel>.Instance.AnimateIn();
-				SolvaraMonoSingletonFloatingPanel<DialogFloatingPanel>.Instance.UpdatePanel("Bounty", "You have to sign in to Google Play Game Services to claim your bounty.", "Ok");
+				DialogFloatingPanel.Instance.AnimateIn();
+				DialogFloatingPanel.Instance.UpdatePanel("Bounty", "You have to sign in to Google Play Game Services to claim your bounty.", "Ok");
 				// The dialog clears its button handlers on AnimateOut, so this sign-in hook lasts
 				// only for this prompt.
-				SolvaraMonoSingletonFloatingPanel<DialogFloatingPanel>.Instance.OkBtn.OnClick += GoogleClaimBtn;
+				DialogFloatingPanel.Instance.OkBtn.OnClick += GoogleClaimBtn;
 			}
 			else
 			{
-				if(SolvaraMonoSingleton<BountyService>.Instance.Claim(currBounty))
+				if(BountyService.Instance.Claim(currBounty))
 				{
 					// show success prompt
-					SolvaraMonoSingletonFloatingPanel<DialogFloatingPanel>.Instance.AnimateIn();
-					SolvaraMonoSingletonFloatingPanel<DialogFloatingPanel>.Instance.UpdatePanel("Bounty", "Bounty claimed!", "Ok");
+					DialogFloatingPanel.Instance.AnimateIn();
+					DialogFloatingPanel.Instance.UpdatePanel("Bounty", "Bounty claimed!", "Ok");
 				}
 				// update ui
-				SolvaraMonoSingleton<BountyService>.Instance.UpdateBountyList();
+				BountyService.Instance.UpdateBountyList();
 				UpdatePositions();
 			}
 		}
 		else
 		{
 			// skip
-			if(currBounty.TimeSkipped + 86400 > SolvaraMonoSingleton<GeneralService>.Instance.TryGetServerTime)
+			if(currBounty.TimeSkipped + 86400 > GeneralService.Instance.TryGetServerTime)
 			{
-				SolvaraMonoSingletonFloatingPanel<DialogFloatingPanel>.Instance.AnimateIn();
-				SolvaraMonoSingletonFloatingPanel<DialogFloatingPanel>.Instance.UpdatePanel("Bounty", "You can only skip each bounty once a day.", "Ok");
+				DialogFloatingPanel.Instance.AnimateIn();
+				DialogFloatingPanel.Instance.UpdatePanel("Bounty", "You can only skip each bounty once a day.", "Ok");
 			}
-			else if(SolvaraMonoSingleton<BountyService>.Instance.Skip(currBounty))
+			else if(BountyService.Instance.Skip(currBounty))
 			{
 				UpdatePositions();
 			}
@@ -243,10 +243,10 @@ public class BountyPanel : MonoBehaviour
 			NPBinding.GameServices.LocalUser.Authenticate((_success, _error) => {
 					if (_success) {
 						Debug.Log("Game service auth success");
-						SolvaraMonoSingleton<UserDataManager>.Instance.Data.IsSignedInGooglePlay = true;
+						UserDataManager.Instance.Data.IsSignedInGooglePlay = true;
 					} else {
-						SolvaraMonoSingletonFloatingPanel<DialogFloatingPanel>.Instance.AnimateIn();
-						SolvaraMonoSingletonFloatingPanel<DialogFloatingPanel>.Instance.UpdatePanel("Game Services", "Unable to log in!", "Ok");
+						DialogFloatingPanel.Instance.AnimateIn();
+						DialogFloatingPanel.Instance.UpdatePanel("Game Services", "Unable to log in!", "Ok");
 					}
 				});
 		}
