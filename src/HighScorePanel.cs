@@ -46,15 +46,15 @@ public class HighScorePanel : SolvaraMonoSingleton<HighScorePanel>
     {
         // Scroll setup waits until FacebookService reports it has finished its initial requests,
         // because the content length depends on the size of the score list.
-        while (!SolvaraMonoSingleton<FacebookService>.Instance.IsDoneRequestingData)
+        while (!FacebookService.Instance.IsDoneRequestingData)
         {
             yield return null;
         }
-        ScrollableArea.OnScroll += new System.Action<tk2dUIScrollableArea>(HandleScrollableAreaOnScroll);
-        GameCenterHighScoreBtn.OnClick += new System.Action(GameCenterBtnOnClick);
+        ScrollableArea.OnScroll += HandleScrollableAreaOnScroll;
+        GameCenterHighScoreBtn.OnClick += GameCenterBtnOnClick;
         // Content length is (count + 0.1) row spacings plus the template offset. For example, with
         // 8 scores, spacing 200 and offset -150 it is 8.1*200 + 150 = 1770.
-        ScrollableArea.ContentLength = (((float)SolvaraMonoSingleton<FacebookService>.Instance.FbFriendScores.Count) + 0.1f) * SpacingBetwElements + Mathf.Abs(_scrollItemInstanceYOffset);
+        ScrollableArea.ContentLength = (FacebookService.Instance.FbFriendScores.Count + 0.1f) * SpacingBetwElements + Mathf.Abs(_scrollItemInstanceYOffset);
         RefreshContent(0, true);
     }
 
@@ -63,12 +63,12 @@ public class HighScorePanel : SolvaraMonoSingleton<HighScorePanel>
         RefreshWeekEndingTime();
         // Scores are pulled again only when more than 10 seconds have passed since the last
         // successful pull.
-        if (SolvaraMonoSingleton<FacebookService>.Instance.IsLoggedIn && (((SolvaraMonoSingleton<GeneralService>.Instance.TryGetServerTime - _lastPullTimestamp) > 10)))
+        if (FacebookService.Instance.IsLoggedIn && (((GeneralService.Instance.TryGetServerTime - _lastPullTimestamp) > 10)))
         {
             PullAndUpdateData();
         }
-        int serverTimestamp = SolvaraMonoSingleton<GeneralService>.Instance.ServerTimestamp;
-        if (serverTimestamp > (SolvaraMonoSingleton<UserDataManager>.Instance.Data.InviteFriendsTimestamp2 + 0x15180))
+        int serverTimestamp = GeneralService.Instance.ServerTimestamp;
+        if (serverTimestamp > (UserDataManager.Instance.Data.InviteFriendsTimestamp2 + 86400))
         {
             FacebookScrollItemInstance.gameObject.SetActive(true);
         }
@@ -112,12 +112,12 @@ public class HighScorePanel : SolvaraMonoSingleton<HighScorePanel>
                 if (_success)
                 {
                     Debug.Log("Game service auth success");
-                    SolvaraMonoSingleton<UserDataManager>.Instance.Data.IsSignedInGooglePlay = true;
+                    UserDataManager.Instance.Data.IsSignedInGooglePlay = true;
                 }
                 else
                 {
-                    SolvaraMonoSingletonFloatingPanel<DialogFloatingPanel>.Instance.AnimateIn();
-                    SolvaraMonoSingletonFloatingPanel<DialogFloatingPanel>.Instance.UpdatePanel("Game Services", "Unable to log in!", "Ok", null);
+                    DialogFloatingPanel.Instance.AnimateIn();
+                    DialogFloatingPanel.Instance.UpdatePanel("Game Services", "Unable to log in!", "Ok", null);
                 }
             });
         }
@@ -135,43 +135,38 @@ public class HighScorePanel : SolvaraMonoSingleton<HighScorePanel>
             // If the player logged in earlier but the session is gone, a login is started without
             // a callback. The IsLoggedIn check below may still be false in that case, so this pull
             // does nothing.
-            if (SolvaraMonoSingleton<UserDataManager>.Instance.Data.IsSignedInFacebook && !SolvaraMonoSingleton<FacebookService>.Instance.IsLoggedIn)
+            if (UserDataManager.Instance.Data.IsSignedInFacebook && !FacebookService.Instance.IsLoggedIn)
             {
-                SolvaraMonoSingleton<FacebookService>.Instance.Login(null);
+                FacebookService.Instance.Login(null);
             }
-            if (SolvaraMonoSingleton<FacebookService>.Instance.IsLoggedIn)
+            if (FacebookService.Instance.IsLoggedIn)
             {
-                FacebookService instance = SolvaraMonoSingleton<FacebookService>.Instance;
-                FacebookService.OnRequestCompleteDelegate onRequestCompleteDelegate;
-                onRequestCompleteDelegate = delegate (bool success) {
+                FacebookService.Instance.RequestFacebookAppFriends(delegate (bool success) {
                     if (success)
                     {
-                        FacebookService service = SolvaraMonoSingleton<FacebookService>.Instance;
-                        FacebookService.OnRequestCompleteDelegate callback = delegate (bool scoreSuccess) {
-                            ScrollableArea.ContentLength = (((float)SolvaraMonoSingleton<FacebookService>.Instance.FbFriendScores.Count) + 0.1f) * SpacingBetwElements + Mathf.Abs(_scrollItemInstanceYOffset);
+                        FacebookService.Instance.RequestScores(delegate (bool scoreSuccess) {
+                            ScrollableArea.ContentLength = (FacebookService.Instance.FbFriendScores.Count + 0.1f) * SpacingBetwElements + Mathf.Abs(_scrollItemInstanceYOffset);
                             ScrollableArea.Value = 0f;
                             RefreshContent(0, true);
                             if (scoreSuccess)
-                                _lastPullTimestamp = SolvaraMonoSingleton<GeneralService>.Instance.TryGetServerTime;
-                        };
-                        service.RequestScores(callback);
+                                _lastPullTimestamp = GeneralService.Instance.TryGetServerTime;
+                        });
                     }
                     else
                     {
                         Debug.Log("Fail to request friends");
                     }
-                };
-                instance.RequestFacebookAppFriends(onRequestCompleteDelegate);
+                });
             }
         }
     }
 
     public void UpdateData()
     {
-        ScrollableArea.ContentLength = (((float)SolvaraMonoSingleton<FacebookService>.Instance.FbFriendScores.Count) + 0.1f) * SpacingBetwElements + Mathf.Abs(_scrollItemInstanceYOffset);
+        ScrollableArea.ContentLength = (FacebookService.Instance.FbFriendScores.Count + 0.1f) * SpacingBetwElements + Mathf.Abs(_scrollItemInstanceYOffset);
         ScrollableArea.Value = 0f;
         RefreshContent(0, true);
-        _lastPullTimestamp = SolvaraMonoSingleton<GeneralService>.Instance.TryGetServerTime;
+        _lastPullTimestamp = GeneralService.Instance.TryGetServerTime;
     }
 
     private void HandleScrollableAreaOnScroll(tk2dUIScrollableArea obj)
@@ -191,47 +186,47 @@ public class HighScorePanel : SolvaraMonoSingleton<HighScorePanel>
         {
             // When the Facebook row is shown it takes the first slot, so friend rows are shifted
             // down by the template offset.
-            float num = FacebookScrollItemInstance.gameObject.activeSelf ? _scrollItemInstanceYOffset : 0f;
-            int num2 = 0;
-            while (num2 < _scrollListItemInstances.Length)
+            float facebookRowOffset = FacebookScrollItemInstance.gameObject.activeSelf ? _scrollItemInstanceYOffset : 0f;
+            int i = 0;
+            while (i < _scrollListItemInstances.Length)
             {
-                int index = listStartIdx + num2;
+                int index = listStartIdx + i;
                 // Entry i always uses slot i % count. Any window of count consecutive entries
                 // therefore maps one-to-one onto the pooled rows.
-                int num4 = index % ScrollListDisplayCount;
-                if (index >= SolvaraMonoSingleton<FacebookService>.Instance.FbFriendScores.Count)
+                int slot = index % ScrollListDisplayCount;
+                if (index >= FacebookService.Instance.FbFriendScores.Count)
                 {
-                    _scrollListItemInstances[num4].gameObject.SetActive(false);
+                    _scrollListItemInstances[slot].gameObject.SetActive(false);
                 }
                 else
                 {
-                    float y = ((index * -SpacingBetwElements) + num);
+                    float y = ((index * -SpacingBetwElements) + facebookRowOffset);
                     // A row is rebuilt only when forced, when it is hidden, or when it is more
                     // than 1 unit from its target position. This keeps photo requests from firing
                     // on every scroll event.
-                    if ((bruteforce || (Mathf.Abs((_scrollListItemInstances[num4].transform.localPosition.y - y)) > 1f)) || !_scrollListItemInstances[num4].gameObject.activeSelf)
+                    if ((bruteforce || (Mathf.Abs((_scrollListItemInstances[slot].transform.localPosition.y - y)) > 1f)) || !_scrollListItemInstances[slot].gameObject.activeSelf)
                     {
                         Vector3 localPosition = ScrollItemInstance.transform.localPosition;
                         localPosition.y = y;
-                        _scrollListItemInstances[num4].transform.localPosition = localPosition;
-                        _scrollListItemInstances[num4].gameObject.SetActive(true);
-                        if (SolvaraMonoSingleton<AIPlayersData>.Instance.IsAIPlayer(SolvaraMonoSingleton<FacebookService>.Instance.FbFriendScores[index].fbid))
+                        _scrollListItemInstances[slot].transform.localPosition = localPosition;
+                        _scrollListItemInstances[slot].gameObject.SetActive(true);
+                        if (AIPlayersData.Instance.IsAIPlayer(FacebookService.Instance.FbFriendScores[index].fbid))
                         {
-                            _scrollListItemInstances[num4].SetName(Utility.NameStringFormatter(SolvaraMonoSingleton<AIPlayersData>.Instance.GetName(SolvaraMonoSingleton<AIPlayersData>.Instance.FacebookIdToIdx(SolvaraMonoSingleton<FacebookService>.Instance.FbFriendScores[index].fbid)), 13, false));
-                            _scrollListItemInstances[num4].SetPhoto(SolvaraMonoSingleton<AIPlayersData>.Instance.GetAIPhoto(SolvaraMonoSingleton<AIPlayersData>.Instance.FacebookIdToIdx(SolvaraMonoSingleton<FacebookService>.Instance.FbFriendScores[index].fbid)));
-                            _scrollListItemInstances[num4].SetRank(index + 1);
+                            _scrollListItemInstances[slot].SetName(Utility.NameStringFormatter(AIPlayersData.Instance.GetName(AIPlayersData.Instance.FacebookIdToIdx(FacebookService.Instance.FbFriendScores[index].fbid)), 13, false));
+                            _scrollListItemInstances[slot].SetPhoto(AIPlayersData.Instance.GetAIPhoto(AIPlayersData.Instance.FacebookIdToIdx(FacebookService.Instance.FbFriendScores[index].fbid)));
+                            _scrollListItemInstances[slot].SetRank(index + 1);
                         }
-                        else if (SolvaraMonoSingleton<FacebookService>.Instance.FbFriendScores[index].fbid.Equals("-1") || SolvaraMonoSingleton<FacebookService>.Instance.FbFriendScores[index].fbid.Equals(SolvaraMonoSingleton<UserDataManager>.Instance.Data.FacebookId))
+                        else if (FacebookService.Instance.FbFriendScores[index].fbid.Equals("-1") || FacebookService.Instance.FbFriendScores[index].fbid.Equals(UserDataManager.Instance.Data.FacebookId))
                         {
-                            _scrollListItemInstances[num4].SetName(SolvaraMonoSingleton<FacebookService>.Instance.FbFriendScores[index].fbid.Equals("-1") ? "ME" : SolvaraMonoSingleton<UserDataManager>.Instance.Data.FacebookName);
-                            _scrollListItemInstances[num4].SetPhoto(SolvaraMonoSingleton<UserDataManager>.Instance.Data.FacebookId);
-                            _scrollListItemInstances[num4].SetRank(index + 1);
+                            _scrollListItemInstances[slot].SetName(FacebookService.Instance.FbFriendScores[index].fbid.Equals("-1") ? "ME" : UserDataManager.Instance.Data.FacebookName);
+                            _scrollListItemInstances[slot].SetPhoto(UserDataManager.Instance.Data.FacebookId);
+                            _scrollListItemInstances[slot].SetRank(index + 1);
                         }
-                        else if (SolvaraMonoSingleton<FacebookService>.Instance.FbAppFriends.ContainsKey(SolvaraMonoSingleton<FacebookService>.Instance.FbFriendScores[index].fbid))
+                        else if (FacebookService.Instance.FbAppFriends.ContainsKey(FacebookService.Instance.FbFriendScores[index].fbid))
                         {
-                            _scrollListItemInstances[num4].SetPhoto(SolvaraMonoSingleton<FacebookService>.Instance.FbFriendScores[index].fbid);
-                            _scrollListItemInstances[num4].SetRank(index + 1);
-                            _scrollListItemInstances[num4].SetName(Utility.NameStringFormatter(SolvaraMonoSingleton<FacebookService>.Instance.FbAppFriends[SolvaraMonoSingleton<FacebookService>.Instance.FbFriendScores[index].fbid], 0x16, false));
+                            _scrollListItemInstances[slot].SetPhoto(FacebookService.Instance.FbFriendScores[index].fbid);
+                            _scrollListItemInstances[slot].SetRank(index + 1);
+                            _scrollListItemInstances[slot].SetName(Utility.NameStringFormatter(FacebookService.Instance.FbAppFriends[FacebookService.Instance.FbFriendScores[index].fbid], 22, false));
                         }
                         else
                         {
@@ -240,44 +235,44 @@ public class HighScorePanel : SolvaraMonoSingleton<HighScorePanel>
                             // so the entry that shifts into this index is rendered in the same
                             // slot, and the rest of this pass is rebuilt, since every later row
                             // now holds another entry.
-                            SolvaraMonoSingleton<FacebookService>.Instance.FbFriendScores.RemoveAt(index);
-                            num2--;
+                            FacebookService.Instance.FbFriendScores.RemoveAt(index);
+                            i--;
                             bruteforce = true;
                         }
                         // After a removal the index may now be past the end of the list, so the
                         // score is set only when it is still in range.
-                        if (index < SolvaraMonoSingleton<FacebookService>.Instance.FbFriendScores.Count)
+                        if (index < FacebookService.Instance.FbFriendScores.Count)
                         {
-                            _scrollListItemInstances[num4].SetDetailString(SolvaraMonoSingleton<FacebookService>.Instance.FbFriendScores[index].score.ToString("n0"));
+                            _scrollListItemInstances[slot].SetDetailString(FacebookService.Instance.FbFriendScores[index].score.ToString("n0"));
                         }
                     }
                 }
-                num2++;
+                i++;
             }
         }
     }
 
     private void RefreshWeekEndingTime()
     {
-        // 0x93a80 is 604,800 seconds (one week) and 0xe10 is 3,600. num is the number of seconds
+        // 604800 is the seconds in a week and 3600 in an hour. secondsLeft is the number of seconds
         // left to the end of the current week as counted by UnixTimeToWeek. The days, hours and
         // minutes here come from that remaining time.
-        int num = ((Utility.UnixTimeToWeek(SolvaraMonoSingleton<GeneralService>.Instance.TryGetServerTime) + 1) * 0x93a80) - SolvaraMonoSingleton<GeneralService>.Instance.TryGetServerTime;
-        int dayOfWeek = num / 0x15180;
-        int hourOfDay = (num / 0xe10) - (dayOfWeek * 0x18);
-        int minuteOfHour = ((num / 60) - (hourOfDay * 60)) - (dayOfWeek * 0x5a0);
-        if (dayOfWeek > 0)
+        int secondsLeft = ((Utility.UnixTimeToWeek(GeneralService.Instance.TryGetServerTime) + 1) * 604800) - GeneralService.Instance.TryGetServerTime;
+        int daysLeft = secondsLeft / 86400;
+        int hoursLeft = (secondsLeft / 3600) - (daysLeft * 24);
+        int minutesLeft = ((secondsLeft / 60) - (hoursLeft * 60)) - (daysLeft * 1440);
+        if (daysLeft > 0)
         {
-            WeekEndingInTextMesh.text = "Week ending in " + dayOfWeek + ((dayOfWeek > 1) ? " days & " : " day & ") + hourOfDay + ((hourOfDay > 1) ? " hours" : " hour");
+            WeekEndingInTextMesh.text = "Week ending in " + daysLeft + ((daysLeft > 1) ? " days & " : " day & ") + hoursLeft + ((hoursLeft > 1) ? " hours" : " hour");
         }
-        else if (hourOfDay > 0)
+        else if (hoursLeft > 0)
         {
-            WeekEndingInTextMesh.text = "Week ending in " + hourOfDay + ((hourOfDay > 1) ? " hours & " : " hour & ") + minuteOfHour + ((minuteOfHour > 1) ? " mins" : " min");
+            WeekEndingInTextMesh.text = "Week ending in " + hoursLeft + ((hoursLeft > 1) ? " hours & " : " hour & ") + minutesLeft + ((minutesLeft > 1) ? " mins" : " min");
         }
         else
         {
-            // In the last branch minuteOfHour may be 0, which shows "0 min".
-            WeekEndingInTextMesh.text = "Week ending in " + minuteOfHour + ((minuteOfHour > 1) ? " mins" : " min");
+            // In the last branch minutesLeft may be 0, which shows "0 min".
+            WeekEndingInTextMesh.text = "Week ending in " + minutesLeft + ((minutesLeft > 1) ? " mins" : " min");
         }
         WeekEndingInTextMesh.Commit();
     }
