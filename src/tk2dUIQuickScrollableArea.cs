@@ -52,7 +52,7 @@ public class tk2dUIQuickScrollableArea : SolvaraMonoBehaviour
 		{
 			if (ScrollableArea.scrollAxes == tk2dUIScrollableArea.Axes.XAxis)
 			{
-				return (int)(0f - _contentTransform.localPosition.x / SpacingBetwElements);
+				return (int)(-_contentTransform.localPosition.x / SpacingBetwElements);
 			}
 			return (int)(_contentTransform.localPosition.y / SpacingBetwElements);
 		}
@@ -87,12 +87,12 @@ public class tk2dUIQuickScrollableArea : SolvaraMonoBehaviour
 				Vector3 position = ScrollItemTemplate.transform.position;
 				if (ScrollableArea.scrollAxes == tk2dUIScrollableArea.Axes.XAxis)
 				{
-					position = ScrollItemTemplate.transform.position + new Vector3(SpacingBetwElements * (float)i, 0f, 0f);
+					position = ScrollItemTemplate.transform.position + new Vector3(SpacingBetwElements * i, 0f, 0f);
 				}
 				else
 				{
 					// Vertical rows stack downward, so Y steps are negative.
-					position = ScrollItemTemplate.transform.position + new Vector3(0f, (0f - SpacingBetwElements) * (float)i, 0f);
+					position = ScrollItemTemplate.transform.position + new Vector3(0f, -SpacingBetwElements * i, 0f);
 				}
 				_scrollListItemInstances[i] = Object.Instantiate(ScrollItemTemplate, position, Quaternion.identity);
 				_scrollListItemInstances[i].transform.parent = _contentTransform;
@@ -104,7 +104,7 @@ public class tk2dUIQuickScrollableArea : SolvaraMonoBehaviour
 	public void SetContentLength(int numRows)
 	{
 		// Content length grows linearly; 20 rows at spacing 50 give 1000.
-		ScrollableArea.ContentLength = (float)numRows * SpacingBetwElements;
+		ScrollableArea.ContentLength = numRows * SpacingBetwElements;
 	}
 
 	private void HandleScrolling(tk2dUIScrollableArea obj)
@@ -124,7 +124,7 @@ public class tk2dUIQuickScrollableArea : SolvaraMonoBehaviour
 		int firstIndex = 0;
 		if (ScrollableArea.scrollAxes == tk2dUIScrollableArea.Axes.XAxis)
 		{
-			firstIndex = (int)(0f - _contentTransform.localPosition.x / SpacingBetwElements);
+			firstIndex = (int)(-_contentTransform.localPosition.x / SpacingBetwElements);
 		}
 		else
 		{
@@ -141,8 +141,8 @@ public class tk2dUIQuickScrollableArea : SolvaraMonoBehaviour
 			// instances stay where they were.
 			if (rowIdx >= 0)
 			{
-				float step = ((ScrollableArea.scrollAxes != tk2dUIScrollableArea.Axes.XAxis) ? (0f - SpacingBetwElements) : SpacingBetwElements);
-				float targetPos = (float)rowIdx * step + _scrollItemInstanceOffset;
+				float step = ((ScrollableArea.scrollAxes != tk2dUIScrollableArea.Axes.XAxis) ? -SpacingBetwElements : SpacingBetwElements);
+				float targetPos = rowIdx * step + _scrollItemInstanceOffset;
 				// Only instances not already at their target are moved and refreshed, so a scroll
 				// within one row costs no callbacks.
 				if (bruteforce || (ScrollableArea.scrollAxes == tk2dUIScrollableArea.Axes.XAxis && !Mathf.Approximately(_scrollListItemInstances[instanceIdx].transform.localPosition.x, targetPos)) || (ScrollableArea.scrollAxes == tk2dUIScrollableArea.Axes.YAxis && !Mathf.Approximately(_scrollListItemInstances[instanceIdx].transform.localPosition.y, targetPos)))
@@ -175,7 +175,7 @@ public class tk2dUIQuickScrollableArea : SolvaraMonoBehaviour
 		int firstIndex = 0;
 		if (ScrollableArea.scrollAxes == tk2dUIScrollableArea.Axes.XAxis)
 		{
-			firstIndex = (int)(0f - _contentTransform.localPosition.x / SpacingBetwElements);
+			firstIndex = (int)(-_contentTransform.localPosition.x / SpacingBetwElements);
 		}
 		else
 		{
@@ -188,8 +188,8 @@ public class tk2dUIQuickScrollableArea : SolvaraMonoBehaviour
 			int instanceIdx = (rowIdx + ScrollItemsOffset) % ScrollListDisplayCount;
 			if (rowIdx >= 0)
 			{
-				float step = ((ScrollableArea.scrollAxes != tk2dUIScrollableArea.Axes.XAxis) ? (0f - SpacingBetwElements) : SpacingBetwElements);
-				float targetPos = (float)rowIdx * step + _scrollItemInstanceOffset;
+				float step = ((ScrollableArea.scrollAxes != tk2dUIScrollableArea.Axes.XAxis) ? -SpacingBetwElements : SpacingBetwElements);
+				float targetPos = rowIdx * step + _scrollItemInstanceOffset;
 				if (rowIdx >= fromIdx && rowIdx <= toIdx)
 				{
 					Vector3 localPosition = ScrollItemTemplate.transform.localPosition;
