@@ -69,7 +69,7 @@ public class DictionaryMeaningPanel : SolvaraMonoSingletonFloatingPanel<Dictiona
         {
             NewWordTag.gameObject.SetActive(true);
             // mark word as read
-            SolvaraMonoSingleton<UserWordsLibrary>.Instance.MarkWordRead(word);
+            UserWordsLibrary.Instance.MarkWordRead(word);
 
             StartCoroutine(AnimateNewWordBonusesCoroutine());
         }
@@ -103,7 +103,7 @@ public class DictionaryMeaningPanel : SolvaraMonoSingletonFloatingPanel<Dictiona
 
 
 
-        Vector3 destination = SolvaraMonoSingleton<HeaderPanel>.Instance.PlayerLevelTextMesh.transform.position;
+        Vector3 destination = HeaderPanel.Instance.PlayerLevelTextMesh.transform.position;
         Vector3 initPt = expOrbInstTransform.position;
         destination.z = initPt.z;
         Vector3 midPtLocal = (destination - initPt) / 2;
@@ -138,7 +138,7 @@ public class DictionaryMeaningPanel : SolvaraMonoSingletonFloatingPanel<Dictiona
         ps.Stop();
 
         // Experience is granted at 0.9 s, when the orb reaches its target.
-        SolvaraMonoSingleton<UserDataManager>.Instance.Data.Exp += 5;
+        UserDataManager.Instance.Data.Exp += 5;
 
         yield return new WaitForSeconds(0.9f);
 

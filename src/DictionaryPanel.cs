@@ -43,7 +43,7 @@ public class DictionaryPanel : SolvaraMonoBehaviour
     void Awake()
     {
         // define globals
-        _userWordLibrary = SolvaraMonoSingleton<UserWordsLibrary>.Instance;
+        _userWordLibrary = UserWordsLibrary.Instance;
         _contentTransform = ScrollItemInstance.transform.parent;
 
         // generate instance
@@ -53,7 +53,7 @@ public class DictionaryPanel : SolvaraMonoBehaviour
         // creating more.
         for(int i=1; i< ScrollListDisplayCount; i++)
         {
-            _scrollListItemInstances[i] = (DictionaryScrollItem)Instantiate(ScrollItemInstance, ScrollItemInstance.transform.position, Quaternion.identity);
+            _scrollListItemInstances[i] = Instantiate(ScrollItemInstance, ScrollItemInstance.transform.position, Quaternion.identity);
             _scrollListItemInstances[i].transform.parent = _contentTransform;
         }
 
@@ -318,8 +318,8 @@ public class DictionaryPanel : SolvaraMonoBehaviour
     /// </summary>
     void PullDictionaryMeaning(int index)
     {
-        SolvaraMonoSingletonFloatingPanel<DictionaryMeaningPanel>.Instance.FillInContent(_scrollListItemInstances[index].Word.text, _scrollListItemInstances[index].NewTag.activeInHierarchy);
-        SolvaraMonoSingletonFloatingPanel<DictionaryMeaningPanel>.Instance.AnimateIn();
+        DictionaryMeaningPanel.Instance.FillInContent(_scrollListItemInstances[index].Word.text, _scrollListItemInstances[index].NewTag.activeInHierarchy);
+        DictionaryMeaningPanel.Instance.AnimateIn();
     }
 
     #endregion
