@@ -49,9 +49,9 @@ public class LabPanel : SolvaraMonoSingleton<LabPanel>
             }
         }
 
-        if (SolvaraMonoSingleton<UserDataManager>.Instance.Data.TotalNumOfGamesPlayed > 3)
+        if (UserDataManager.Instance.Data.TotalNumOfGamesPlayed > 3)
         {
-            _curTab = SolvaraMonoSingleton<UserDataManager>.Instance.Data.TotalNumOfGamesPlayed < 3
+            _curTab = UserDataManager.Instance.Data.TotalNumOfGamesPlayed < 3
                 ? Tabs.Upgrades
                 : Tabs.GoodStuff;
         }
@@ -144,7 +144,7 @@ public class LabPanel : SolvaraMonoSingleton<LabPanel>
     private int GetNumRowsTotal()
     {
         if (_curTab == Tabs.Upgrades)
-            return 5;
+            return (int)PowerUpsEnum.Total;
         return IAPData.MAX_INDEX;
     }
 }
