@@ -19,7 +19,7 @@ public class DailyRewardsPanel : SolvaraMonoSingletonFloatingPanel<DailyRewardsP
 	public static bool IsDailyLoginRewardAvailable()
 	{
 		// criteria
-		int serverTimestamp = SolvaraMonoSingleton<GeneralService>.Instance.ServerTimestamp;
+		int serverTimestamp = GeneralService.Instance.ServerTimestamp;
 
 		// if no connection 
 		if (serverTimestamp < 0)
@@ -27,7 +27,7 @@ public class DailyRewardsPanel : SolvaraMonoSingletonFloatingPanel<DailyRewardsP
 
 		int today = Utility.UnixTimeToDay(serverTimestamp);
 		// Only available when the current day is later than the last claimed day.
-		if (today <= SolvaraMonoSingleton<UserDataManager>.Instance.Data.LastDayDailyRewardClaimed)
+		if (today <= UserDataManager.Instance.Data.LastDayDailyRewardClaimed)
 			return false;
 
 		return true;
@@ -49,7 +49,7 @@ public class DailyRewardsPanel : SolvaraMonoSingletonFloatingPanel<DailyRewardsP
 
 	void UpdateUI ()
 	{
-		int dataDailyRewardStack = SolvaraMonoSingleton<UserDataManager>.Instance.Data.DailyRewardStack;
+		int dataDailyRewardStack = UserDataManager.Instance.Data.DailyRewardStack;
 
 		// The stack wraps to 0 once it passes the last stamp, restarting the cycle.
 		if (dataDailyRewardStack >= CollectedStampText.Length)
@@ -87,7 +87,7 @@ public class DailyRewardsPanel : SolvaraMonoSingletonFloatingPanel<DailyRewardsP
 	void OnClaimBtnClicked ()
 	{
 		// criteria
-		int serverTimestamp = SolvaraMonoSingleton<GeneralService>.Instance.ServerTimestamp;
+		int serverTimestamp = GeneralService.Instance.ServerTimestamp;
 
 		// if no connection 
 		if (serverTimestamp < 0) {
@@ -99,13 +99,13 @@ public class DailyRewardsPanel : SolvaraMonoSingletonFloatingPanel<DailyRewardsP
 
 		// These checks repeat the availability test so a second tap on the same day grants
 		// nothing.
-		if (today <= SolvaraMonoSingleton<UserDataManager>.Instance.Data.LastDayDailyRewardClaimed) {
+		if (today <= UserDataManager.Instance.Data.LastDayDailyRewardClaimed) {
 			AnimateOut ();
 			return;
 		}
-		SolvaraMonoSingleton<UserDataManager>.Instance.Data.LastDayDailyRewardClaimed = Utility.UnixTimeToDay(SolvaraMonoSingleton<GeneralService>.Instance.TryGetServerTime);
+		UserDataManager.Instance.Data.LastDayDailyRewardClaimed = Utility.UnixTimeToDay(GeneralService.Instance.TryGetServerTime);
 
-		int dataDailyRewardStack = SolvaraMonoSingleton<UserDataManager>.Instance.Data.DailyRewardStack;
+		int dataDailyRewardStack = UserDataManager.Instance.Data.DailyRewardStack;
 
 
 		if (dataDailyRewardStack >= CollectedStampText.Length)
@@ -117,13 +117,13 @@ public class DailyRewardsPanel : SolvaraMonoSingletonFloatingPanel<DailyRewardsP
 		Destroy (starMarker, 5);
 
 		// doing  stuff (adding reward)
-		SolvaraMonoSingleton<UserDataManager>.Instance.Data.Coins += 200 + 50 * dataDailyRewardStack;
+		UserDataManager.Instance.Data.Coins += 200 + 50 * dataDailyRewardStack;
 
 		// update
 		UpdateUI ();
 
 		// mark as  collected/claimed; the stored stack restarts with the cycle
-		SolvaraMonoSingleton<UserDataManager>.Instance.Data.DailyRewardStack = dataDailyRewardStack + 1;
+		UserDataManager.Instance.Data.DailyRewardStack = dataDailyRewardStack + 1;
 
 		tk2dUIAudioManager.Instance.Play (ClaimAudio, 1);
 

@@ -53,7 +53,7 @@ public class HeaderPanel : SolvaraMonoSingleton<HeaderPanel>
 		PlayerLivesTextMesh.text = _userDataManager.Data.Lives.ToString("n0");
 		PlayerLivesTextMesh.Commit();
 
-        SettingsBtn.OnClick += delegate { SolvaraMonoSingletonFloatingPanel<SettingsPanel>.Instance.AnimateIn(); };
+        SettingsBtn.OnClick += delegate { SettingsPanel.Instance.AnimateIn(); };
         AddCoinsBtn.OnClick += AddCoinsBtnOnClick;
         AddLivesBtn.OnClick += AddLivesBtnOnClick;
 	}

@@ -35,7 +35,7 @@ public class LevelUpPanel : SolvaraMonoSingletonFloatingPanel<LevelUpPanel>
         if (!_isInitialised)
         {
             _isInitialised = true;
-            _userDataManager = SolvaraMonoSingleton<UserDataManager>.Instance;
+            _userDataManager = UserDataManager.Instance;
 
             powerUpShuffleIconSpriteId = SkillSprite.GetSpriteIdByName(PowerUpsData.GetIconSpriteName(PowerUpsEnum.Shuffle));
             powerUpInspirationIconSpriteId = SkillSprite.GetSpriteIdByName(PowerUpsData.GetIconSpriteName(PowerUpsEnum.Inspiration));
@@ -55,9 +55,9 @@ public class LevelUpPanel : SolvaraMonoSingletonFloatingPanel<LevelUpPanel>
         DisplaySkillsGainedFromLevelUp();
 
         // setup the display for life replenish
-        if (SolvaraMonoSingleton<UserDataManager>.Instance.Data.Lives < 5)
+        if (UserDataManager.Instance.Data.Lives < 5)
         {
-            SolvaraMonoSingleton<UserDataManager>.Instance.Data.Lives = 5;
+            UserDataManager.Instance.Data.Lives = 5;
             ReplenishHeartMsgItem.transform.localPosition = new Vector3(ReplenishHeartMsgItem.transform.localPosition.x, -641f, ReplenishHeartMsgItem.transform.localPosition.z);
         }
         else
@@ -137,7 +137,7 @@ public class LevelUpPanel : SolvaraMonoSingletonFloatingPanel<LevelUpPanel>
     private void HandleSwitchToLabScreen()
     {
         AnimateOut();
-        SolvaraMonoSingleton<MainMenuSceneManager>.Instance.SwitchScreens(MainMenuSceneManager.Screens.Lab);
-        SolvaraMonoSingleton<LabPanel>.Instance.SetTab(LabPanel.Tabs.Upgrades);
+        MainMenuSceneManager.Instance.SwitchScreens(MainMenuSceneManager.Screens.Lab);
+        LabPanel.Instance.SetTab(LabPanel.Tabs.Upgrades);
     }
 }

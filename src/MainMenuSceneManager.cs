@@ -106,16 +106,16 @@ public class MainMenuSceneManager : SolvaraMonoSingleton<MainMenuSceneManager>
         // screen.
         if (weekNumber > UserDataManager.Instance.Data.LastWeekWeeklyHighScoreRewardClaimed) {
             //A new week has started.  We need to process the pending rewards if any.
-            SolvaraMonoSingletonFloatingPanel<WeeklyHighScoreRewardsPanel>.Instance.AnimateIn();
+            WeeklyHighScoreRewardsPanel.Instance.AnimateIn();
 
-            while (SolvaraMonoSingletonFloatingPanel<WeeklyHighScoreRewardsPanel>.Instance.IsShowing) {
+            while (WeeklyHighScoreRewardsPanel.Instance.IsShowing) {
                 yield return null;
             }
         }
 
         //Check if we have any pending level up rewards
-        if (SolvaraMonoSingletonFloatingPanel<LevelUpPanel>.Reference != null && SolvaraMonoSingletonFloatingPanel<LevelUpPanel>.Instance.IsShowing) {
-            while (SolvaraMonoSingletonFloatingPanel<LevelUpPanel>.Instance.IsShowing) {
+        if (LevelUpPanel.Reference != null && LevelUpPanel.Instance.IsShowing) {
+            while (LevelUpPanel.Instance.IsShowing) {
                 yield return null;
             }
         }
@@ -124,11 +124,11 @@ public class MainMenuSceneManager : SolvaraMonoSingleton<MainMenuSceneManager>
         if (DailyRewardsPanel.IsDailyLoginRewardAvailable()) {
             // The daily reward waits until the game-over screen is closed, so it never opens over
             // it.
-            while (SolvaraMonoSingleton<MainMenuSceneManager>.Instance.GameOverRoot.activeSelf) {
+            while (MainMenuSceneManager.Instance.GameOverRoot.activeSelf) {
                 yield return null;
             }
 
-            SolvaraMonoSingletonFloatingPanel<DailyRewardsPanel>.Instance.AnimateIn();
+            DailyRewardsPanel.Instance.AnimateIn();
             // Claiming a daily reward also restarts the per-day game count.
             UserDataManager.Instance.Data.GamesPlayedToday = 0;
         }
@@ -155,14 +155,14 @@ public class MainMenuSceneManager : SolvaraMonoSingleton<MainMenuSceneManager>
         // games with neither flag set, the review prompt opens first and the community one on a
         // later visit, since both share the dialog panel.
         if (!UserDataManager.Instance.Data.IsShownReview && UserDataManager.Instance.Data.TotalNumOfGamesPlayed > 14) {
-            SolvaraMonoSingletonFloatingPanel<DialogFloatingPanel>.Instance.AnimateIn();
-            SolvaraMonoSingletonFloatingPanel<DialogFloatingPanel>.Instance.UpdatePanel("Review", "Thank you for playing Spell Words! Would you like to give us an app review?", "Yes", "No");
-            SolvaraMonoSingletonFloatingPanel<DialogFloatingPanel>.Instance.OkBtn.OnClick += OnDialogFloatingPanelOkBtnClick_Review;
+            DialogFloatingPanel.Instance.AnimateIn();
+            DialogFloatingPanel.Instance.UpdatePanel("Review", "Thank you for playing Spell Words! Would you like to give us an app review?", "Yes", "No");
+            DialogFloatingPanel.Instance.OkBtn.OnClick += OnDialogFloatingPanelOkBtnClick_Review;
             UserDataManager.Instance.Data.IsShownReview = true;
         } else if (!UserDataManager.Instance.Data.IsShownCommunityPage && UserDataManager.Instance.Data.TotalNumOfGamesPlayed > 30) {
-            SolvaraMonoSingletonFloatingPanel<DialogFloatingPanel>.Instance.AnimateIn();
-            SolvaraMonoSingletonFloatingPanel<DialogFloatingPanel>.Instance.UpdatePanel("Community", "Thank you for playing Spell Words! Would you like to visit our community page?", "Yes", "No");
-            SolvaraMonoSingletonFloatingPanel<DialogFloatingPanel>.Instance.OkBtn.OnClick += OnDialogFloatingPanelOkBtnClick_Community;
+            DialogFloatingPanel.Instance.AnimateIn();
+            DialogFloatingPanel.Instance.UpdatePanel("Community", "Thank you for playing Spell Words! Would you like to visit our community page?", "Yes", "No");
+            DialogFloatingPanel.Instance.OkBtn.OnClick += OnDialogFloatingPanelOkBtnClick_Community;
             UserDataManager.Instance.Data.IsShownCommunityPage = true;
         }
 
@@ -185,7 +185,7 @@ public class MainMenuSceneManager : SolvaraMonoSingleton<MainMenuSceneManager>
         // Compares the exp gained since the last level-up with the amount the next level needs;
         // e.g. baseline 100 and 50 needed, so the panel opens once exp reaches 150.
         if (newExp - _curExp >= _expToNextLvl) {
-            SolvaraMonoSingletonFloatingPanel<LevelUpPanel>.Instance.AnimateIn();
+            LevelUpPanel.Instance.AnimateIn();
 
             _expToNextLvl = UserDataManager.Instance.Data.CalculateCurExpRequiredToReachNextLevel();
             _curExp = newExp;
@@ -215,7 +215,7 @@ public class MainMenuSceneManager : SolvaraMonoSingleton<MainMenuSceneManager>
 
         //Check if we have any pending daily login reward
         if (DailyRewardsPanel.IsDailyLoginRewardAvailable()) {
-            SolvaraMonoSingletonFloatingPanel<DailyRewardsPanel>.Instance.AnimateIn();
+            DailyRewardsPanel.Instance.AnimateIn();
         }
     }
 
@@ -239,11 +239,11 @@ public class MainMenuSceneManager : SolvaraMonoSingleton<MainMenuSceneManager>
         if (Input.GetKeyDown(KeyCode.Escape)) {
             // Back/Escape asks before quitting, but not while the on-screen keyboard or another
             // dialog is open.
-            if (!TouchScreenKeyboard.visible && !SolvaraMonoSingletonFloatingPanel<DialogFloatingPanel>.Instance.IsShowing) {
-                SolvaraMonoSingletonFloatingPanel<DialogFloatingPanel>.Instance.AnimateIn();
-                SolvaraMonoSingletonFloatingPanel<DialogFloatingPanel>.Instance.UpdatePanel("Quit", "Do you wish to exit the game?", "Ok", "Cancel");
-                SolvaraMonoSingletonFloatingPanel<DialogFloatingPanel>.Instance.OkBtn.OnClick += OnDialogFloatingPanelOnOkBtnClick;
-                SolvaraMonoSingletonFloatingPanel<DialogFloatingPanel>.Instance.CancelBtn.OnClick += OnDialogFloatingPanelCancelBtnClick;
+            if (!TouchScreenKeyboard.visible && !DialogFloatingPanel.Instance.IsShowing) {
+                DialogFloatingPanel.Instance.AnimateIn();
+                DialogFloatingPanel.Instance.UpdatePanel("Quit", "Do you wish to exit the game?", "Ok", "Cancel");
+                DialogFloatingPanel.Instance.OkBtn.OnClick += OnDialogFloatingPanelOnOkBtnClick;
+                DialogFloatingPanel.Instance.CancelBtn.OnClick += OnDialogFloatingPanelCancelBtnClick;
             }
         }
             
@@ -286,8 +286,8 @@ public class MainMenuSceneManager : SolvaraMonoSingleton<MainMenuSceneManager>
 
     void OnDialogFloatingPanelCancelBtnClick()
     {
-        SolvaraMonoSingletonFloatingPanel<DialogFloatingPanel>.Instance.OkBtn.OnClick -= OnDialogFloatingPanelOnOkBtnClick;
-        SolvaraMonoSingletonFloatingPanel<DialogFloatingPanel>.Instance.CancelBtn.OnClick -= OnDialogFloatingPanelCancelBtnClick;
+        DialogFloatingPanel.Instance.OkBtn.OnClick -= OnDialogFloatingPanelOnOkBtnClick;
+        DialogFloatingPanel.Instance.CancelBtn.OnClick -= OnDialogFloatingPanelCancelBtnClick;
     }
 
     void OnApplicationFocus(bool focus)

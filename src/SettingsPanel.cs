@@ -22,9 +22,9 @@ public class SettingsPanel : SolvaraMonoSingletonFloatingPanel<SettingsPanel>
         {
             _isInitialised = true;
             UpdateUI();
-            CloseBtn.OnClick += new System.Action(AnimateOut);
-            NotificationBtn.OnToggle += new System.Action<tk2dUIToggleButton>(HandleNotificationBtnOnToggle);
-            AudioBtn.OnToggle += new System.Action<tk2dUIToggleButton>(HandleAudioBtnOnToggle);
+            CloseBtn.OnClick += AnimateOut;
+            NotificationBtn.OnToggle += HandleNotificationBtnOnToggle;
+            AudioBtn.OnToggle += HandleAudioBtnOnToggle;
             // Moves rows 0 and 1 into the positions of rows 1 and 2 and hides rows 2 and 3. This
             // can run only once, because a second pass would shift the rows again.
             Rows[0].transform.localPosition = Rows[1].transform.localPosition;
@@ -53,15 +53,15 @@ public class SettingsPanel : SolvaraMonoSingletonFloatingPanel<SettingsPanel>
 
     private void HandleAudioBtnOnToggle(tk2dUIToggleButton obj)
     {
-        SolvaraMonoSingleton<UserDataManager>.Instance.Data.IsAudioOn = !SolvaraMonoSingleton<UserDataManager>.Instance.Data.IsAudioOn;
+        UserDataManager.Instance.Data.IsAudioOn = !UserDataManager.Instance.Data.IsAudioOn;
         // Audio is applied globally through AudioListener.volume as soon as the toggle is used.
-        AudioListener.volume = SolvaraMonoSingleton<UserDataManager>.Instance.Data.IsAudioOn ? 1f : 0f;
+        AudioListener.volume = UserDataManager.Instance.Data.IsAudioOn ? 1f : 0f;
         UpdateUI();
     }
 
     private void UpdateUI()
     {
-        AudioBtn.IsOn = SolvaraMonoSingleton<UserDataManager>.Instance.Data.IsAudioOn;
+        AudioBtn.IsOn = UserDataManager.Instance.Data.IsAudioOn;
         if (PreviewLabs.PlayerPrefs.GetInt("NotificationOn", 1) > 0)
         {
             NotificationBtn.IsOn = true;
