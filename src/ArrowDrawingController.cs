@@ -17,15 +17,15 @@ public class ArrowDrawingController:SolvaraMonoSingleton<ArrowDrawingController>
     {
         base.Awake();
         ObjectPoolManager.CreatePool(ArrowPrefab, 24);
-        SolvaraMonoSingleton<TileboardInputController>.Instance.OnUserDrawOnTile += HandleUserInputManagerInstanceOnUserDrawOnTile;
-        SolvaraMonoSingleton<TileboardInputController>.Instance.OnUserBacktrackTile += HandleUserInputManagerInstanceOnUserBacktrackTile;
-        SolvaraMonoSingleton<TileboardInputController>.Instance.OnUserReleaseLine += HandleUserInputManagerInstanceOnUserReleaseLine;
+        TileboardInputController.Instance.OnUserDrawOnTile += HandleUserInputManagerInstanceOnUserDrawOnTile;
+        TileboardInputController.Instance.OnUserBacktrackTile += HandleUserInputManagerInstanceOnUserBacktrackTile;
+        TileboardInputController.Instance.OnUserReleaseLine += HandleUserInputManagerInstanceOnUserReleaseLine;
     }
 
     void HandleUserInputManagerInstanceOnUserDrawOnTile(PointInt tileCoord)
     {
         AddPoint(
-          SolvaraMonoSingleton<TileBoardController>.Instance.TileBoardInstance.TileToWorldPoint(tileCoord)
+          TileBoardController.Instance.TileBoardInstance.TileToWorldPoint(tileCoord)
           );
     }
 

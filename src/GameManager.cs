@@ -19,25 +19,25 @@ public class GameManager : SolvaraMonoSingleton<GameManager>
 	/// </summary>
 	private IEnumerator Start()
 	{
-		while (SolvaraMonoSingleton<UserDataManager>.Instance.Data == null)
+		while (UserDataManager.Instance.Data == null)
 		{
 			yield return null;
 		}
-		if (!SolvaraMonoSingleton<UserDataManager>.Instance.Data.IsAudioOn)
+		if (!UserDataManager.Instance.Data.IsAudioOn)
 		{
 			AudioListener.volume = 0f;
 		}
 		// The seed is fixed before the board is built, so a replay rebuilds the same board.
-		SolvaraMonoSingleton<TileBoardController>.Instance.MyStart(RandomSeed);
-		SolvaraMonoSingleton<TimeController>.Instance.MyStart();
-		SolvaraMonoSingleton<ScoreController>.Instance.MyStart();
-		SolvaraMonoSingleton<PowerUpsController>.Instance.MyStart();
+		TileBoardController.Instance.MyStart(RandomSeed);
+		TimeController.Instance.MyStart();
+		ScoreController.Instance.MyStart();
+		PowerUpsController.Instance.MyStart();
 		// Subscribed after TimeController starts; time running out ends the round.
-		SolvaraMonoSingleton<TimeController>.Instance.OnTimeOverComplete += OnGameOver;
+		TimeController.Instance.OnTimeOverComplete += OnGameOver;
 		// The next main menu load opens the game over screen.
 		MainMenuSceneManager.DefaultScreen = MainMenuSceneManager.Screens.GameOver;
 		// The tutorial appears only when exactly two games have been played.
-		if (SolvaraMonoSingleton<UserDataManager>.Instance.Data.TotalNumOfGamesPlayed == 2)
+		if (UserDataManager.Instance.Data.TotalNumOfGamesPlayed == 2)
 		{
 			UnityEngine.Object.Instantiate(Resources.Load<GameObject>("GuidedTutorial"));
 		}
@@ -45,12 +45,12 @@ public class GameManager : SolvaraMonoSingleton<GameManager>
 
 	private void Update()
 	{
-		SolvaraMonoSingleton<TileBoardController>.Instance.MyUpdate();
+		TileBoardController.Instance.MyUpdate();
 		if (Input.GetKeyDown(KeyCode.Escape) || Input.GetKeyDown(KeyCode.Menu))
 		{
-			if (!SolvaraMonoSingletonFloatingPanel<PausePanel>.Instance.IsShowing)
+			if (!PausePanel.Instance.IsShowing)
 			{
-				SolvaraMonoSingletonFloatingPanel<PausePanel>.Instance.AnimateIn();
+				PausePanel.Instance.AnimateIn();
 				// Stopping time also makes IsGameRunning false until the pause panel restores it.
 				Time.timeScale = 0f;
 			}
@@ -61,8 +61,8 @@ public class GameManager : SolvaraMonoSingleton<GameManager>
 	{
 		// Score is finalized before the bounty report and the analytics event that reads
 		// TotalScore.
-		SolvaraMonoSingleton<ScoreController>.Instance.EndGame();
-		SolvaraMonoSingleton<BountyService>.Instance.ReportGameEnd();
+		ScoreController.Instance.EndGame();
+		BountyService.Instance.ReportGameEnd();
 		FadeCamera.FadeOut(delegate
 		{
 			SceneManager.LoadScene("MainMenuScene");
@@ -74,7 +74,7 @@ public class GameManager : SolvaraMonoSingleton<GameManager>
 	{
 		get
 		{
-			return SolvaraMonoSingleton<TimeController>.Instance.GameTimeLeftUnChecked > 0f && Time.timeScale > 0f;
+			return TimeController.Instance.GameTimeLeftUnChecked > 0f && Time.timeScale > 0f;
 		}
 	}
 

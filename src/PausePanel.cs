@@ -31,9 +31,9 @@ public class PausePanel : SolvaraMonoSingletonFloatingPanel<PausePanel>
 
     void ToggleAudio()
     {
-        SolvaraMonoSingleton<UserDataManager>.Instance.Data.IsAudioOn = !SolvaraMonoSingleton<UserDataManager>.Instance.Data.IsAudioOn;
+        UserDataManager.Instance.Data.IsAudioOn = !UserDataManager.Instance.Data.IsAudioOn;
         // The listener volume always follows the saved flag, either 1 or 0.
-        AudioListener.volume = SolvaraMonoSingleton<UserDataManager>.Instance.Data.IsAudioOn ? 1 : 0;
+        AudioListener.volume = UserDataManager.Instance.Data.IsAudioOn ? 1 : 0;
 
         UpdateAudioBtnText();
     }
@@ -47,16 +47,16 @@ public class PausePanel : SolvaraMonoSingletonFloatingPanel<PausePanel>
     void CloseAndUnPause()
     {
         // On resume, the clips of any freeze or frenzy power-up still running are played again.
-        var powerups = SolvaraMonoSingleton<PowerUpsController>.Instance.PowerUps;
+        var powerups = PowerUpsController.Instance.PowerUps;
         foreach(var pu in powerups)
         {
             if (pu is PowerUpFreeze && pu.IsRunning())
             {
-                SolvaraMonoSingleton<AudioController>.Instance.PlayAudioClip(PowerUpsEnum.Freeze);
+                AudioController.Instance.PlayAudioClip(PowerUpsEnum.Freeze);
             }
             if (pu is PowerUpFrenzy && pu.IsRunning())
             {
-                SolvaraMonoSingleton<AudioController>.Instance.PlayAudioClip(PowerUpsEnum.Frenzy);
+                AudioController.Instance.PlayAudioClip(PowerUpsEnum.Frenzy);
             }
         }
 
@@ -69,8 +69,8 @@ public class PausePanel : SolvaraMonoSingletonFloatingPanel<PausePanel>
         // The time scale is restored before leaving, since Time.timeScale carries over into the
         // loaded scene.
         Time.timeScale = 1;
-        SolvaraMonoSingleton<TimeController>.Instance.StopAudioCountdown();
-        SolvaraMonoSingleton<ScoreController>.Instance.EndGame();
+        TimeController.Instance.StopAudioCountdown();
+        ScoreController.Instance.EndGame();
 
         // The menu scene only loads once the 0.3 second fade has finished.
         FadeCamera.FadeOut(

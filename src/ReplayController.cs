@@ -90,19 +90,19 @@ public class ReplayPlayer
 
 			AddTileReplayMove move = replayMoveArr[fa] as AddTileReplayMove;
 			if(move != null) {
-				SolvaraMonoSingleton<TileboardInputController>.Instance.AddPoint(new PointInt(move.x, move.y));
+				TileboardInputController.Instance.AddPoint(new PointInt(move.x, move.y));
 				continue;
 			}
 
 			BacktrackTileReplayMove move2 = replayMoveArr[fa] as BacktrackTileReplayMove;
 			if(move2 != null) {
-				SolvaraMonoSingleton<TileboardInputController>.Instance.RemoveLastFewPoints(move2.iterations);
+				TileboardInputController.Instance.RemoveLastFewPoints(move2.iterations);
 				continue;
 			}
 
 			ConnectLineReplayMove move3 = replayMoveArr[fa] as ConnectLineReplayMove;
 			if(move3 != null) {
-				SolvaraMonoSingleton<TileboardInputController>.Instance.ConnectTiles();
+				TileboardInputController.Instance.ConnectTiles();
 				continue;
 			}
 		}
@@ -122,21 +122,21 @@ public class ReplayRecorder
 
 	#region private methods
 	public void StartRecording() {
-		SolvaraMonoSingleton<TileboardInputController>.Instance.OnUserDrawOnTile += OnUserDrawTile;
-		SolvaraMonoSingleton<TileboardInputController>.Instance.OnUserBacktrackTile += OnUserBackTrack;
-		SolvaraMonoSingleton<TileboardInputController>.Instance.OnUserReleaseLine += OnUserRelease;
+		TileboardInputController.Instance.OnUserDrawOnTile += OnUserDrawTile;
+		TileboardInputController.Instance.OnUserBacktrackTile += OnUserBackTrack;
+		TileboardInputController.Instance.OnUserReleaseLine += OnUserRelease;
 
-		SolvaraMonoSingleton<TimeController>.Instance.OnTimeOver += _SaveReplayToStorage;
+		TimeController.Instance.OnTimeOver += _SaveReplayToStorage;
 	}
 
 	/// <summary>
 	/// Removes the handlers added in StartRecording.
 	/// </summary>
 	public void EndRecording() {
-		SolvaraMonoSingleton<TileboardInputController>.Instance.OnUserDrawOnTile -= OnUserDrawTile;
-		SolvaraMonoSingleton<TileboardInputController>.Instance.OnUserBacktrackTile -= OnUserBackTrack;
-		SolvaraMonoSingleton<TileboardInputController>.Instance.OnUserReleaseLine -= OnUserRelease;
-		SolvaraMonoSingleton<TimeController>.Instance.OnTimeOver -= _SaveReplayToStorage;
+		TileboardInputController.Instance.OnUserDrawOnTile -= OnUserDrawTile;
+		TileboardInputController.Instance.OnUserBacktrackTile -= OnUserBackTrack;
+		TileboardInputController.Instance.OnUserReleaseLine -= OnUserRelease;
+		TimeController.Instance.OnTimeOver -= _SaveReplayToStorage;
 	}
 
 	void OnUserDrawTile (PointInt coord) {
@@ -153,7 +153,7 @@ public class ReplayRecorder
 		Replay replay = new Replay();
 		replay.gameMode = 0;
 		replay.score = ScoreController.TotalScore;
-		replay.seed = SolvaraMonoSingleton<GameManager>.Instance.RandomSeed;
+		replay.seed = GameManager.Instance.RandomSeed;
 		replay.replayMoveList = replayMoveList;
 		PreviewLabs.PlayerPrefs.SetString(GameGlobals.SaveGameKey, JsonConvert.SerializeObject(replay, Replay.JsonSettings));
 		PreviewLabs.PlayerPrefs.Flush();

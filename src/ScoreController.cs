@@ -61,14 +61,14 @@ public class ScoreController : SolvaraMonoSingleton<ScoreController>
         _expOrbsCollected = new SecuredInt();
 
 
-        SolvaraMonoSingleton<TileBoardController>.Instance.OnTileBoardModified += HandleTileBoardManagerInstanceOnConnectedTilesTriggered;
+        TileBoardController.Instance.OnTileBoardModified += HandleTileBoardManagerInstanceOnConnectedTilesTriggered;
 
-        _userInputController = SolvaraMonoSingleton<TileboardInputController>.Instance;
+        _userInputController = TileboardInputController.Instance;
         _userInputController.OnUserBacktrackTile += HandleUserInputControllerInstanceOnUserBacktrackTile;
         _userInputController.OnUserDrawOnTile += HandleUserInputControllerInstanceOnUserDrawOnTile;
 
 
-		_userWordsLibrary = SolvaraMonoSingleton<UserWordsLibrary>.Instance;
+		_userWordsLibrary = UserWordsLibrary.Instance;
 
 		Reset();
 	}
@@ -194,7 +194,7 @@ public class ScoreController : SolvaraMonoSingleton<ScoreController>
                 ToastController.ToastType.Spelltastic:
                 (toastRoll == 2?ToastController.ToastType.Spellerific:ToastController.ToastType.Spellicious);
 
-            SolvaraMonoSingleton<ToastController>.Instance.CreateToast(toastType, WordChainPanel.transform.position + Vector3.back * 10f, 1f);
+            ToastController.Instance.CreateToast(toastType, WordChainPanel.transform.position + Vector3.back * 10f, 1f);
         }
 
         // Only words of 3 or more tiles go into the word library and this game's lists.

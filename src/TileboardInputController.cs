@@ -58,7 +58,7 @@ public class TileboardInputController : SolvaraMonoSingleton<TileboardInputContr
         // The tutorial never subscribes to time-over, so isTutorial must already be set before
         // Awake runs.
         if (!isTutorial)
-            SolvaraMonoSingleton<TimeController>.Instance.OnTimeOver += OnTimeOver;
+            TimeController.Instance.OnTimeOver += OnTimeOver;
     }
 
     void OnTimeOver()
@@ -76,7 +76,7 @@ public class TileboardInputController : SolvaraMonoSingleton<TileboardInputContr
     {
         if (_pause) return;
         // The tutorial keeps taking input whether or not a game is running.
-        if (!isTutorial && !SolvaraMonoSingleton<GameManager>.Instance.IsGameRunning) return;
+        if (!isTutorial && !GameManager.Instance.IsGameRunning) return;
 
         if (_connectedTiles.Count > 0 && Input.GetMouseButtonUp(0))
         {
@@ -85,7 +85,7 @@ public class TileboardInputController : SolvaraMonoSingleton<TileboardInputContr
         else if (Input.GetMouseButton(0))
         {
             PointInt tilePosition;
-            if (SolvaraMonoSingleton<TileBoardController>.Instance.TileBoardInstance.WorldToTilePoint(_gameCamera.ScreenToWorldPoint(Input.mousePosition), out tilePosition, true))
+            if (TileBoardController.Instance.TileBoardInstance.WorldToTilePoint(_gameCamera.ScreenToWorldPoint(Input.mousePosition), out tilePosition, true))
             {
                 if (_connectedTiles.Count > 0)
                 {
@@ -114,7 +114,7 @@ public class TileboardInputController : SolvaraMonoSingleton<TileboardInputContr
 						// Not adjacent: pick the neighbour of the last tile lying in the direction of the finger.
 						PointInt lastPosition = _connectedTiles[_connectedTiles.Count - 1].TileBoardSettledPosition;
 						Vector3 fingerWorldPoint = _gameCamera.ScreenToWorldPoint(Input.mousePosition);
-						Vector3 lastWorldPoint = SolvaraMonoSingleton<TileBoardController>.Instance.TileBoardInstance.TileToWorldPoint(lastPosition);
+						Vector3 lastWorldPoint = TileBoardController.Instance.TileBoardInstance.TileToWorldPoint(lastPosition);
 						// Atan2 gives -180 to 180 degrees, which is the range
 						// NextPointIntFromAngleDirection expects.
 						float angle = Mathf.Atan2(fingerWorldPoint.y - lastWorldPoint.y, fingerWorldPoint.x - lastWorldPoint.x) * Mathf.Rad2Deg;
@@ -212,7 +212,7 @@ public class TileboardInputController : SolvaraMonoSingleton<TileboardInputContr
     /// <param name="tile"></param>
     public void AddPoint(PointInt tilePosition)
     {
-        WordTileObject tile = SolvaraMonoSingleton<TileBoardController>.Instance.TileBoardInstance.GetTile(tilePosition);
+        WordTileObject tile = TileBoardController.Instance.TileBoardInstance.GetTile(tilePosition);
         if (tile == null)
             return;
 
@@ -365,7 +365,7 @@ public class TileboardInputController : SolvaraMonoSingleton<TileboardInputContr
         if (_isValidWord)
         {
             // A copy is passed because the list is cleared below.
-            SolvaraMonoSingleton<TileBoardController>.Instance.ProcessUserConnectTiles(_connectedTiles.ToArray());
+            TileBoardController.Instance.ProcessUserConnectTiles(_connectedTiles.ToArray());
         }
         else
         {

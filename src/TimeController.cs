@@ -53,7 +53,7 @@ public class TimeController : SolvaraMonoSingleton<TimeController>
 		this._countDownJob = Job.Make(this.ReadyGoCoroutine(), false);
 		this._internalClock = TimeController.INITIAL_STARTING_TIME;
 		this.PauseButton.OnClick += new Action(this.PauseGame);
-		SolvaraMonoSingleton<TileBoardController>.Instance.OnTileBoardModified += new TileBoardController.OnTileBoardModifiedHandler(this.HandleTileBoardManagerInstanceOnConnectedTilesTriggered);
+		TileBoardController.Instance.OnTileBoardModified += new TileBoardController.OnTileBoardModifiedHandler(this.HandleTileBoardManagerInstanceOnConnectedTilesTriggered);
 	}
 
 	private void OnApplicationFocus(bool focus)
@@ -69,9 +69,9 @@ public class TimeController : SolvaraMonoSingleton<TimeController>
 	{
 		yield return new WaitForSeconds(0.3f);
 		tk2dUIAudioManager.Instance.Play(this.ReadyAudio, 1f);
-		SolvaraMonoSingleton<ToastController>.Instance.CreateToast(ToastController.ToastType.Ready, 0.7f);
+		ToastController.Instance.CreateToast(ToastController.ToastType.Ready, 0.7f);
 		yield return new WaitForSeconds(1f);
-		SolvaraMonoSingleton<ToastController>.Instance.CreateToast(ToastController.ToastType.Go, 0.5f);
+		ToastController.Instance.CreateToast(ToastController.ToastType.Go, 0.5f);
 		tk2dUIAudioManager.Instance.Play(this.GoAudio, 1f);
 		this._countDownJob = Job.Make(this.TimeCountdownCoroutine(), false);
 		this._giveHintToPlayerJob = Job.Make(this.HintCountDownCoroutine(), false);
@@ -96,7 +96,7 @@ public class TimeController : SolvaraMonoSingleton<TimeController>
 				if (this._internalClock <= 0f)
 				{
 					this._gameLengthAtGameOver = Time.timeSinceLevelLoad;
-					SolvaraMonoSingleton<ToastController>.Instance.CreateToast(ToastController.ToastType.TimesUp, 1.5f);
+					ToastController.Instance.CreateToast(ToastController.ToastType.TimesUp, 1.5f);
 					yield return new WaitForSeconds(1.5f);
 				}
 			}
@@ -179,11 +179,11 @@ public class TimeController : SolvaraMonoSingleton<TimeController>
 	/// </summary>
 	private IEnumerator LastBlastCoroutine()
 	{
-		SolvaraMonoSingleton<ToastController>.Instance.CreateToast(ToastController.ToastType.WordBlast, 1.5f);
+		ToastController.Instance.CreateToast(ToastController.ToastType.WordBlast, 1.5f);
 		int randomTileBlastCount = 0;
 		randomTileBlastCount = UnityRandom.Instance.Range(10, 16);
 		int blastSoFar = 0;
-		TileBoard boardInstance = SolvaraMonoSingleton<TileBoardController>.Instance.TileBoardInstance;
+		TileBoard boardInstance = TileBoardController.Instance.TileBoardInstance;
 		for (int i = 0; i < TileBoard.BOARD_NUM_TILE_WIDTH; i++)
 		{
 			for (int j = 0; j < TileBoard.BOARD_NUM_TILE_HEIGHT; j++)
@@ -193,7 +193,7 @@ public class TimeController : SolvaraMonoSingleton<TimeController>
 				{
 					if (tile.Multiplier > 1)
 					{
-						SolvaraMonoSingleton<TileBoardController>.Instance.ProcessUserConnectTiles(new WordTileObject[]
+						TileBoardController.Instance.ProcessUserConnectTiles(new WordTileObject[]
 						{
 							tile
 						});
@@ -210,7 +210,7 @@ public class TimeController : SolvaraMonoSingleton<TimeController>
 			WordTileObject randomTile = boardInstance.GetTile(randTileX, randTileY);
 			if (randomTile != null && randomTile.IsSettled)
 			{
-				SolvaraMonoSingleton<TileBoardController>.Instance.ProcessUserConnectTiles(new WordTileObject[]
+				TileBoardController.Instance.ProcessUserConnectTiles(new WordTileObject[]
 				{
 					randomTile
 				});
@@ -253,7 +253,7 @@ public class TimeController : SolvaraMonoSingleton<TimeController>
 	private void PauseGame()
 	{
 		tk2dUIAudioManager.Instance.Stop();
-		SolvaraMonoSingletonFloatingPanel<PausePanel>.Instance.AnimateIn();
+		PausePanel.Instance.AnimateIn();
 		// Time scale 0 also stops WaitForSeconds, pausing every coroutine here.
 		Time.timeScale = 0f;
 	}
@@ -270,7 +270,7 @@ public class TimeController : SolvaraMonoSingleton<TimeController>
 		// hints are given from then on.
 		if (this._checkIfPlayerHasInspirationOrVisionCharges)
 		{
-			PowerUpBase[] powerUps = SolvaraMonoSingleton<PowerUpsController>.Instance.PowerUps;
+			PowerUpBase[] powerUps = PowerUpsController.Instance.PowerUps;
 			for (int i = 0; i < powerUps.Length; i++)
 			{
 				// Power-ups are matched by their ToString names.
@@ -283,7 +283,7 @@ public class TimeController : SolvaraMonoSingleton<TimeController>
 					}
 					if (powerUps[i].NumChargesLeft > 0)
 					{
-						SolvaraMonoSingleton<PowerUpsController>.Instance.RemindUserActivateWordHint();
+						PowerUpsController.Instance.RemindUserActivateWordHint();
 						this._giveHintToPlayerJob = null;
 						yield break;
 					}
@@ -305,7 +305,7 @@ public class TimeController : SolvaraMonoSingleton<TimeController>
 	{
 		PowerUpBase wordHint = new PowerUpVision(true);
 		// Waits for the hint resources but gives up if this controller is destroyed meanwhile.
-		while (!wordHint.IsResourcesLoaded() && SolvaraMonoSingleton<TimeController>.Reference)
+		while (!wordHint.IsResourcesLoaded() && TimeController.Reference)
 		{
 			yield return null;
 		}

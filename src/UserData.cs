@@ -177,7 +177,7 @@ public class UserData {
         }
         set {
             _highScore.Value = value;
-            SolvaraMonoSingleton<UserDataManager>.Instance.SaveLocalData();
+            UserDataManager.Instance.SaveLocalData();
         }
     }
     
