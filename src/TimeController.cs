@@ -1,4 +1,3 @@
-using System;
 using System.Collections;
 using UnityEngine;
 
@@ -52,8 +51,8 @@ public class TimeController : SolvaraMonoSingleton<TimeController>
 		// when the intro ends.
 		this._countDownJob = Job.Make(this.ReadyGoCoroutine(), false);
 		this._internalClock = TimeController.INITIAL_STARTING_TIME;
-		this.PauseButton.OnClick += new Action(this.PauseGame);
-		TileBoardController.Instance.OnTileBoardModified += new TileBoardController.OnTileBoardModifiedHandler(this.HandleTileBoardManagerInstanceOnConnectedTilesTriggered);
+		this.PauseButton.OnClick += this.PauseGame;
+		TileBoardController.Instance.OnTileBoardModified += this.HandleTileBoardManagerInstanceOnConnectedTilesTriggered;
 	}
 
 	private void OnApplicationFocus(bool focus)
@@ -82,8 +81,7 @@ public class TimeController : SolvaraMonoSingleton<TimeController>
 	{
 		while (this._internalClock > 0f)
 		{
-			TimeController timeController = this;
-			timeController._internalClock -= Time.deltaTime;
+			this._internalClock -= Time.deltaTime;
 			if (this._internalClock <= 0f)
 			{
 				this._internalClock = 0f;
@@ -146,7 +144,7 @@ public class TimeController : SolvaraMonoSingleton<TimeController>
 		{
 			// Pitch rises one semitone (factor 1.05946) every 2 s into the warning, capped at 8
 			// semitones.
-			float pitch = Mathf.Pow(1.05946f, (float) Mathf.Min(Mathf.RoundToInt((TimeController.WARNING_INDICATOR_TRIGGER_TIME - this._internalClock) / 2f), 8));
+			float pitch = Mathf.Pow(1.05946f, Mathf.Min(Mathf.RoundToInt((TimeController.WARNING_INDICATOR_TRIGGER_TIME - this._internalClock) / 2f), 8));
 			tk2dUIAudioManager.Instance.Play(this.TimerCountdownAudio, pitch);
 			// Tick gap shrinks linearly from 1 s at 15 s left to 0.5 s at zero.
 			yield return new WaitForSeconds(Mathf.Lerp(0.5f, 1f, this._internalClock / TimeController.WARNING_INDICATOR_TRIGGER_TIME));
@@ -180,8 +178,7 @@ public class TimeController : SolvaraMonoSingleton<TimeController>
 	private IEnumerator LastBlastCoroutine()
 	{
 		ToastController.Instance.CreateToast(ToastController.ToastType.WordBlast, 1.5f);
-		int randomTileBlastCount = 0;
-		randomTileBlastCount = UnityRandom.Instance.Range(10, 16);
+		int randomTileBlastCount = UnityRandom.Instance.Range(10, 16);
 		int blastSoFar = 0;
 		TileBoard boardInstance = TileBoardController.Instance.TileBoardInstance;
 		for (int i = 0; i < TileBoard.BOARD_NUM_TILE_WIDTH; i++)
@@ -262,8 +259,7 @@ public class TimeController : SolvaraMonoSingleton<TimeController>
 	{
 		while (this._timeSinceLastValidWord < this._timePassedBeforeGivingHint)
 		{
-			TimeController timeController = this;
-			timeController._timeSinceLastValidWord += 0.5f;
+			this._timeSinceLastValidWord += 0.5f;
 			yield return new WaitForSeconds(0.5f);
 		}
 		// Once no hint power-up is running or charged, the check is turned off for good and free
@@ -327,9 +323,9 @@ public class TimeController : SolvaraMonoSingleton<TimeController>
 	private SecuredFloat _internalClock = default(SecuredFloat);
 	private SecuredFloat _gameLengthAtGameOver = default(SecuredFloat);
 	private SecuredFloat _potentialGameLength = default(SecuredFloat);
-	private SecuredFloat _timeSinceLastValidWord = (SecuredFloat) 0f;
-	private SecuredFloat _timePassedBeforeGivingHint = (SecuredFloat) 12f;
-	private SecuredBool _checkIfPlayerHasInspirationOrVisionCharges = (SecuredBool) true;
+	private SecuredFloat _timeSinceLastValidWord = 0f;
+	private SecuredFloat _timePassedBeforeGivingHint = 12f;
+	private SecuredBool _checkIfPlayerHasInspirationOrVisionCharges = true;
 
 	public delegate void BasicEventHandler();
 }
