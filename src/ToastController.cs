@@ -10,8 +10,8 @@ public class ToastController : SolvaraMonoSingleton<ToastController>
 		this._toastInstance = UnityEngine.Object.Instantiate<GameObject>(this.ToastPrefab);
 		this._toastInstanceSprite = this._toastInstance.GetComponent<tk2dBaseSprite>();
 		this._toastInstanceTransform = this._toastInstance.transform;
-		// 8 matches ToastType.Total; sprites must be named "toast" plus the type name.
-		for (int i = 0; i < 8; i++)
+		// Sprites must be named "toast" plus the type name.
+		for (int i = 0; i < (int)ToastController.ToastType.Total; i++)
 		{
 			this._toastSpriteIds[i] = this._toastInstanceSprite.GetSpriteIdByName("toast" + ((ToastController.ToastType)i).ToString());
 		}
@@ -69,7 +69,7 @@ public class ToastController : SolvaraMonoSingleton<ToastController>
 	private tk2dBaseSprite _toastInstanceSprite;
 	private Transform _toastInstanceTransform;
 	private AbstractTween _tween;
-	private int[] _toastSpriteIds = new int[8];
+	private int[] _toastSpriteIds = new int[(int)ToastController.ToastType.Total];
 
 	public enum ToastType
 	{

@@ -22,7 +22,7 @@ public class UserData {
     SecuredInt _coins;
     SecuredInt[] _loadedPowerUps = new SecuredInt[3];
     SecuredInt[] _assignedPowerUps = new SecuredInt[3];
-    SecuredInt[] _storedPowerUps = new SecuredInt[5];
+    SecuredInt[] _storedPowerUps = new SecuredInt[(int)PowerUpsEnum.Total];
     SecuredInt _lives;
     SecuredInt _nxtLifeGainTime;
     SecuredInt _lastTimeLifeWasGained;
@@ -37,7 +37,7 @@ public class UserData {
     SecuredInt _totalNumOfGamesPlayed;
     Dictionary<string, SecuredInt> _inviteFriendsTimestamp = new Dictionary<string, SecuredInt>();
     SecuredInt _inviteFriendsTimestamp2;
-    Bounty[] _curBounties = new Bounty[4];
+    Bounty[] _curBounties = new Bounty[GameGlobals.NumDailyBounties];
     Dictionary<LabUpgradesEnum, SecuredInt> _labUpgrades = new Dictionary<LabUpgradesEnum, SecuredInt>();
     public HashSet<string> IAPIds = new HashSet<string>();    
     
@@ -46,8 +46,8 @@ public class UserData {
     public UserData() {
         for (int i = 0; i < _loadedPowerUps.Length; ++i) {
             _loadedPowerUps[i] = new SecuredInt();
-            _loadedPowerUps[i].Value = 6; 
-            _assignedPowerUps[i].Value = 6;
+            _loadedPowerUps[i].Value = (int)PowerUpsEnum.Null; 
+            _assignedPowerUps[i].Value = (int)PowerUpsEnum.Null;
         }
 
         for (int i = 0; i < _storedPowerUps.Length; ++i) {
@@ -231,8 +231,8 @@ public class UserData {
             for (int i = 0; i < value.Length; ++i) {
                 if (i > 0) {
                     if (value[i] == (int)_loadedPowerUps[i - 1]) {
-                        _loadedPowerUps[i].Value = 6;
-                        _assignedPowerUps[i].Value = 6;
+                        _loadedPowerUps[i].Value = (int)PowerUpsEnum.Null;
+                        _assignedPowerUps[i].Value = (int)PowerUpsEnum.Null;
                     } else {
                         _loadedPowerUps[i].Value = value[i];
                         _assignedPowerUps[i].Value = value[i];
