@@ -88,20 +88,20 @@ public class ReplayPlayer
 			// wait, which resumes on the next frame.
 			yield return new WaitForSeconds(replayMoveArr[fa].time - Time.timeSinceLevelLoad);
 
-			AddTileReplayMove move = replayMoveArr[fa] as AddTileReplayMove;
-			if(move != null) {
-				TileboardInputController.Instance.AddPoint(new PointInt(move.x, move.y));
+			AddTileReplayMove addTileMove = replayMoveArr[fa] as AddTileReplayMove;
+			if(addTileMove != null) {
+				TileboardInputController.Instance.AddPoint(new PointInt(addTileMove.x, addTileMove.y));
 				continue;
 			}
 
-			BacktrackTileReplayMove move2 = replayMoveArr[fa] as BacktrackTileReplayMove;
-			if(move2 != null) {
-				TileboardInputController.Instance.RemoveLastFewPoints(move2.iterations);
+			BacktrackTileReplayMove backtrackMove = replayMoveArr[fa] as BacktrackTileReplayMove;
+			if(backtrackMove != null) {
+				TileboardInputController.Instance.RemoveLastFewPoints(backtrackMove.iterations);
 				continue;
 			}
 
-			ConnectLineReplayMove move3 = replayMoveArr[fa] as ConnectLineReplayMove;
-			if(move3 != null) {
+			ConnectLineReplayMove connectMove = replayMoveArr[fa] as ConnectLineReplayMove;
+			if(connectMove != null) {
 				TileboardInputController.Instance.ConnectTiles();
 				continue;
 			}

@@ -287,17 +287,17 @@ public class TileboardInputController : SolvaraMonoSingleton<TileboardInputContr
         // With 5 tiles, removing 3 gives start 2 and count 3; removing 9 clamps to start 0 and
         // count 5.
         int startIndex = Mathf.Max(_connectedTiles.Count - numIterations, 0);
-        int maxIndex = Mathf.Min(numIterations, _connectedTiles.Count);
+        int removeCount = Mathf.Min(numIterations, _connectedTiles.Count);
         for (int i = startIndex; i < _connectedTiles.Count; ++i)
         {
             _connectedTiles[i].AnimateDeselected();
         }
 
         // The second argument of RemoveRange is a count, not an index.
-        _connectedTiles.RemoveRange(startIndex, maxIndex);
+        _connectedTiles.RemoveRange(startIndex, removeCount);
         PlayConnectingTileAudio(_connectedTiles.Count);
 
-        _dawgNodeIds.RemoveRange(startIndex, maxIndex);
+        _dawgNodeIds.RemoveRange(startIndex, removeCount);
         if (_dawgNodeIds.Count > 0)
         {
             // Validity after backtracking is read from the last kept node, without walking the
