@@ -25,7 +25,7 @@ public class ObjectPool
  
         for (int i = 0; i < numberToInitialise; i++)
         {
-            GameObject go = (GameObject) GameObject.Instantiate(prefab, Vector3.zero, Quaternion.identity);
+            GameObject go = GameObject.Instantiate(prefab, Vector3.zero, Quaternion.identity);
             go.SetActive(false);
             go.transform.parent = poolManager.transform;
             pool.Enqueue(go);
@@ -38,7 +38,7 @@ public class ObjectPool
         // recycled.
         if(pool.Count <= 0)
         {
-			return (GameObject) GameObject.Instantiate(prefab, position, rotation);			
+			return GameObject.Instantiate(prefab, position, rotation);			
 		}
         GameObject retObj = pool.Dequeue();  // get an object from the queue
         retObj.SetActive(true);

@@ -18,7 +18,7 @@ public class UIScorePanel : MonoBehaviour
 	{
 		if (this.m_RenderedScore != this.m_Score)
 		{
-			this.m_LocalScore = Mathf.Lerp(this.m_LocalScore, (float)this.m_Score, Time.deltaTime * 4f);
+			this.m_LocalScore = Mathf.Lerp(this.m_LocalScore, this.m_Score, Time.deltaTime * 4f);
 			// Rounding lets the count stop once it lies within half a point of the target.
 			this.m_RenderedScore = Mathf.RoundToInt(this.m_LocalScore);
 			this.labelCurrent.text = this.m_RenderedScore.ToString("N0");

@@ -320,12 +320,11 @@ public class WordTileObject : SolvaraMonoBehaviour
 		Go.to(base.transform, fallTime, new TweenConfig().addTweenProperty(new SolvaraGoKitMoveAddTransformTweenProperty(new Vector3(0f, -fallDistance, 0f))).setEaseType(EaseType.QuadIn).setDelay(riseTime));
 		// Horizontal drift pushes away from the epicenter plus a random spread of up to 400 units
 		// either way.
-		Go.to(base.transform, riseTime + fallTime, new TweenConfig().addTweenProperty(new SolvaraGoKitMoveAddTransformTweenProperty(new Vector3(base.transform.position.x - epicenterWorldSpace.x + (float)UnityEngine.Random.Range(-400, 400), 0f, 0f))));
+		Go.to(base.transform, riseTime + fallTime, new TweenConfig().addTweenProperty(new SolvaraGoKitMoveAddTransformTweenProperty(new Vector3(base.transform.position.x - epicenterWorldSpace.x + UnityEngine.Random.Range(-400, 400), 0f, 0f))));
 		// Spin direction depends on which side of the epicenter the tile is on.
 		Go.to(base.transform, riseTime + fallTime, new TweenConfig().rotation(new Vector3(0f, 0f, Mathf.Sign(epicenterWorldSpace.x - base.transform.position.x) * UnityEngine.Random.Range(45f, 180f)), false));
 		SolvaraGoKit.TweenTk2dInstancesAlphaRecursively(base.gameObject, riseTime + fallTime, 0f, null, 0f, true);
-		float to = UnityEngine.Random.Range(1.1f, 1.5f);
-		Go.to(base.transform, riseTime + fallTime, new TweenConfig().scale(to, false));
+		Go.to(base.transform, riseTime + fallTime, new TweenConfig().scale(UnityEngine.Random.Range(1.1f, 1.5f), false));
 		timeRequired = riseTime + fallTime;
 	}
 
