@@ -39,7 +39,7 @@ public class UITimeWarningFaderPanel : MonoBehaviour
 		{
 			// Interval lengthens as time left grows, at most 0.17 + 0.75 s over 15 s; at zero the
 			// loop ends and the fade stops.
-			float interval = 0.17f + Quadratic.EaseIn(TimeController.Instance.GameTimeLeftUnChecked, 0f, 0.75f, 15f);
+			float interval = 0.17f + Quadratic.EaseIn(TimeController.Instance.GameTimeLeftUnChecked, 0f, 0.75f, TimeController.WARNING_INDICATOR_TRIGGER_TIME);
 			SolvaraGoKit.TweenTk2dInstancesAlphaRecursively(this.WarningSprite.gameObject, interval, 0f, 0.25f, null, 0f, true).play();
 			yield return new WaitForSeconds(interval);
 			SolvaraGoKit.TweenTk2dInstancesAlphaRecursively(this.WarningSprite.gameObject, interval, 0f, null, 0f, true).play();
