@@ -47,7 +47,7 @@ public class GameOverPanel : MonoBehaviour
 	bool initialized;
 	SecuredInt expGained;
 	SecuredInt coinsGained;
-	bool shownVideoAsset;
+	bool expAdShown;
 	SecuredBool getExpFromAds;
 	SecuredBool getCoinsFromAds;
 	Vector3 videoLastGameTimesTwoItemPosition;
@@ -91,7 +91,7 @@ public class GameOverPanel : MonoBehaviour
 					wordsListItems[j].NewWordTag.SetActive(false);
 				};
 			}
-			VideoLastGameTimesTwoItem.OnClick += StartCoroutineRewardsAlphaVideo;
+			VideoLastGameTimesTwoItem.OnClick += OnWatchExpAdButtonPressed;
 			VideoLastGameOriginalItem.OnClick += OnWatchAdButtonPressed;
 			videoLastGameTimesTwoItemPosition = VideoLastGameTimesTwoItem.transform.localPosition;
 			videoLastGameOriginalItemPosition = VideoLastGameOriginalItem.transform.localPosition;
@@ -260,11 +260,11 @@ public class GameOverPanel : MonoBehaviour
 	/// <summary>
 	/// Exp ad. The flag tells HandleShowResult which reward to boost.
 	/// </summary>
-	void StartCoroutineRewardsAlphaVideo()
+	void OnWatchExpAdButtonPressed()
 	{
 		if (Advertisement.IsReady("rewardedVideo"))
 		{
-			shownVideoAsset = true;
+			expAdShown = true;
 			var options = new ShowOptions { resultCallback = HandleShowResult };
 			Advertisement.Show("rewardedVideo", options);
 		}
@@ -282,7 +282,7 @@ public class GameOverPanel : MonoBehaviour
 	{
 		if (Advertisement.IsReady("rewardedVideo"))
 		{
-			shownVideoAsset = false;
+			expAdShown = false;
 			var options = new ShowOptions { resultCallback = HandleShowResult };
 			Advertisement.Show("rewardedVideo", options);
 		}
@@ -353,7 +353,7 @@ public class GameOverPanel : MonoBehaviour
 		{
 			case ShowResult.Finished:
 				Debug.Log("The ad was successfully shown.");
-				if(shownVideoAsset)
+				if(expAdShown)
 				{
 					getExpFromAds = true;
 					UserDataManager.Instance.Data.Exp += (int)expGained * 2;
