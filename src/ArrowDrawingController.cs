@@ -46,13 +46,13 @@ public class ArrowDrawingController:SolvaraMonoSingleton<ArrowDrawingController>
 
     public void AddPoint(Vector2 coord)
     {
-      Vector3 displacement = new Vector3(coord.x, coord.y, ZLayer);
+      Vector3 newPoint = new Vector3(coord.x, coord.y, ZLayer);
 
       // The first point only anchors the path. Arrows start from the second point, so there is
       // always one more point than arrows while a path exists.
       if (coveredPoints.Count <= 0)
       {
-        coveredPoints.Push(displacement);
+        coveredPoints.Push(newPoint);
         return;
       }
 
@@ -60,14 +60,14 @@ public class ArrowDrawingController:SolvaraMonoSingleton<ArrowDrawingController>
 
       // Half the step places the arrow midway: from (0,0) to (2,0) it sits at (1,0), turned 0
       // degrees; a step straight up turns it 90.
-      Vector3 arrowDisp = (displacement - coveredPoints.Peek()) / 2;
+      Vector3 arrowDisp = (newPoint - coveredPoints.Peek()) / 2;
 
       newArrow.transform.position = (arrowDisp + coveredPoints.Peek());
       newArrow.transform.Rotate(Vector3.forward, Mathf.Atan2(arrowDisp.y, arrowDisp.x) * Mathf.Rad2Deg, Space.Self);
       newArrow.transform.parent = this.transform;
 
       arrows.Add(newArrow);
-      coveredPoints.Push(displacement);
+      coveredPoints.Push(newPoint);
     }
 
     public void RemoveLastFewPoints(int iterations)
