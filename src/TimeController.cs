@@ -49,7 +49,7 @@ public class TimeController : SolvaraMonoSingleton<TimeController>
 	{
 		// The countdown job starts as the ready/go intro and is replaced by the real countdown
 		// when the intro ends.
-		this._countDownJob = Job.Make(this.ReadyGoCoroutine(), false);
+		this._countDownJob = Job.Make(this.ReadyGoCoroutine());
 		this._internalClock = TimeController.INITIAL_STARTING_TIME;
 		this.PauseButton.OnClick += this.PauseGame;
 		TileBoardController.Instance.OnTileBoardModified += this.HandleTileBoardManagerInstanceOnConnectedTilesTriggered;
@@ -72,8 +72,8 @@ public class TimeController : SolvaraMonoSingleton<TimeController>
 		yield return new WaitForSeconds(1f);
 		ToastController.Instance.CreateToast(ToastController.ToastType.Go, 0.5f);
 		tk2dUIAudioManager.Instance.Play(this.GoAudio, 1f);
-		this._countDownJob = Job.Make(this.TimeCountdownCoroutine(), false);
-		this._giveHintToPlayerJob = Job.Make(this.HintCountDownCoroutine(), false);
+		this._countDownJob = Job.Make(this.TimeCountdownCoroutine());
+		this._giveHintToPlayerJob = Job.Make(this.HintCountDownCoroutine());
 		yield break;
 	}
 
@@ -103,7 +103,7 @@ public class TimeController : SolvaraMonoSingleton<TimeController>
 			if (this._giveHintToPlayerJob == null && this._internalClock > this._timePassedBeforeGivingHint)
 			{
 				this._timeSinceLastValidWord = 0f;
-				this._giveHintToPlayerJob = Job.Make(this.HintCountDownCoroutine(), false);
+				this._giveHintToPlayerJob = Job.Make(this.HintCountDownCoroutine());
 			}
 			this.TimePanel.SetTimeDisplay((int) (this._internalClock / 60f), (int) (this._internalClock % 60f));
 			// Warning and ticking run only between zero and the warning time (15 s); added time
@@ -111,7 +111,7 @@ public class TimeController : SolvaraMonoSingleton<TimeController>
 			if (this._internalClock > 0f && this._internalClock < TimeController.WARNING_INDICATOR_TRIGGER_TIME && !this.TimeWarningFaderPanel.IsWarningOn)
 			{
 				this.TimeWarningFaderPanel.TurnOnWarning();
-				this._audioCountdownJob = Job.Make(this.AudioCountdownCoroutine(), false);
+				this._audioCountdownJob = Job.Make(this.AudioCountdownCoroutine());
 			}
 			else if ((this._internalClock <= 0f || this._internalClock > TimeController.WARNING_INDICATOR_TRIGGER_TIME) && this.TimeWarningFaderPanel.IsWarningOn)
 			{

@@ -14,7 +14,7 @@ public class UITimeWarningFaderPanel : MonoBehaviour
 
 	private void Start()
 	{
-		this._warningJob = Job.Make(this.WarningFadeCoroutine(), false);
+		this._warningJob = Job.Make(this.WarningFadeCoroutine());
 		this._warningJob.Pause();
 	}
 

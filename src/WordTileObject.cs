@@ -206,7 +206,7 @@ public class WordTileObject : SolvaraMonoBehaviour
 			{
 				yield return new WaitForSeconds(delay);
 			}
-			this._dropDownJob = new Job(this.AnimateDropDownInTileBoardCoroutine(), false);
+			this._dropDownJob = new Job(this.AnimateDropDownInTileBoardCoroutine());
 		}
 		yield break;
 	}
@@ -227,7 +227,7 @@ public class WordTileObject : SolvaraMonoBehaviour
 
 	public void AnimateFingerOverTile()
 	{
-		Job.Make(this.AnimateFingerOverTileLoopCoroutine(), false);
+		Job.Make(this.AnimateFingerOverTileLoopCoroutine());
 	}
 
 	private IEnumerator AnimateFingerOverTileLoopCoroutine()
