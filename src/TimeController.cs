@@ -1,4 +1,3 @@
-using System;
 using System.Collections;
 using UnityEngine;
 
@@ -50,10 +49,10 @@ public class TimeController : SolvaraMonoSingleton<TimeController>
 	{
 		// The countdown job starts as the ready/go intro and is replaced by the real countdown
 		// when the intro ends.
-		this._countDownJob = Job.Make(this.ReadyGoCoroutine(), false);
+		this._countDownJob = Job.Make(this.ReadyGoCoroutine());
 		this._internalClock = TimeController.INITIAL_STARTING_TIME;
-		this.PauseButton.OnClick += new Action(this.PauseGame);
-		SolvaraMonoSingleton<TileBoardController>.Instance.OnTileBoardModified += new TileBoardController.OnTileBoardModifiedHandler(this.HandleTileBoardManagerInstanceOnConnectedTilesTriggered);
+		this.PauseButton.OnClick += this.PauseGame;
+		TileBoardController.Instance.OnTileBoardModified += this.HandleTileBoardManagerInstanceOnConnectedTilesTriggered;
 	}
 
 	private void OnApplicationFocus(bool focus)
@@ -69,12 +68,12 @@ public class TimeController : SolvaraMonoSingleton<TimeController>
 	{
 		yield return new WaitForSeconds(0.3f);
 		tk2dUIAudioManager.Instance.Play(this.ReadyAudio, 1f);
-		SolvaraMonoSingleton<ToastController>.Instance.CreateToast(ToastController.ToastType.Ready, 0.7f);
+		ToastController.Instance.CreateToast(ToastController.ToastType.Ready, 0.7f);
 		yield return new WaitForSeconds(1f);
-		SolvaraMonoSingleton<ToastController>.Instance.CreateToast(ToastController.ToastType.Go, 0.5f);
+		ToastController.Instance.CreateToast(ToastController.ToastType.Go, 0.5f);
 		tk2dUIAudioManager.Instance.Play(this.GoAudio, 1f);
-		this._countDownJob = Job.Make(this.TimeCountdownCoroutine(), false);
-		this._giveHintToPlayerJob = Job.Make(this.HintCountDownCoroutine(), false);
+		this._countDownJob = Job.Make(this.TimeCountdownCoroutine());
+		this._giveHintToPlayerJob = Job.Make(this.HintCountDownCoroutine());
 		yield break;
 	}
 
@@ -82,8 +81,7 @@ public class TimeController : SolvaraMonoSingleton<TimeController>
 	{
 		while (this._internalClock > 0f)
 		{
-			TimeController timeController = this;
-			timeController._internalClock -= Time.deltaTime;
+			this._internalClock -= Time.deltaTime;
 			if (this._internalClock <= 0f)
 			{
 				this._internalClock = 0f;
@@ -96,7 +94,7 @@ public class TimeController : SolvaraMonoSingleton<TimeController>
 				if (this._internalClock <= 0f)
 				{
 					this._gameLengthAtGameOver = Time.timeSinceLevelLoad;
-					SolvaraMonoSingleton<ToastController>.Instance.CreateToast(ToastController.ToastType.TimesUp, 1.5f);
+					ToastController.Instance.CreateToast(ToastController.ToastType.TimesUp, 1.5f);
 					yield return new WaitForSeconds(1.5f);
 				}
 			}
@@ -105,7 +103,7 @@ public class TimeController : SolvaraMonoSingleton<TimeController>
 			if (this._giveHintToPlayerJob == null && this._internalClock > this._timePassedBeforeGivingHint)
 			{
 				this._timeSinceLastValidWord = 0f;
-				this._giveHintToPlayerJob = Job.Make(this.HintCountDownCoroutine(), false);
+				this._giveHintToPlayerJob = Job.Make(this.HintCountDownCoroutine());
 			}
 			this.TimePanel.SetTimeDisplay((int) (this._internalClock / 60f), (int) (this._internalClock % 60f));
 			// Warning and ticking run only between zero and the warning time (15 s); added time
@@ -113,7 +111,7 @@ public class TimeController : SolvaraMonoSingleton<TimeController>
 			if (this._internalClock > 0f && this._internalClock < TimeController.WARNING_INDICATOR_TRIGGER_TIME && !this.TimeWarningFaderPanel.IsWarningOn)
 			{
 				this.TimeWarningFaderPanel.TurnOnWarning();
-				this._audioCountdownJob = Job.Make(this.AudioCountdownCoroutine(), false);
+				this._audioCountdownJob = Job.Make(this.AudioCountdownCoroutine());
 			}
 			else if ((this._internalClock <= 0f || this._internalClock > TimeController.WARNING_INDICATOR_TRIGGER_TIME) && this.TimeWarningFaderPanel.IsWarningOn)
 			{
@@ -146,7 +144,7 @@ public class TimeController : SolvaraMonoSingleton<TimeController>
 		{
 			// Pitch rises one semitone (factor 1.05946) every 2 s into the warning, capped at 8
 			// semitones.
-			float pitch = Mathf.Pow(1.05946f, (float) Mathf.Min(Mathf.RoundToInt((TimeController.WARNING_INDICATOR_TRIGGER_TIME - this._internalClock) / 2f), 8));
+			float pitch = Mathf.Pow(1.05946f, Mathf.Min(Mathf.RoundToInt((TimeController.WARNING_INDICATOR_TRIGGER_TIME - this._internalClock) / 2f), 8));
 			tk2dUIAudioManager.Instance.Play(this.TimerCountdownAudio, pitch);
 			// Tick gap shrinks linearly from 1 s at 15 s left to 0.5 s at zero.
 			yield return new WaitForSeconds(Mathf.Lerp(0.5f, 1f, this._internalClock / TimeController.WARNING_INDICATOR_TRIGGER_TIME));
@@ -179,11 +177,10 @@ public class TimeController : SolvaraMonoSingleton<TimeController>
 	/// </summary>
 	private IEnumerator LastBlastCoroutine()
 	{
-		SolvaraMonoSingleton<ToastController>.Instance.CreateToast(ToastController.ToastType.WordBlast, 1.5f);
-		int randomTileBlastCount = 0;
-		randomTileBlastCount = UnityRandom.Instance.Range(10, 16);
+		ToastController.Instance.CreateToast(ToastController.ToastType.WordBlast, 1.5f);
+		int randomTileBlastCount = UnityRandom.Instance.Range(10, 16);
 		int blastSoFar = 0;
-		TileBoard boardInstance = SolvaraMonoSingleton<TileBoardController>.Instance.TileBoardInstance;
+		TileBoard boardInstance = TileBoardController.Instance.TileBoardInstance;
 		for (int i = 0; i < TileBoard.BOARD_NUM_TILE_WIDTH; i++)
 		{
 			for (int j = 0; j < TileBoard.BOARD_NUM_TILE_HEIGHT; j++)
@@ -193,7 +190,7 @@ public class TimeController : SolvaraMonoSingleton<TimeController>
 				{
 					if (tile.Multiplier > 1)
 					{
-						SolvaraMonoSingleton<TileBoardController>.Instance.ProcessUserConnectTiles(new WordTileObject[]
+						TileBoardController.Instance.ProcessUserConnectTiles(new WordTileObject[]
 						{
 							tile
 						});
@@ -210,7 +207,7 @@ public class TimeController : SolvaraMonoSingleton<TimeController>
 			WordTileObject randomTile = boardInstance.GetTile(randTileX, randTileY);
 			if (randomTile != null && randomTile.IsSettled)
 			{
-				SolvaraMonoSingleton<TileBoardController>.Instance.ProcessUserConnectTiles(new WordTileObject[]
+				TileBoardController.Instance.ProcessUserConnectTiles(new WordTileObject[]
 				{
 					randomTile
 				});
@@ -253,7 +250,7 @@ public class TimeController : SolvaraMonoSingleton<TimeController>
 	private void PauseGame()
 	{
 		tk2dUIAudioManager.Instance.Stop();
-		SolvaraMonoSingletonFloatingPanel<PausePanel>.Instance.AnimateIn();
+		PausePanel.Instance.AnimateIn();
 		// Time scale 0 also stops WaitForSeconds, pausing every coroutine here.
 		Time.timeScale = 0f;
 	}
@@ -262,15 +259,14 @@ public class TimeController : SolvaraMonoSingleton<TimeController>
 	{
 		while (this._timeSinceLastValidWord < this._timePassedBeforeGivingHint)
 		{
-			TimeController timeController = this;
-			timeController._timeSinceLastValidWord += 0.5f;
+			this._timeSinceLastValidWord += 0.5f;
 			yield return new WaitForSeconds(0.5f);
 		}
 		// Once no hint power-up is running or charged, the check is turned off for good and free
 		// hints are given from then on.
 		if (this._checkIfPlayerHasInspirationOrVisionCharges)
 		{
-			PowerUpBase[] powerUps = SolvaraMonoSingleton<PowerUpsController>.Instance.PowerUps;
+			PowerUpBase[] powerUps = PowerUpsController.Instance.PowerUps;
 			for (int i = 0; i < powerUps.Length; i++)
 			{
 				// Power-ups are matched by their ToString names.
@@ -283,7 +279,7 @@ public class TimeController : SolvaraMonoSingleton<TimeController>
 					}
 					if (powerUps[i].NumChargesLeft > 0)
 					{
-						SolvaraMonoSingleton<PowerUpsController>.Instance.RemindUserActivateWordHint();
+						PowerUpsController.Instance.RemindUserActivateWordHint();
 						this._giveHintToPlayerJob = null;
 						yield break;
 					}
@@ -305,7 +301,7 @@ public class TimeController : SolvaraMonoSingleton<TimeController>
 	{
 		PowerUpBase wordHint = new PowerUpVision(true);
 		// Waits for the hint resources but gives up if this controller is destroyed meanwhile.
-		while (!wordHint.IsResourcesLoaded() && SolvaraMonoSingleton<TimeController>.Reference)
+		while (!wordHint.IsResourcesLoaded() && TimeController.Reference)
 		{
 			yield return null;
 		}
@@ -327,9 +323,9 @@ public class TimeController : SolvaraMonoSingleton<TimeController>
 	private SecuredFloat _internalClock = default(SecuredFloat);
 	private SecuredFloat _gameLengthAtGameOver = default(SecuredFloat);
 	private SecuredFloat _potentialGameLength = default(SecuredFloat);
-	private SecuredFloat _timeSinceLastValidWord = (SecuredFloat) 0f;
-	private SecuredFloat _timePassedBeforeGivingHint = (SecuredFloat) 12f;
-	private SecuredBool _checkIfPlayerHasInspirationOrVisionCharges = (SecuredBool) true;
+	private SecuredFloat _timeSinceLastValidWord = 0f;
+	private SecuredFloat _timePassedBeforeGivingHint = 12f;
+	private SecuredBool _checkIfPlayerHasInspirationOrVisionCharges = true;
 
 	public delegate void BasicEventHandler();
 }
