@@ -8,9 +8,7 @@ public class Job
     private bool _paused;
     private bool _completed;
 
-    // The flag is a decompiler writing out an optional argument: every caller expects the job
-    // to run at once, so it starts whatever the flag says.
-    public Job(IEnumerator coroutine, bool shouldStart = true)
+    public Job(IEnumerator coroutine)
     {
         _coroutine = coroutine;
         _running = true;
@@ -20,11 +18,6 @@ public class Job
     public static Job Make(IEnumerator coroutine)
     {
         return new Job(coroutine);
-    }
-
-    public static Job Make(IEnumerator coroutine, bool shouldStart)
-    {
-        return new Job(coroutine, shouldStart);
     }
 
     // True once the job has ended or been killed.
